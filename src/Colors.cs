@@ -1,0 +1,25 @@
+using UnityEngine;
+public enum Colors
+{
+	aqua = 0,
+	black,
+	blue,
+	brown,
+	cyan,
+	darkblue,
+	fuchsia,
+	green,
+	grey,
+	lightblue,
+	lime,
+	magenta,
+	maroon,
+	navy,
+	olive,
+	purple,
+	red,
+	silver,
+	teal,
+	white,
+	yellow,
+}

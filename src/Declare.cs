@@ -1,0 +1,3 @@
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+using Boomlagoon.JSON;

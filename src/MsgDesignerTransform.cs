@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class MsgDesignerTransform
+{
+    public MsgTransgromType type;
+    public Transform trans;
+}

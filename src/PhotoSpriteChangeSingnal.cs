@@ -1,0 +1,7 @@
+using strange.extensions.signal.impl;
+using TabTale.Zenmenia;
+using UnityEngine;
+
+public class PhotoSpriteChangeSingnal : Signal<PhotoIndex, Sprite>
+{
+}

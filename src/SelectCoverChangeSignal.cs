@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+using TabTale.Zenmenia;
+
+public class SelectCoverChangeSignal : Signal<CoverIndex>
+{
+}

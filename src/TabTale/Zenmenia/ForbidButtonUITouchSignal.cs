@@ -1,0 +1,11 @@
+using UnityEngine;
+using strange.extensions.signal.impl;
+using strange.extensions.mediation.impl;
+
+namespace TabTale.Zenmenia
+{
+	public class ForbidButtonUITouchSignal : Signal<ButtonLayerType>
+	{
+
+	}
+}

@@ -1,0 +1,7 @@
+using LitJson;
+using TabTale;
+using UnityEngine;
+
+namespace TabTale.Zenmenia 
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using TabTale;
+
+namespace TabTale.Zenmenia
+{
+}

@@ -1,0 +1,11 @@
+using strange.extensions.signal.impl;
+using UnityEngine;
+
+namespace TabTale.Zenmenia
+{
+    public class GameRequestGiftSignal : Signal<GameSceneId>
+    {
+
+    }
+
+}

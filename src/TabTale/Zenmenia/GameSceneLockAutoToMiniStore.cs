@@ -1,0 +1,7 @@
+using UnityEngine;
+using strange.extensions.signal.impl;
+
+namespace TabTale.Zenmenia{
+	public class GameSceneLockAutoToMiniStore : Signal<int> {
+	}
+}

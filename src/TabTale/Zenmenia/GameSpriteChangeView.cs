@@ -1,0 +1,61 @@
+using System;
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.Purchasing.Security;
+using UnityEngine.UI;
+
+namespace TabTale.Zenmenia
+{
+    public class GameSpriteChangeView : MonoBehaviour
+    {
+        public int initIndex;
+        public int maxIndex;
+        public int framesPerSecond;
+        public string mPrefix = string.Empty;
+        public bool mSnap = true;
+        private Sprite mSprite;
+        private ArrayList mList = new ArrayList();
+        protected float mDelta;
+        private int mIndex = 4;
+
+        private void Start()
+        {
+            this.ResetList();
+        }
+
+        private void Update()
+        {
+            if (this.mList.Count <= 1 || !Application.isPlaying || this.framesPerSecond <= 0)
+                return;
+            this.mDelta += Time.deltaTime;
+            var num = 1f / this.framesPerSecond;
+            if ((double)num >= (double)this.mDelta)
+                return;
+            this.mDelta = (double)num > 0.0 ? this.mDelta - num : 0.0f;
+            if (++this.mIndex >= this.mList.Count)
+                this.mIndex = 0;
+            this.GetComponent<Image>().sprite = this.mList[this.mIndex] as Sprite;
+            if (!this.mSnap)
+                return;
+            this.GetComponent<Image>().SetNativeSize();
+        }
+
+        private void OnEnable()
+        {
+            this.ResetList();
+        }
+
+        private void ResetList()
+        {
+            if ((UnityEngine.Object)this.mSprite == (UnityEngine.Object)null)
+                this.mSprite = this.GetComponent<Image>().sprite;
+            this.mIndex = 0;
+            this.mList.Clear();
+            this.GetComponent<Image>().sprite = UnityEngine.Object.Instantiate(Resources.Load(this.mPrefix + (this.mIndex + 1).ToString(), typeof(Sprite))) as Sprite;
+            for (var initIndex = this.initIndex; initIndex <= this.maxIndex; ++initIndex)
+                this.mList.Add((object)(UnityEngine.Object.Instantiate(Resources.Load(this.mPrefix + initIndex.ToString(), typeof(Sprite))) as Sprite));
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using strange.extensions.signal.impl;
+
+namespace TabTale.Zenmenia
+{
+	public class IsRestaurantCanDragSignal : Signal<bool>
+	{
+		public IsRestaurantCanDragSignal() : base()
+		{
+		}
+	}
+}
