@@ -5,6 +5,6 @@ using TabTale.Zenmenia;
 [Serializable]
 public class MapBulidSpriteMap
 {
-    public GameSceneId id;
+    public TabTale.Zenmenia.GameSceneId id;
     public Sprite sprite;
 }

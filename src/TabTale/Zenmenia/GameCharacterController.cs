@@ -357,7 +357,7 @@ namespace TabTale.Zenmenia
 
                     string[] curTargetClothes = gameData.GameDesignDressInfos(gameData.curRole);
 
-                    if (recordStateModel.GetCharacterRecordData.GetRecordCharacterType() != DressPersonType.None)
+                    if (recordStateModel.GetCharacterRecordData.GetRecordCharacterType() != GameCharacterTypes.None)
                     {
                         curTargetClothes = recordStateModel.GetCharacterRecordData.GetRecordClothesList().ToArray();
                     }

@@ -90,7 +90,7 @@ namespace TabTale.Zenmenia
 
 			#region Initial Character Data
 
-			if (gameRecord.GetCharacterRecordData.GetRecordCharacterType () != GameRoleType.NONE) {
+			if (gameRecord.GetCharacterRecordData.GetRecordCharacterType () != GameCharacterTypes.None) {
 				gameData.curRole = gameRecord.GetCharacterRecordData.GetRecordCharacterType ();
 				Dictionary<DesignFaceStep, int> pList = gameRecord.GetCharacterRecordData.GetRecordDesignFaceData ();
 				foreach (DesignFaceStep key in pList.Keys) {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ConstantData;
 using strange.extensions.signal.impl;
 using TabTale;
 using TabTale.Zenmenia;

@@ -1,4 +1,5 @@
 using System.Collections;
+using UnityEngine;
 using TabTale.Zenmenia;
 using strange.extensions.command.impl;
 

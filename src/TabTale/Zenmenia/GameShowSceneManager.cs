@@ -1,4 +1,3 @@
-using Zenmenia.DressUp;
 using System;
 using System.Collections;
 

@@ -97,7 +97,7 @@ namespace TabTale.Zenmenia
             this.ChangeTransform(true, eventData.position);
             base.GetComponent<CanvasGroup>().blocksRaycasts = false;
             this.capsuleCollider.enabled = false;
-            dressController.mCurCharacterController.MakeCharacterFaceToCamera((GameObject)null, (System.Action)null);
+            dressController.mCurCharacterController.MakeCharacterFaceToCamera(null, null);
             this.InitMainMakeupKitData();
             this.InitPaintData();
             this.PlayLoopAudio(true);

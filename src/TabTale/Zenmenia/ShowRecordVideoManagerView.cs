@@ -191,11 +191,11 @@ namespace TabTale.Zenmenia
 												continue;
 										}
 										JsonData jd = JsonMapper.ToObject(temp);
-										string showName = jd.Contains("showName")?jd["showName"].ToString():"-1";
+										string showName = jd.ContainsKey("showName")?jd["showName"].ToString():"-1";
 										if(pName == showName)
 										{
 												recordData = jd;
-												jd["isNew"].SetBoolean(false);
+												jd["isNew"] = false;
 												recordStateModel.ShowRecordList[i] = jd.ToJson();
 												recordStateModel.ShowRecordList = recordStateModel.ShowRecordList;
 												break;
@@ -231,7 +231,7 @@ namespace TabTale.Zenmenia
 				private void CreateRandomVideoData ()
 				{
 						if (gameData.curRandomVideoData != null) {
-								string json = JsonMapper.ToJson (gameData.curRandomVideoData, false);
+								string json = JsonMapper.ToJson (gameData.curRandomVideoData);
 								recordData = JsonMapper.ToObject (json);
 								return;
 						} else {
@@ -300,7 +300,7 @@ namespace TabTale.Zenmenia
 						for (int i = 0; i < allMorph.Length; i++) {
 								gameData.curRandomVideoData.morphData += allMorph [i] + "," + UnityEngine.Random.Range (0, 6) + ";";
 						}
-						string json2 = JsonMapper.ToJson (gameData.curRandomVideoData, false);
+						string json2 = JsonMapper.ToJson (gameData.curRandomVideoData);
 						recordData = JsonMapper.ToObject (json2);
 
 				}
@@ -330,8 +330,8 @@ namespace TabTale.Zenmenia
 						if (recordData == null) {
 								return;
 						}
-						allClothers = recordData.Contains ("allCloths") ? recordData ["allCloths"].ToString () : string.Empty;
-						animName = recordData.Contains ("animController") ? recordData ["animController"].ToString () : string.Empty;
+						allClothers = recordData.ContainsKey ("allCloths") ? recordData ["allCloths"].ToString () : string.Empty;
+						animName = recordData.ContainsKey ("animController") ? recordData ["animController"].ToString () : string.Empty;
 						if (string.IsNullOrEmpty (allClothers)) {
 								return;
 						}
@@ -363,7 +363,7 @@ namespace TabTale.Zenmenia
 						if (recordData == null) {
 								return;
 						}
-						allSceneModels = recordData.Contains ("sceneModels") ? recordData ["sceneModels"].ToString () : string.Empty;
+						allSceneModels = recordData.ContainsKey ("sceneModels") ? recordData ["sceneModels"].ToString () : string.Empty;
 						if (string.IsNullOrEmpty (allSceneModels)) {
 								return;
 						}
@@ -398,7 +398,7 @@ namespace TabTale.Zenmenia
 						if (recordData == null) {
 								return;
 						}
-						allAnimData = recordData.Contains ("animOrderIndex") ? recordData ["animOrderIndex"].ToString () : string.Empty;
+						allAnimData = recordData.ContainsKey ("animOrderIndex") ? recordData ["animOrderIndex"].ToString () : string.Empty;
 						if (string.IsNullOrEmpty (allAnimData)) {
 								return;
 						}
@@ -432,7 +432,7 @@ namespace TabTale.Zenmenia
 						if (recordData == null) {
 								return;
 						}
-						allDanceEffect = recordData.Contains ("danceEffectData") ? recordData ["danceEffectData"].ToString () : string.Empty;
+						allDanceEffect = recordData.ContainsKey ("danceEffectData") ? recordData ["danceEffectData"].ToString () : string.Empty;
 						if (string.IsNullOrEmpty (allDanceEffect)) {
 								return;
 						}
@@ -457,7 +457,7 @@ namespace TabTale.Zenmenia
 						if (recordData == null) {
 								return;
 						}
-						allMorphData = recordData.Contains ("morphData") ? recordData ["morphData"].ToString () : string.Empty;
+						allMorphData = recordData.ContainsKey ("morphData") ? recordData ["morphData"].ToString () : string.Empty;
 						if (string.IsNullOrEmpty (allMorphData)) {
 								return;
 						}
@@ -493,7 +493,7 @@ namespace TabTale.Zenmenia
 						if (recordData == null) {
 								return;
 						}
-						allMakeup = recordData.Contains ("allMakeupTools") ? recordData ["allMakeupTools"].ToString () : string.Empty;
+						allMakeup = recordData.ContainsKey ("allMakeupTools") ? recordData ["allMakeupTools"].ToString () : string.Empty;
 						if (string.IsNullOrEmpty (allMakeup)) {
 								return;
 						}

@@ -30,10 +30,10 @@ namespace TabTale.Zenmenia
 		public TallenorCharacterRecordData (string pRecordData) {
 			JsonData dressData = JsonMapper.ToObject(pRecordData);
 			IDictionary dressDict = (IDictionary)dressData;
-			this.characterType = dressDict.Contains("characterType") ? dressData["characterType"].GetString() : "None";
-			this.clothesContentString = dressDict.Contains("clothesContentString") ? dressData["clothesContentString"].GetString() : String.Empty;
-			this.faceContentString = dressDict.Contains("faceContentString") ? dressData["faceContentString"].GetString() : String.Empty;
-			this.characterName = dressDict.Contains("characterName") ? dressData["characterName"].GetString() : String.Empty;
+			this.characterType = dressDict.Contains("characterType") ? dressData["characterType"].ToString() : "None";
+			this.clothesContentString = dressDict.Contains("clothesContentString") ? dressData["clothesContentString"].ToString() : String.Empty;
+			this.faceContentString = dressDict.Contains("faceContentString") ? dressData["faceContentString"].ToString() : String.Empty;
+			this.characterName = dressDict.Contains("characterName") ? dressData["characterName"].ToString() : String.Empty;
 		}
 
 		public TallenorCharacterRecordData (string pType, List<string> pClothesContent) {

@@ -1,0 +1,194 @@
+// Stand-in for the Unity engine: the input half of the host's entry (Host.SetMouse, PressKey, Touches, PointerDown/Up,
+// Click, Drag, Tap, DragScreen). Pointer events go to the handler components of the object (or the nearest parent
+// that has one), as the EventSystem sends them; Input shows the same pointer.
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public static partial class Host
+    {
+        static bool resetHooked;
+        static readonly List<Touch> touches = new List<Touch>();
+
+        // Input is reset with the engine (Host.Reset); hooked on first use, as only these entries change it.
+        static void Hook()
+        {
+            if (resetHooked) return;
+            resetHooked = true;
+            OnReset += ResetInput;
+        }
+
+        // Touches that Input reports (the host fills and clears them; gesture code falls back to the mouse).
+        public static List<Touch> Touches { get { Hook(); return touches; } }
+
+        // The UI object under the host's pointer while it is pressed (EventSystem.IsPointerOverGameObject).
+        public static GameObject PointerOverUI { get; private set; }
+
+        public static void SetMouse(Vector2 screenPos, bool down)
+        {
+            Hook();
+            Input.mouse = new Vector3(screenPos.x, screenPos.y, 0f);
+            if (down && !Input.mouseHeld) Input.downFrame[KeyCode.Mouse0] = Time.frameCount + 1;
+            if (!down && Input.mouseHeld) Input.upFrame[KeyCode.Mouse0] = Time.frameCount + 1;
+            Input.mouseHeld = down;
+        }
+
+        // GetKeyDown and GetKey hold in the next frame, GetKeyUp in the one after.
+        public static void PressKey(KeyCode key)
+        {
+            Hook();
+            int next = Time.frameCount + 1;
+            Input.downFrame[key] = next;
+            Input.heldUntil[key] = next;
+            Input.upFrame[key] = next + 1;
+        }
+
+        public static void SetAcceleration(Vector3 value) { Hook(); Input.acceleration = value; }
+
+        static void ResetInput()
+        {
+            Input.Clear();
+            touches.Clear();
+            PointerOverUI = null;
+            press = null;
+        }
+
+        static PointerEventData press;
+
+        static Vector2 ScreenPointOf(GameObject go)
+        {
+            if (go.transform is RectTransform) return new Vector2(go.transform.position.x, go.transform.position.y);
+            Camera cam = Camera.main;
+            Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+            return new Vector2(p.x, p.y);
+        }
+
+        // Runs the handlers of type T on the first object from go upwards that has one; returns that object.
+        static GameObject Execute<T>(GameObject go, Action<T> call) where T : class, IEventSystemHandler
+        {
+            for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
+            {
+                bool found = false;
+                foreach (Component c in t.gameObject.GetComponents<Component>())
+                {
+                    if (!(c is T handler) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
+                    found = true;
+                    call(handler);
+                }
+                if (found) return t.gameObject;
+            }
+            return null;
+        }
+
+        static GameObject FindHandler<T>(GameObject go) where T : class, IEventSystemHandler
+        {
+            for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
+                foreach (Component c in t.gameObject.GetComponents<Component>())
+                    if (c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)) return t.gameObject;
+            return null;
+        }
+
+        static PointerEventData NewPointer(GameObject go, Vector2 position)
+        {
+            var data = new PointerEventData(EventSystem.current)
+            {
+                position = position,
+                pressPosition = position,
+                pointerEnter = go,
+                eligibleForClick = true,
+                pointerCurrentRaycast = new RaycastResult { gameObject = go, screenPosition = position, worldPosition = go.transform.position },
+            };
+            return data;
+        }
+
+        public static void PointerDown(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) { Debug.LogWarning("Host: no active object to press"); return; }
+            Vector2 pos = ScreenPointOf(go);
+            SetMouse(pos, true);
+            if (go.transform is RectTransform) PointerOverUI = go;
+            press = NewPointer(go, pos);
+            GameObject target = Execute<IPointerDownHandler>(go, h => h.OnPointerDown(press));
+            press.pointerPress = target ?? FindHandler<IPointerClickHandler>(go);
+        }
+
+        public static void PointerUp(GameObject go)
+        {
+            if (go == null) return;
+            PointerEventData data = press ?? NewPointer(go, ScreenPointOf(go));
+            GameObject target = data.pointerPress ?? go;
+            SetMouse(data.position, false);
+            PointerOverUI = null;
+            Execute<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            press = null;
+        }
+
+        // Pointer down, up and click on the object (Button.onClick runs through the button's click handler).
+        public static void Click(GameObject go)
+        {
+            if (go == null || !go.activeInHierarchy) { Debug.LogWarning("Host: no active object to click"); return; }
+            PointerDown(go);
+            PointerEventData data = press;
+            PointerUp(go);
+            GameObject clickTarget = FindHandler<IPointerClickHandler>(go);
+            if (data.eligibleForClick && clickTarget != null && (data.pointerPress == null || data.pointerPress == clickTarget))
+                Execute<IPointerClickHandler>(clickTarget, h => h.OnPointerClick(data));
+        }
+
+        // Press on the object, move the pointer by delta over the given time (frames are stepped), let go.
+        public static void Drag(GameObject go, Vector2 delta, float seconds)
+        {
+            if (go == null || !go.activeInHierarchy) { Debug.LogWarning("Host: no active object to drag"); return; }
+            PointerDown(go);
+            PointerEventData data = press;
+            Step(FrameStep);
+            GameObject dragTarget = FindHandler<IDragHandler>(go);
+            data.pointerDrag = dragTarget;
+            data.eligibleForClick = false;
+            data.dragging = true;
+            Execute<IBeginDragHandler>(dragTarget ?? go, h => h.OnBeginDrag(data));
+            Vector2 start = data.position;
+            int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
+            for (int i = 1; i <= frames; i++)
+            {
+                Vector2 pos = start + delta * ((float)i / frames);
+                data.delta = pos - data.position;
+                data.position = pos;
+                SetMouse(pos, true);
+                if (dragTarget != null) Execute<IDragHandler>(dragTarget, h => h.OnDrag(data));
+                Step(FrameStep);
+            }
+            data.delta = Vector2.zero;
+            PointerUp(go);
+            data.dragging = false;
+            Execute<IEndDragHandler>(dragTarget ?? go, h => h.OnEndDrag(data));
+            Step(FrameStep);
+        }
+
+        // The mouse pressed at a screen point for one frame and let go the next.
+        public static void Tap(Vector2 screenPos)
+        {
+            SetMouse(screenPos, true);
+            Step(FrameStep);
+            SetMouse(screenPos, false);
+            Step(FrameStep);
+        }
+
+        // The mouse pressed at a screen point and moved by delta over the given time, then let go.
+        public static void DragScreen(Vector2 from, Vector2 delta, float seconds)
+        {
+            SetMouse(from, true);
+            Step(FrameStep);
+            int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
+            for (int i = 1; i <= frames; i++)
+            {
+                SetMouse(from + delta * ((float)i / frames), true);
+                Step(FrameStep);
+            }
+            SetMouse(from + delta, false);
+            Step(FrameStep);
+        }
+    }
+}
