@@ -10,6 +10,7 @@ using System;
 using System.Collections;
 
 using UnityEngine;
+using RenreRia.GlobalCommon;
 
 namespace RenreRia.EmbeddedAdvertising
 {
