@@ -224,7 +224,7 @@ namespace Player
         }
 
         /// <summary>A value of a type from its text: numbers, bools, enum names, strings, vectors and colours as
-        /// x,y[,z[,w]], and PATHs for object fields.</summary>
+        /// x,y[,z[,w]], PATHs for object fields, res:PATH for assets under Resources, and lists as items split by ';'.</summary>
         public object Parse(Type type, string text)
         {
             if (type == typeof(string))
@@ -235,6 +235,17 @@ namespace Player
                 return Enum.Parse(type, text);
             if (type.IsPrimitive)
                 return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+            {
+                Type item = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                string[] parts = text.Split(';');
+                Array items = Array.CreateInstance(item, parts.Length);
+                for (int i = 0; i < parts.Length; i++)
+                    items.SetValue(Parse(item, parts[i]), i);
+                return type.IsArray ? items : Activator.CreateInstance(type, items);
+            }
+            if (text.StartsWith("res:"))
+                return Resources.Load(text.Substring(4), type);
             float[] n = text.Split(',').Select(Float).ToArray();
             if (type == typeof(Vector2))
                 return new Vector2(n[0], n[1]);
