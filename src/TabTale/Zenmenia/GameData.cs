@@ -784,6 +784,7 @@ namespace TabTale.Zenmenia
             targetSceneName.Add(GameSceneId.TrainingRoom, "TrainingRoom");
             targetSceneName.Add(GameSceneId.Show, "Show");
             targetSceneName.Add(GameSceneId.Home, "Home");
+            currentSceneId = GameSceneId.CoverPage;
         }
 
         private Dictionary<GameSceneId, string> targetSceneName; 

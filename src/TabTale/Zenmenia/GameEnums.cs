@@ -7,9 +7,9 @@ namespace TabTale.Zenmenia
 {
     public enum GameSceneId
     {
-        None = 0,
         // A closed phone message reports None, which the map then handles as Map.
-        Map = None,
+        Map = 0,
+        None = Map,
         CoverPage,
         Home,
         Role,
