@@ -27,7 +27,28 @@ namespace Tests
             Assert.Equal(SceneId.CoverPage, data.lastSceneId);
             Assert.True(play.Get<GameMainController>().SceneTranstionFinished);
             Assert.Null(GameObject.Find("UI Scene Transition(Clone)"));
-            foreach (var e in Host.Exceptions) System.Console.WriteLine(e);
+        }
+
+        [Fact]
+        public void ADragOnTheMapMovesItsDragTargetThroughTheGestureSignal()
+        {
+            Play play = new Play(firstScene: "Map").Do("wait 8",
+                "set GameContext/GameControllers TabTale.Zenmenia.GameMainController isCanDrag true",
+                "set GameImageMapSceneManager TabTale.Zenmenia.GameImageMapSceneManager dis 500");
+            var phases = new List<ContinuousGesturePhase>();
+            play.Get<DragGestureSignal>().AddListener(g => phases.Add(g.Phase));
+            Transform target = Object.FindObjectOfType<GameImageMapSceneManager>().mFingerGestureTrans;
+            float x = target.position.x;
+            play.Do("drag GameImageMapSceneManager 300 0 0.5", "wait 0.5");
+            Assert.Equal(ContinuousGesturePhase.Started, phases.First());
+            Assert.Equal(ContinuousGesturePhase.Ended, phases.Last());
+            Assert.True(target.position.x > x);
+
+            // Switched off, the recognizers send nothing.
+            play.Get<EnableFingerGestureSignal>().Dispatch(false);
+            phases.Clear();
+            play.Do("drag GameImageMapSceneManager 300 0 0.5", "tap 100 100", "wait 0.5");
+            Assert.Empty(phases);
         }
     }
 }

@@ -23,6 +23,7 @@ namespace TabTale
             Bind(controllers.AddComponent<GamePlayerDressController>());
             Bind(controllers.AddComponent<GameMakeupController>());
             controllers.SetActive(true);
+            gameObject.AddComponent<TallenorGestureBridge>();
         }
 
         void Bind<T>(T controller)
