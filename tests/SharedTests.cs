@@ -50,5 +50,45 @@ namespace Tests
             play.Do("drag GameImageMapSceneManager 300 0 0.5", "tap 100 100", "wait 0.5");
             Assert.Empty(phases);
         }
+
+        [Fact]
+        public void CoinsRaiseTheSceneValueAndAFullBarOpensTheGift()
+        {
+            Play play = new Play().Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Restaurant",
+                "click Btn", "wait 7", "add UI/Gift TabTale.Zenmenia.GameShowGift");
+            GameData data = play.Get<GameData>();
+            var gifts = new List<SceneId>();
+            int giftGold = 0;
+            play.Get<GameRequestGiftSignal>().AddListener(gifts.Add);
+            play.Get<GiftGoldMoveFinishSignal>().AddListener(() => giftGold++);
+            var generate = play.Get<GenerateStarSingal>();
+
+            // The restaurant's first meal: five coins sharing 35.
+            generate.Dispatch(5, 35);
+            play.Do("wait 1");
+            Assert.Equal(5, Object.FindObjectsOfType<GameRestaurantGoldMoveView>().Length);
+            Assert.Equal(0f, data.GetSceneValue(SceneId.Restaurant));
+            play.Do("wait 9");
+            Assert.Equal(35f, data.GetSceneValue(SceneId.Restaurant));
+            Assert.Empty(Object.FindObjectsOfType<GameRestaurantGoldMoveView>());
+            Assert.Empty(gifts);
+
+            // Two more meals fill the bar: it stops at 100 and asks for the gift once.
+            generate.Dispatch(5, 35);
+            generate.Dispatch(5, 35);
+            play.Do("wait 10");
+            Assert.Equal(100f, data.GetSceneValue(SceneId.Restaurant));
+            Assert.Equal(new[] { SceneId.Restaurant }, gifts);
+            Assert.Equal(1, giftGold);
+            Assert.Equal(2, play.Get<GameRecordStateModel>().restaurantSceneTimes);
+            Assert.Null(GameObject.Find("Gift(Clone)"));
+            NoExceptionIn(new[] { "GameSceneStarView", "GameRestaurantGoldMoveView", "GameShowGift", "GameGiftGoldView" });
+        }
+
+        static void NoExceptionIn(string[] types)
+        {
+            foreach (System.Exception e in Host.Exceptions)
+                Assert.DoesNotContain(types, t => e.StackTrace != null && e.StackTrace.Contains(t));
+        }
     }
 }

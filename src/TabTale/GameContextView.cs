@@ -24,6 +24,7 @@ namespace TabTale
             Bind(controllers.AddComponent<GameMakeupController>());
             controllers.SetActive(true);
             gameObject.AddComponent<TallenorGestureBridge>();
+            gameObject.AddComponent<GameSceneStarView>();
         }
 
         void Bind<T>(T controller)
