@@ -30,6 +30,109 @@ namespace Tests
         }
 
         [Fact]
+        public void ALockedPlaceShowsTheLockMaskThenTheMiniStoreAndAStoreButtonOnlyOpensTheStore()
+        {
+            Play play = new Play().Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Clinic", "click Btn");
+            var miniStore = new List<bool>();
+            play.Get<GameShowMiniStoreSignal>().AddListener(miniStore.Add);
+            play.Do("wait 4.2");
+            Assert.True(play.Logged("New Scene Loaded! Clinic"));
+            Assert.NotNull(Object.FindObjectOfType<GameSceneLockMaskView>());
+            Assert.Empty(miniStore);
+            play.Do("wait 1");
+            Assert.Equal(new[] { true }, miniStore);
+            Assert.Null(Object.FindObjectOfType<GameSceneLockMaskView>());
+            Assert.Equal(new[] { GameProductId.FullVersion, GameProductId.Clinic }, LiveBuyButtons());
+            Assert.True(play.Do("scene").Logged("scene: Clinic"));
+
+            // Closing the mini store brings the lock mask back, without the store this time.
+            play.Do("click MiniStorePopup(Clone)/ScaleParent/Close", "wait 1");
+            Assert.Null(Object.FindObjectOfType<GameMiniStoreManager>());
+            Assert.NotNull(Object.FindObjectOfType<GameSceneLockMaskView>());
+            play.Do("wait 2");
+            Assert.Single(miniStore);
+
+            // A tap on the mask opens the mini store at once; its GoStore button turns it into the full store.
+            play.Do("call SceneLockMaskPerfab(Clone) TabTale.Zenmenia.GameSceneLockMaskView OnLockClick", "wait 0.1",
+                "click MiniStorePopup(Clone)/ScaleParent/GoStore", "wait 1");
+            Assert.Null(Object.FindObjectOfType<GameMiniStoreManager>());
+            Assert.NotNull(Object.FindObjectOfType<GameStorePopupView>());
+            play.Do("click StorePopup(Clone)/ScaleParent/Close", "wait 1");
+
+            // The store is no place: its button opens the full store over the scene.
+            int stores = 0;
+            play.Get<GameShowNormalStoreSignal>().AddListener(() => stores++);
+            int before = play.Lines.Count;
+            play.Do("add Store TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Store", "click Store", "wait 1", "scene");
+            Assert.Equal(1, stores);
+            Assert.True(play.Logged("Scene ID = Store"));
+            Assert.Equal(1, play.Lines.Count(l => l.Contains("New Scene Loaded! Empty")));
+            Assert.Equal(SceneId.Clinic, play.Get<GameData>().currentSceneId);
+            Assert.Equal(9, Object.FindObjectOfType<GameStorePopupView>().GetComponentsInChildren<GameBuyButtonView>().Length);
+            Assert.Equal(9, play.Lines.Skip(before).Count(l => l.Contains("UpdatePrice : ")));
+            NoExceptionIn(new[] { "GameLoadLevel", "GameSceneLock", "GameMiniStore", "GameStorePopup", "GameBuyButton" });
+        }
+
+        const string Spa = "com.zenmenia.cocoballerina.spa";
+
+        static Play OpenStore()
+        {
+            return new Play().Do("wait 2", "add Store TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Store", "click Store", "wait 1");
+        }
+
+        [Fact]
+        public void AnUnpaidBuyUnlocksNothingAndOfflineItShowsTheNoConnectionPopup()
+        {
+            Play play = OpenStore();
+            play.Do("click StorePopup(Clone)/ScaleParent/Spa", "wait 1");
+            Assert.True(play.Logged("StoreManager.BuyItem " + Spa + " -> Failed"));
+            Assert.False(play.Get<InventoryStateModel>().HasItem(Spa));
+            Assert.Equal(0, play.Get<GameRecordStateModel>().totalPurchaseNum);
+            Assert.NotNull(Object.FindObjectOfType<GameStorePopupView>());
+
+            NetworkCheck.Connected = false;
+            try
+            {
+                int before = play.Lines.Count;
+                play.Do("click StorePopup(Clone)/ScaleParent/Spa", "wait 1");
+                Assert.Contains("NetworkCheck: no internet connection", play.Lines.Skip(before));
+                Assert.DoesNotContain(play.Lines.Skip(before), l => l.Contains("BuyItem"));
+            }
+            finally
+            {
+                NetworkCheck.Connected = true;
+            }
+            NoExceptionIn(new[] { "GameStorePopup", "GameBuyButton", "GameMainController" });
+        }
+
+        [Fact]
+        public void APaidBuyGrantsTheProductAndClosesTheStore()
+        {
+            Play play = OpenStore();
+            BillingService.Paid = true;
+            try
+            {
+                play.Do("click StorePopup(Clone)/ScaleParent/Spa");
+                Assert.True(play.Get<InventoryStateModel>().HasItem(Spa));
+                Assert.Equal(1, play.Get<GameRecordStateModel>().totalPurchaseNum);
+                GameBuyButtonView spa = GameObject.Find("StorePopup(Clone)/ScaleParent/Spa").GetComponent<GameBuyButtonView>();
+                Assert.Equal("Unlocked", spa.price.text);
+                play.Do("wait 1");
+                Assert.Null(Object.FindObjectOfType<GameStorePopupView>());
+            }
+            finally
+            {
+                BillingService.Paid = false;
+            }
+            NoExceptionIn(new[] { "GameStorePopup", "GameBuyButton", "GameMainController" });
+        }
+
+        static GameProductId[] LiveBuyButtons()
+        {
+            return Object.FindObjectsOfType<GameBuyButtonView>().Select(b => b.targetProductId).OrderBy(p => p).ToArray();
+        }
+
+        [Fact]
         public void ADragOnTheMapMovesItsDragTargetThroughTheGestureSignal()
         {
             Play play = new Play(firstScene: "Map").Do("wait 8",
@@ -83,6 +186,30 @@ namespace Tests
             Assert.Equal(2, play.Get<GameRecordStateModel>().restaurantSceneTimes);
             Assert.Null(GameObject.Find("Gift(Clone)"));
             NoExceptionIn(new[] { "GameSceneStarView", "GameRestaurantGoldMoveView", "GameShowGift", "GameGiftGoldView" });
+        }
+
+        [Fact]
+        public void ACommonIdButtonSendsItsIdAndTheBackKeyAsksTheNewestListenerFirst()
+        {
+            Play play = new Play().Do("wait 2", "add Id TabTale.Zenmenia.GameCommonIdButtonView selfButtonId=RankPlayerClick");
+            var ids = new List<GameButtonID>();
+            play.Get<GameCommonIdButtonSignal>().AddListener(ids.Add);
+            play.Do("click Id");
+            Assert.Equal(new[] { GameButtonID.RankPlayerClick }, ids);
+
+            // A back-handling button on top takes the press; the cover page is not asked.
+            play.Do("add Back UnityEngine.UI.Button", "add Back TabTale.Zenmenia.GameBackButtonHandleView");
+            int clicks = 0;
+            GameObject.Find("Back").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => clicks++);
+            play.Do("key Escape");
+            Assert.Equal(1, clicks);
+            Assert.False(play.Logged("Andriod_BackButton"));
+
+            // Without it, the cover page's own handler runs.
+            Object.Destroy(GameObject.Find("Back"));
+            play.Do("wait 0.1", "key Escape");
+            Assert.Equal(1, clicks);
+            Assert.True(play.Logged("Andriod_BackButton"));
         }
 
         static void NoExceptionIn(string[] types)
