@@ -13,12 +13,14 @@ namespace Tests
         [Fact]
         public void ALevelButtonSwitchesThroughEmptyAndDropsASecondClick()
         {
-            Play play = new Play().Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Map");
+            // A second launch, so that the transition also shows an interstitial.
+            Play play = new Play(new Play().DataFolder).Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Map");
             int finished = 0;
             play.Get<GameLoadLevelFinishedSignal>().AddListener(() => finished++);
             play.Do("click Btn", "click Btn", "wait 6", "scene");
             Assert.Equal(1, play.Lines.Count(l => l.Contains("New Scene Loaded! Empty")));
             Assert.True(play.Logged("Scene ID = Map"));
+            Assert.True(play.Logged("LocationManager.Show SceneTransitions"));
             Assert.True(play.Logged("New Scene Loaded! Map"));
             Assert.True(play.Logged("scene: Map"));
             Assert.Equal(1, finished);
@@ -27,6 +29,7 @@ namespace Tests
             Assert.Equal(SceneId.CoverPage, data.lastSceneId);
             Assert.True(play.Get<GameMainController>().SceneTranstionFinished);
             Assert.Null(GameObject.Find("UI Scene Transition(Clone)"));
+            NoExceptionIn(new[] { "GameLoadLevel", "GameSceneLock" });
         }
 
         [Fact]
