@@ -246,6 +246,10 @@ namespace Player
             }
             if (text.StartsWith("res:"))
                 return Resources.Load(text.Substring(4), type);
+            if (type == typeof(GameObject))
+                return Object(text);
+            if (typeof(Component).IsAssignableFrom(type))
+                return Object(text).GetComponent(type) ?? Object(text).AddComponent(type);
             float[] n = text.Split(',').Select(Float).ToArray();
             if (type == typeof(Vector2))
                 return new Vector2(n[0], n[1]);
@@ -253,10 +257,6 @@ namespace Player
                 return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             if (type == typeof(Color))
                 return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1);
-            if (type == typeof(GameObject))
-                return Object(text);
-            if (typeof(Component).IsAssignableFrom(type))
-                return Object(text).GetComponent(type) ?? Object(text).AddComponent(type);
             throw new ArgumentException("Cannot read a " + type.Name + " from " + text);
         }
 
