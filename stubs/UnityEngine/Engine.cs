@@ -249,7 +249,12 @@ namespace UnityEngine
                 else if (y is WaitForEndOfFrame) { c.endOfFrame = true; c.minFrame = Time.frameCount; }
                 break;
             }
-            if (c.done) coroutines.Remove(c);
+            if (!c.done) return;
+            coroutines.Remove(c);
+            // As in Unity, a coroutine that waits on this one goes on at once, in the same frame.
+            foreach (Coroutine parent in coroutines.ToArray())
+                if (!parent.done && parent.wait == (object)c)
+                    Advance(parent);
         }
 
         static bool Ready(Coroutine c)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Physics, Collider, BoxCollider, SphereCollider, CapsuleCollider,
-// MeshCollider): rays against colliders of active objects; boxes and capsules by their world bounds,
-// spheres as spheres, mesh colliders by their triangles (textureCoord from the mesh's uv). No simulation.
+// MeshCollider): rays against colliders of active objects; boxes by their world bounds, capsules and
+// spheres as such, mesh colliders by their triangles (textureCoord from the mesh's uv). No simulation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,6 +63,48 @@ namespace UnityEngine
                 if (direction == 0) size.x = len; else if (direction == 2) size.z = len; else size.y = len;
                 return WorldBox(center, size);
             }
+        }
+
+        // A ray against the capsule itself: the cylinder between its two end spheres, and those spheres.
+        internal override bool Hit(Ray ray, float maxDistance, out RaycastHit hit)
+        {
+            hit = new RaycastHit();
+            Vector3 s = transform.lossyScale;
+            float sx = Math.Abs(s.x), sy = Math.Abs(s.y), sz = Math.Abs(s.z);
+            float r = radius * (direction == 0 ? Math.Max(sy, sz) : direction == 2 ? Math.Max(sx, sy) : Math.Max(sx, sz));
+            float half = Math.Max(0f, height * (direction == 0 ? sx : direction == 2 ? sz : sy) * 0.5f - r);
+            Vector3 c = transform.TransformPoint(center);
+            Vector3 a = transform.TransformDirection(direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up).normalized;
+            float best = float.MaxValue;
+            Vector3 normal = Vector3.zero;
+            Vector3 m = ray.origin - c, d = ray.direction;
+            Vector3 mp = m - a * Vector3.Dot(m, a), dp = d - a * Vector3.Dot(d, a);
+            float A = Vector3.Dot(dp, dp), B = Vector3.Dot(mp, dp), C = Vector3.Dot(mp, mp) - r * r;
+            if (A > 1e-8f && B * B - A * C >= 0f)
+            {
+                float t = (-B - Mathf.Sqrt(B * B - A * C)) / A;
+                Vector3 p = ray.GetPoint(t) - c;
+                if (t >= 0f && Math.Abs(Vector3.Dot(p, a)) <= half)
+                {
+                    best = t;
+                    normal = (p - a * Vector3.Dot(p, a)).normalized;
+                }
+            }
+            foreach (Vector3 end in new[] { c - a * half, c + a * half })
+            {
+                Vector3 oc = ray.origin - end;
+                float b = Vector3.Dot(oc, d), disc = b * b - (Vector3.Dot(oc, oc) - r * r);
+                if (disc < 0f) continue;
+                float t = -b - Mathf.Sqrt(disc);
+                if (t >= 0f && t < best)
+                {
+                    best = t;
+                    normal = (ray.GetPoint(t) - end).normalized;
+                }
+            }
+            if (best == float.MaxValue || best > maxDistance) return false;
+            hit = Physics.MakeHit(this, ray, best, normal);
+            return true;
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.WWW, AssetBundle): no network. A URL is read from Host.DownloadFolder by
 // its path part (scheme and host dropped); file:// URLs and plain paths are local files. The request is done one
-// frame later. Asset bundles are never real: every bundle is a placeholder whose assets are blank placeholders.
+// frame later. Asset bundles are never real: every bundle is a placeholder whose assets are blank placeholders,
+// or a model shipped as a prefab data file (below).
 using System;
 using System.IO;
 using System.Text;
@@ -82,12 +83,15 @@ namespace UnityEngine
         AssetBundle() { }
         internal AssetBundle(string name) { this.name = name ?? ""; }
 
-        // Which placeholder the bundle's main asset is, guessed from the bundle's name.
+        // Which placeholder the bundle's main asset is, guessed from the bundle's name. A model whose components a job
+        // needs ships as a prefab data file "AssetBundles/<bundle name>" under Resources: its SkinnedMeshRenderer.
         public Object mainAsset
         {
             get
             {
                 if (main != null) return main;
+                GameObject shipped = Resources.Load<GameObject>("AssetBundles/" + name);
+                if (shipped != null && !shipped.isPlaceholder) return main = shipped.GetComponent<SkinnedMeshRenderer>();
                 string n = name.ToLowerInvariant();
                 Type t = n.Contains("mat") ? typeof(Material) : n.Contains("icon") ? typeof(Texture2D) : typeof(SkinnedMeshRenderer);
                 return main = Placeholder(t, name);

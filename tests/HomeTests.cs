@@ -1,0 +1,159 @@
+using System.IO;
+using System.Linq;
+using TabTale;
+using TabTale.Zenmenia;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class HomeTests
+    {
+        // A new game; the dress controller gets the particle prefab its scene would give it.
+        static Play NewGame(string folder = null)
+        {
+            Play play = new Play(folder);
+            GameObject effect = new GameObject("SkinnedParticleEffect");
+            Object.DontDestroyOnLoad(effect);
+            play.Get<GamePlayerDressController>().skinnedParticleEffectPrefab = effect;
+            return play;
+        }
+
+        static GameCharacterController Doll(string name)
+        {
+            return Object.FindObjectsOfType<GameCharacterController>().FirstOrDefault(c => c.name == name);
+        }
+
+        [Fact]
+        public void CoverShowsItsDollPlaysMusicTogglesSoundAndOpensTheParentsPage()
+        {
+            Play play = NewGame().Do("wait 3");
+            GameCharacterController doll = Doll("Stooge_0");
+            Assert.Equal(Vector3.zero, doll.transform.parent.localPosition);
+            Assert.NotNull(doll.GetDressupStatusRef(AssetCategoryType.Dressup_Tutus));
+            Assert.True(play.Logged("PlaySound [BGM_Cover] layer=Music loop=True"));
+
+            SoundManager sound = play.Get<SoundManager>();
+            play.Do("add CoverUI/SoundButton GameMusicSettingButtonView", "call CoverUI/SoundButton GameMusicSettingButtonView OnClick");
+            Assert.True(sound.IsLayerMuted(SoundLayer.Music));
+            Assert.True(play.Logged("Sound_Off"));
+            play.Do("call CoverUI/SoundButton GameMusicSettingButtonView OnClick");
+            Assert.False(sound.IsLayerMuted(SoundLayer.Music));
+            Assert.True(play.Logged("Sound_On"));
+
+            play.Do("add CoverUI/ForParents GameForParentButtonView", "click CoverUI/ForParents");
+            Assert.True(play.Logged("<Clicks, Privacy_Policy>}"));
+            Assert.True(play.Logged("https://www.studio.example/privacy_policy_none_multiview.html"));
+
+            play.Do("load Empty", "wait 1");
+            Assert.Null(Doll("Stooge_0"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        // The age gate of a cover: shown by CheckForAgeGate unless the key is stored.
+        static GameObject AgeGate(Play play)
+        {
+            play.Do("add AgeGate/Age5 GameAgeGateDragView targetAge=5", "add AgeGate/Age30 GameAgeGateDragView targetAge=30",
+                "add AgeGate GameAgeGateView");
+            GameObject gate = GameObject.Find("AgeGate");
+            gate.SetActive(false);
+            Host.AddComponent(new GameObject("AgeGateCheck"), typeof(CheckForAgeGate), c => ((CheckForAgeGate)c).ageGate = gate);
+            play.Do("wait 0.1");
+            return gate;
+        }
+
+        [Fact]
+        public void AgeGateKeepsAWrongAnswerOrAClickAfterADragAndStoresARightOne()
+        {
+            Play play = NewGame();
+            GameObject gate = AgeGate(play);
+            Assert.True(gate.activeSelf);
+
+            play.Do("click AgeGate/Age5", "drag AgeGate/Age30 0 -40", "click AgeGate/Age30");
+            Assert.True(gate.activeSelf);
+            Assert.False(PlayerPrefs.HasKey("AgeGateConfirmed"));
+
+            play.Do("click AgeGate/Age30");
+            Assert.False(gate.activeSelf);
+            Assert.True(PlayerPrefs.HasKey("AgeGateConfirmed"));
+
+            Assert.False(AgeGate(NewGame(play.DataFolder)).activeSelf);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        // Home, entered with its edit-name and next buttons as the scene holds them.
+        static Play Home()
+        {
+            return NewGame().Do("load Home", "wait 3",
+                "add HomeUI/HomeEditNameButton TabTale.Zenmenia.TallenorNameButtonView selfButtonName=HomeEditNameButton",
+                "add HomeUI/NextButton TabTale.Zenmenia.TallenorNameButtonView selfButtonName=NextButton", "wait 0.1");
+        }
+
+        static void EnterName(Play play, string name)
+        {
+            play.Do("set HomeEditNameUIPrefab(Clone)/NameInput UnityEngine.UI.Text text " + name,
+                "call HomeEditNameUIPrefab(Clone) TextEditView ProcessTextChangeEvent", "wait 0.1",
+                "click HomeEditNameUIPrefab(Clone)/HomeEditNameOk");
+        }
+
+        [Fact]
+        public void HomeSetsTheNoseAndTheNameAndSavesTheAvatarOnNext()
+        {
+            Play play = Home();
+            GameData gameData = play.Get<GameData>();
+            play.Do("add HomeUI/NoseTab DanceUICategoryView targetDanceStep=Start selfName=UIPrefabs/Home_Items_Nose",
+                "click HomeUI/NoseTab", "wait 1", "click Home_Items_Nose(Clone)/Grid/nose_02");
+            Assert.Equal(1, gameData.DesignFaceDataDic[DesignFaceStep.Nose]);
+            Assert.Contains("nose_02", gameData.designFaceDataList);
+            Assert.DoesNotContain("nose_04", gameData.designFaceDataList);
+            Assert.True(play.Logged("{Face_Scene_Use : <Click, Nose>}"));
+            MegaMorph morph = play.Get<GamePlayerDressController>().mCharacterController
+                .GetDressupStatusRef(AssetCategoryType.Basic_Head).targetSMRs[0].GetComponent<MegaMorph>();
+            Assert.Equal(100f, morph.GetPercent(13));
+            Assert.Equal(0f, morph.GetPercent(15));
+
+            play.Do("click HomeEditNameButton");
+            EnterName(play, "Lily");
+            Assert.Equal("Lily", gameData.curCharacterName);
+
+            play.Do("click HomeUI/NextButton", "wait 5", "scene");
+            Assert.True(File.Exists(Path.Combine(play.DataFolder, "persistent", "characterAvatarImage.png")));
+            Assert.True(play.Logged("scene: Map"));
+            Assert.Empty(Host.Exceptions.Where(e => e.StackTrace.Contains("GameHomeSceneManager")));
+        }
+
+        [Fact]
+        public void HomeFirstNextAsksForANameAndAnEmptyNameKeepsTheOldOne()
+        {
+            Play play = Home();
+            play.Do("click HomeUI/NextButton", "click HomeUI/NextButton");
+            Assert.Single(Object.FindObjectsOfType<TextEditView>());
+
+            EnterName(play, "");
+            Assert.Equal("Ballerina", play.Get<GameData>().curCharacterName);
+            Assert.False(play.Logged("NewName"));
+            play.Do("scene");
+            Assert.True(play.Logged("scene: Home"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void RoleTapOnASecondDollMakesItTheRoleAndEndsItsDesign()
+        {
+            Play play = NewGame().Do("load Home", "wait 3", "load Role",
+                "add GameRoleSceneManager/sceneuiroot/Bella GameHomeCharacterView characterType=Bella",
+                "add RoleUI/Continue GameRoleDressAndLoadLevelButtonView targetSceneId=Map",
+                "set GameRoleSceneManager/mainCamera UnityEngine.Transform position 998.8,40,-200", "wait 3");
+            bool finished = false;
+            play.Get<GameDesignCharacterFinishedSignal>().AddListener(() => finished = true);
+
+            play.Get<TapGestureSignal>().Dispatch(new TapGesture { Position = new Vector2(640, 360) });
+            Assert.Equal(GameCharacterTypes.Bella, play.Get<GameData>().curRole);
+            play.Do("wait 5", "scene");
+            Assert.True(finished);
+            Assert.Equal(GameCharacterTypes.Bella, play.Get<GameRecordStateModel>().GetCharacterRecordData.GetRecordCharacterType());
+            Assert.True(play.Logged("scene: Map"));
+            Assert.Empty(Host.Exceptions.Where(e => e.StackTrace.Contains("Role")));
+        }
+    }
+}
