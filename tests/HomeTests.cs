@@ -119,7 +119,7 @@ namespace Tests
             play.Do("click HomeUI/NextButton", "wait 5", "scene");
             Assert.True(File.Exists(Path.Combine(play.DataFolder, "persistent", "characterAvatarImage.png")));
             Assert.True(play.Logged("scene: Map"));
-            Assert.Empty(Host.Exceptions.Where(e => e.StackTrace.Contains("GameHomeSceneManager")));
+            Assert.Empty(Host.Exceptions);
         }
 
         [Fact]
@@ -153,7 +153,7 @@ namespace Tests
             Assert.True(finished);
             Assert.Equal(GameCharacterTypes.Bella, play.Get<GameRecordStateModel>().GetCharacterRecordData.GetRecordCharacterType());
             Assert.True(play.Logged("scene: Map"));
-            Assert.Empty(Host.Exceptions.Where(e => e.StackTrace.Contains("Role")));
+            Assert.Empty(Host.Exceptions);
         }
     }
 }

@@ -251,11 +251,16 @@ namespace UnityEngine
             }
             if (!c.done) return;
             coroutines.Remove(c);
-            // As in Unity, a coroutine that waits on this one goes on at once, in the same frame.
+            // As in Unity, a coroutine that waits on this one goes on at once, in the same frame (once).
             foreach (Coroutine parent in coroutines.ToArray())
-                if (!parent.done && parent.wait == (object)c)
+                if (!parent.done && parent.wait == (object)c && !parent.owner.destroyed)
+                {
+                    resumedNow.Add(parent);
                     Advance(parent);
+                }
         }
+
+        static readonly HashSet<Coroutine> resumedNow = new HashSet<Coroutine>();
 
         static bool Ready(Coroutine c)
         {
@@ -272,8 +277,9 @@ namespace UnityEngine
 
         static void RunCoroutines(bool endOfFrame)
         {
+            resumedNow.Clear();
             foreach (Coroutine c in coroutines.ToArray())
-                if (!c.done && c.endOfFrame == endOfFrame && Ready(c))
+                if (!c.done && c.endOfFrame == endOfFrame && !resumedNow.Contains(c) && Ready(c))
                 {
                     if (c.owner.destroyed || c.owner.gameObject.destroyed) { c.done = true; coroutines.Remove(c); continue; }
                     Advance(c);

@@ -1,7 +1,8 @@
 namespace TabTale.Zenmenia
 {
     /// <summary>
-    /// Marks a role's doll in the Role scene with the character type it stands for.
+    /// A role's element under the Role scene's UI root ("sceneuiroot"), with the character type it stands
+    /// for: picking that role's doll sends it with GameRoleUiSwitchButtonSignal.
     /// </summary>
     public class GameHomeCharacterView : GameView
     {
