@@ -12,11 +12,8 @@ namespace Tests
         // A new game; the dress controller gets the particle prefab its scene would give it.
         static Play NewGame(string folder = null)
         {
-            Play play = new Play(folder);
-            GameObject effect = new GameObject("SkinnedParticleEffect");
-            Object.DontDestroyOnLoad(effect);
-            play.Get<GamePlayerDressController>().skinnedParticleEffectPrefab = effect;
-            return play;
+            return new Play(folder).Do("set GameContext/GameControllers GamePlayerDressController skinnedParticleEffectPrefab "
+                + "res:Tallenor SkinnedMesh ParticleEffect");
         }
 
         static GameCharacterController Doll(string name)
@@ -147,7 +144,12 @@ namespace Tests
             bool finished = false;
             play.Get<GameDesignCharacterFinishedSignal>().AddListener(() => finished = true);
 
-            play.Get<TapGestureSignal>().Dispatch(new TapGesture { Position = new Vector2(640, 360) });
+            TapGestureSignal tap = play.Get<TapGestureSignal>();
+            // Ada, the current role, stays; Bella becomes the role; a later tap (on Kelly) is ignored.
+            tap.Dispatch(new TapGesture { Position = new Vector2(632, 360) });
+            Assert.Equal(GameCharacterTypes.Ada, play.Get<GameData>().curRole);
+            tap.Dispatch(new TapGesture { Position = new Vector2(640, 360) });
+            tap.Dispatch(new TapGesture { Position = new Vector2(648, 360) });
             Assert.Equal(GameCharacterTypes.Bella, play.Get<GameData>().curRole);
             play.Do("wait 5", "scene");
             Assert.True(finished);
