@@ -39,7 +39,7 @@ namespace Tests
             Assert.True(play.Logged("Sound_On"));
 
             play.Do("add CoverUI/ForParents GameForParentButtonView", "click CoverUI/ForParents");
-            Assert.True(play.Logged("<Clicks, Privacy_Policy>}"));
+            Assert.True(play.Logged("{Cover_Page : <Clicks, Privacy_Policy>}"));
             Assert.True(play.Logged("https://www.studio.example/privacy_policy_none_multiview.html"));
 
             play.Do("load Empty", "wait 1");
@@ -112,6 +112,7 @@ namespace Tests
             play.Do("click HomeEditNameButton");
             EnterName(play, "Lily");
             Assert.Equal("Lily", gameData.curCharacterName);
+            Assert.Empty(Object.FindObjectsOfType<TextEditView>());
 
             play.Do("click HomeUI/NextButton", "wait 5", "scene");
             Assert.True(File.Exists(Path.Combine(play.DataFolder, "persistent", "characterAvatarImage.png")));
@@ -144,12 +145,10 @@ namespace Tests
             bool finished = false;
             play.Get<GameDesignCharacterFinishedSignal>().AddListener(() => finished = true);
 
-            TapGestureSignal tap = play.Get<TapGestureSignal>();
             // Ada, the current role, stays; Bella becomes the role; a later tap (on Kelly) is ignored.
-            tap.Dispatch(new TapGesture { Position = new Vector2(632, 360) });
+            play.Do("tap 632 360");
             Assert.Equal(GameCharacterTypes.Ada, play.Get<GameData>().curRole);
-            tap.Dispatch(new TapGesture { Position = new Vector2(640, 360) });
-            tap.Dispatch(new TapGesture { Position = new Vector2(648, 360) });
+            play.Do("tap 640 360", "tap 648 360");
             Assert.Equal(GameCharacterTypes.Bella, play.Get<GameData>().curRole);
             play.Do("wait 5", "scene");
             Assert.True(finished);
