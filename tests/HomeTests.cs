@@ -9,11 +9,9 @@ namespace Tests
 {
     public class HomeTests
     {
-        // A new game; the dress controller gets the particle prefab its scene would give it.
         static Play NewGame(string folder = null)
         {
-            return new Play(folder).Do("set GameContext/GameControllers GamePlayerDressController skinnedParticleEffectPrefab "
-                + "res:Tallenor SkinnedMesh ParticleEffect");
+            return new Play(folder);
         }
 
         static GameCharacterController Doll(string name)

@@ -20,7 +20,10 @@ namespace TabTale
             controllers.transform.SetParent(transform);
             Bind(controllers.AddComponent<GameMainController>());
             Bind(controllers.AddComponent<GamePluginManager>());
-            Bind(controllers.AddComponent<GamePlayerDressController>());
+            GamePlayerDressController dress = controllers.AddComponent<GamePlayerDressController>();
+            // The cloth effect the scene gives it, named in GameCharacterController.
+            dress.skinnedParticleEffectPrefab = Resources.Load<GameObject>("Tallenor SkinnedMesh ParticleEffect");
+            Bind(dress);
             Bind(controllers.AddComponent<GameMakeupController>());
             controllers.SetActive(true);
             gameObject.AddComponent<TallenorGestureBridge>();
