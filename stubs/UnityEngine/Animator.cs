@@ -15,6 +15,16 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips = new AnimationClip[0];
+        // The controller's transitions, plainly: a state entered while its bool parameter is true, and the state
+        // taken again when that bool turns false.
+        public List<AnimatorBoolState> boolStates = new List<AnimatorBoolState>();
+        public string defaultState = "";
+    }
+
+    public class AnimatorBoolState
+    {
+        public string parameter;
+        public string state;
     }
 
     public struct AnimatorStateInfo
@@ -103,9 +113,24 @@ namespace UnityEngine
             Play(stateName, layer, normalizedTime);
         }
 
+        // Follows the controller's bool transitions.
+        void Transit()
+        {
+            if (runtimeAnimatorController == null) return;
+            foreach (AnimatorBoolState b in runtimeAnimatorController.boolStates)
+                if (b.state == state && !GetBool(b.parameter)) Play(runtimeAnimatorController.defaultState);
+            foreach (AnimatorBoolState b in runtimeAnimatorController.boolStates)
+                if (GetBool(b.parameter))
+                {
+                    if (b.state != state) Play(b.state);
+                    return;
+                }
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Advance();
+            Transit();
             if (stateClip == null) stateClip = ClipFor(state);
             float length = stateClip.length > 0f ? stateClip.length : 1f;
             return new AnimatorStateInfo

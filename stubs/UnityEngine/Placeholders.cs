@@ -35,6 +35,7 @@ namespace UnityEngine
             depth++;
             try
             {
+                if (c.transform.parent == null) FromSceneData(c);
                 foreach (FieldInfo f in Engine.Fields(c.GetType()))
                 {
                     if (!Engine.IsSerialized(f)) continue;
@@ -45,6 +46,26 @@ namespace UnityEngine
                 }
             }
             finally { depth--; }
+        }
+
+        // The content a scene file holds for a component on a root (its serialized values and the objects they name):
+        // a prefab "Scenes/<component type name>" whose root (inactive) has that component. Its set values go to the
+        // component and its children under the component's object.
+        static void FromSceneData(Component c)
+        {
+            var template = Resources.LoadFile("Scenes/" + c.GetType().Name, typeof(GameObject)) as GameObject;
+            if (template == null) return;
+            var copy = (GameObject)Object.Instantiate(template);
+            Component values = copy.GetComponent(c.GetType());
+            if (values != null)
+                foreach (FieldInfo f in Engine.Fields(c.GetType()))
+                {
+                    if (!Engine.IsSerialized(f)) continue;
+                    object v = f.GetValue(values);
+                    if (v is Object o ? o != null : v != null) f.SetValue(c, v);
+                }
+            while (copy.transform.childCount > 0) copy.transform.GetChild(0).SetParent(c.transform, false);
+            Object.DestroyImmediate(copy);
         }
 
         static object Blank(Type type, string name, Transform owner)
