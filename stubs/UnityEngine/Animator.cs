@@ -15,8 +15,8 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips = new AnimationClip[0];
-        // The controller's transitions, plainly: a state entered while its bool parameter is true, and the state
-        // taken again when that bool turns false.
+        // The controller's transitions, plainly: a state entered while its bool parameter is true, and the default
+        // state taken again once that bool is false and the state has played through.
         public List<AnimatorBoolState> boolStates = new List<AnimatorBoolState>();
         public string defaultState = "";
     }
@@ -113,18 +113,19 @@ namespace UnityEngine
             Play(stateName, layer, normalizedTime);
         }
 
-        // Follows the controller's bool transitions.
+        // Follows the controller's bool transitions: a bool state stays while its bool holds or until played through.
         void Transit()
         {
             if (runtimeAnimatorController == null) return;
-            foreach (AnimatorBoolState b in runtimeAnimatorController.boolStates)
-                if (b.state == state && !GetBool(b.parameter)) Play(runtimeAnimatorController.defaultState);
+            AnimatorBoolState current = runtimeAnimatorController.boolStates.Find(b => b.state == state);
+            if (current != null && (GetBool(current.parameter) || elapsed < ClipFor(state).length)) return;
             foreach (AnimatorBoolState b in runtimeAnimatorController.boolStates)
                 if (GetBool(b.parameter))
                 {
-                    if (b.state != state) Play(b.state);
+                    Play(b.state);
                     return;
                 }
+            if (current != null) Play(runtimeAnimatorController.defaultState);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
