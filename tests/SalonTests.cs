@@ -1,0 +1,164 @@
+// The hair salon, clinic and restaurant, played through the host as the player does.
+using System.Collections.Generic;
+using System.IO;
+using TabTale.Zenmenia;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace Tests
+{
+    public class SalonTests
+    {
+        // Every GenerateStarSingal the game sends, as (count, value).
+        static List<(int, int)> Stars(Play play)
+        {
+            var stars = new List<(int, int)>();
+            play.Get<GenerateStarSingal>().AddListener((count, value) => stars.Add((count, value)));
+            return stars;
+        }
+
+        static object Member<T>(Play play, string name)
+        {
+            return play.Runner.Get(typeof(T), name);
+        }
+
+        static Play Enter(string scene)
+        {
+            Play play = new Play().Do("wait 2", "load Map", "wait 2");
+            // From here on, no script may throw.
+            Host.Exceptions.Clear();
+            play.Do("add PlaceButton GameLoadLevelButtonView targetSceneId=" + scene, "click PlaceButton", "wait 5", "scene");
+            Assert.True(play.Logged("scene: " + scene));
+            return play;
+        }
+
+        const string Shampoo = "drag Items/Shampoo/Bottle 216 0 0.5";
+        const string Rinse = "drag Items/Shower/ShowerHead/Handle 216 0 1";
+        const string Dry = "drag Items/Drier/Drier/Handle 252 0 4";
+        const string Comb = "drag Items/Bacteria/Comb 100 0 1.2";
+        const string DyeRed = "drag Items/Dye/Red/Handle 100 0 3";
+        const string Style = "drag Items/Comb/Hair_03/Handle 100 0 2.5";
+
+        [Fact]
+        public void ShampooEndsWithAStarAndTheRinseComesUp()
+        {
+            Play play = Enter("HairSalon");
+            var stars = Stars(play);
+            play.Do(Shampoo, "wait 4");
+            Assert.Equal(new[] { (5, 18) }, stars);
+            Assert.Equal(1, Member<GameHairSalonSceneManager>(play, "currentIndex"));
+            var steps = (GameObject[])Member<GameHairSalonSceneManager>(play, "SalonGameObjects");
+            Assert.False(steps[0].activeSelf);
+            Assert.True(steps[1].activeSelf);
+            Assert.Equal(3, GameObject.Find("Foam").transform.childCount);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void AllSixStepsThenLeavingSavesTheLook()
+        {
+            Play play = Enter("HairSalon");
+            var stars = Stars(play);
+            play.Do(Shampoo, "wait 4", Rinse, "wait 4", Dry, "wait 4", Comb, "wait 1",
+                "click BugPanel/Bug1", "click BugPanel/Bug2", "click BugPanel/Bug3", "click BugPanel/Bug4", "wait 4",
+                DyeRed, "wait 4", Style, "wait 4");
+            Assert.Equal(5, Member<GameHairSalonSceneManager>(play, "currentIndex"));
+            Assert.Equal(AssetColorType.Color_Red, Member<GameHairSalonSceneManager>(play, "hairColor"));
+            Assert.Equal("hairsalon_hair_item_003_3", Member<GameHairSalonSceneManager>(play, "hairId"));
+            // Styling again applies the style anew but gives no second star.
+            play.Do(Style, "wait 4");
+            Assert.Equal(6, stars.Count);
+            Assert.All(stars, s => Assert.Equal((5, 18), s));
+
+            string avatar = Path.Combine(play.DataFolder, "persistent", "characterAvatarImage.png");
+            Assert.False(File.Exists(avatar));
+            play.Do("add HomeButton GameLoadLevelButtonView targetSceneId=Map", "click HomeButton", "wait 5", "scene");
+            Assert.True(play.Logged("scene: Map"));
+            Assert.True(File.Exists(avatar));
+            GameRecordStateModel record = play.Get<GameRecordStateModel>();
+            Assert.Equal("Ballerina", record.GetString("curCharacterName"));
+            Assert.Contains("hairsalon_hair_item_003_3", record.GetCharacterRecordData.ToJsonString());
+        }
+
+        [Fact]
+        public void EarlyClosedBugPanelAndOwnColourDye()
+        {
+            Play play = Enter("HairSalon");
+            play.Do(Shampoo, "wait 4", Rinse, "wait 4", Dry, "wait 4", Comb, "wait 1");
+            GameObject panel = Object.FindObjectOfType<GameSalonBacteriaVombItemView>().BacteriaPanel;
+            Assert.True(panel.activeSelf);
+            // Closed before the bugs are caught: the panel goes, and combing starts again.
+            play.Do("click BugPanel/Close", "wait 1");
+            Assert.False(panel.activeSelf);
+            Assert.Equal(3, Member<GameHairSalonSceneManager>(play, "currentIndex"));
+            play.Do(Comb, "wait 1", "click BugPanel/Bug1", "click BugPanel/Bug2", "click BugPanel/Bug3", "click BugPanel/Bug4", "wait 4");
+            Assert.Equal(4, Member<GameHairSalonSceneManager>(play, "currentIndex"));
+
+            // Back to the dye once the hair is red: red again makes no progress.
+            play.Do(DyeRed, "wait 4", "key W", "wait 4");
+            Assert.Equal(4, Member<GameHairSalonSceneManager>(play, "currentIndex"));
+            var paid = new List<bool>();
+            play.Get<PayItemAnimationSignal>().AddListener(paid.Add);
+            play.Do(DyeRed, "wait 4");
+            Assert.Empty(paid);
+            Assert.Equal(4, Member<GameHairSalonSceneManager>(play, "currentIndex"));
+        }
+
+        [Fact]
+        public void SprayTreatsItsThreeSpotsBehindTheLockMask()
+        {
+            Play play = Enter("Clinic");
+            Assert.True(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
+            Assert.True(play.Logged("Clinic_duration_locked"));
+            var stars = Stars(play);
+            GameData data = play.Get<GameData>();
+
+            // The cotton does nothing to a spray spot.
+            play.Do("drag Tools/Cotton/Handle 400 0 2", "wait 1");
+            Assert.Equal(3, GameObject.Find("Sick").transform.childCount);
+            Assert.False(data.GetClinicItemState(GameClinicItemId.Corron));
+
+            play.Do("drag Tools/Spray/Handle 400 0 2", "wait 4");
+            Assert.True(data.GetClinicItemState(GameClinicItemId.Spray));
+            Assert.True(((Dictionary<GameClinicItemId, bool>)Member<GameClinicSceneManager>(play, "ItemCompleteState"))[GameClinicItemId.Spray]);
+            Assert.Equal(new[] { (5, 13) }, stars);
+            Assert.True(GameObject.Find("Tools/Spray/Done").activeSelf);
+            Assert.Empty(Host.Exceptions);
+
+            play.Do("add HomeButton GameLoadLevelButtonView targetSceneId=Map", "click HomeButton", "wait 5");
+            Assert.False(data.GetClinicItemState(GameClinicItemId.Spray));
+        }
+
+        [Fact]
+        public void AMealAStarACoinAndNextToThePhotoStudio()
+        {
+            Play play = Enter("Restaurant");
+            var stars = Stars(play);
+            var eaten = new List<GameRestaurantItemId>();
+            play.Get<RestaurantPlayAniSignal>().AddListener(eaten.Add);
+
+            // Dropped away from the mouth: the food goes back, nothing is sent.
+            play.Do("drag Foods/Cake/Handle 300 -200 1", "wait 1");
+            Assert.Empty(eaten);
+
+            // On the mouth: eaten. A second food while she eats is refused.
+            play.Do("drag Foods/Hamburg/Handle 0 360 1", "drag Foods/Cake/Handle -108 360 0.3", "wait 4");
+            Assert.Equal(new[] { GameRestaurantItemId.Hamburg }, eaten);
+            var done = (Dictionary<GameRestaurantItemId, bool>)Member<GameRestaurantSceneManager>(play, "ItemCompleteState");
+            Assert.True(done[GameRestaurantItemId.Hamburg]);
+            Assert.False(done[GameRestaurantItemId.Cake]);
+            Assert.Equal(new[] { (5, 35) }, stars);
+
+            var gold = new List<int>();
+            play.Get<GoldMoveFinishSignal>().AddListener(gold.Add);
+            play.Do("add Coins/Coin UnityEngine.UI.Image", "add Coins/Coin UnityEngine.Animation",
+                "add Coins/Coin GameRestaurantGoldMoveView value=35", "click Coins/Coin", "wait 2");
+            Assert.Equal(new[] { 35 }, gold);
+            Assert.Empty(Host.Exceptions);
+
+            play.Do("click NextButton", "wait 4", "scene");
+            Assert.True(play.Logged("scene: PhotoStudio"));
+        }
+    }
+}
