@@ -53,6 +53,10 @@ namespace Tests
             Assert.True(steps[1].activeSelf);
             Assert.Equal(3, GameObject.Find("Foam").transform.childCount);
             Assert.Empty(Host.Exceptions);
+
+            // Leaving before the style is done takes no picture.
+            play.Do("add HomeButton GameLoadLevelButtonView targetSceneId=Map", "click HomeButton", "wait 5");
+            Assert.False(File.Exists(Path.Combine(play.DataFolder, "persistent", "characterAvatarImage.png")));
         }
 
         [Fact]
@@ -112,15 +116,19 @@ namespace Tests
             Assert.True(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
             Assert.True(play.Logged("Clinic_duration_locked"));
             var stars = Stars(play);
+            var treated = new List<GameClinicItemId>();
+            play.Get<ClinicPlayAniSignal>().AddListener(treated.Add);
             GameData data = play.Get<GameData>();
 
             // The cotton does nothing to a spray spot.
             play.Do("drag Tools/Cotton/Handle 400 0 2", "wait 1");
             Assert.Equal(3, GameObject.Find("Sick").transform.childCount);
+            Assert.Empty(treated);
             Assert.False(data.GetClinicItemState(GameClinicItemId.Corron));
 
             play.Do("drag Tools/Spray/Handle 400 0 2", "wait 4");
             Assert.True(data.GetClinicItemState(GameClinicItemId.Spray));
+            Assert.Equal(new[] { GameClinicItemId.Spray }, treated);
             Assert.True(((Dictionary<GameClinicItemId, bool>)Member<GameClinicSceneManager>(play, "ItemCompleteState"))[GameClinicItemId.Spray]);
             Assert.Equal(new[] { (5, 13) }, stars);
             Assert.True(GameObject.Find("Tools/Spray/Done").activeSelf);

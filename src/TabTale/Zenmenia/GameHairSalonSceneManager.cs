@@ -248,7 +248,7 @@ namespace TabTale.Zenmenia
 			
 			else if(hairId.Contains("008"))
 			{
-				hairType = HairType.Hair_07;
+				hairType = HairType.Hair_08;
 			}
 		}
 		
