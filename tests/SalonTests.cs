@@ -160,9 +160,11 @@ namespace Tests
 
             var gold = new List<int>();
             play.Get<GoldMoveFinishSignal>().AddListener(gold.Add);
-            play.Do("add Coins/Coin UnityEngine.UI.Image", "add Coins/Coin UnityEngine.Animation",
-                "add Coins/Coin GameRestaurantGoldMoveView value=35", "click Coins/Coin", "wait 2");
-            Assert.Equal(new[] { 35 }, gold);
+            // The meal's five coins share its 35; a tapped coin flies off before the others' timers.
+            Assert.Equal(5, Object.FindObjectsOfType<GameRestaurantGoldMoveView>().Length);
+            play.Do("click Anchor_Middle/Gold(Clone)/Gold", "wait 1");
+            Assert.Equal(new[] { 7 }, gold);
+            Assert.Equal(4, Object.FindObjectsOfType<GameRestaurantGoldMoveView>().Length);
             Assert.Empty(Host.Exceptions);
 
             play.Do("click NextButton", "wait 4", "scene");
