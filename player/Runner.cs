@@ -77,7 +77,28 @@ namespace Player
             }
             GameObject root = new GameObject(manager.Name);
             Host.MarkPlaceholder(root);
-            Host.AddComponent(root, manager);
+            Host.AddComponent(root, manager, SceneContent);
+        }
+
+        // What the scene file holds for its manager where a job needs it: the prefab Resources "Scenes/<manager type>",
+        // an inactive root with that component. Its values go to the manager and its objects under the manager's object.
+        static void SceneContent(Component manager)
+        {
+            string name = "Scenes/" + manager.GetType().Name;
+            if (!File.Exists(Path.Combine(Host.ResourcesFolder, name + ".json")))
+                return;
+            GameObject copy = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(name));
+            Component values = copy.GetComponent(manager.GetType());
+            for (Type k = manager.GetType(); k != typeof(MonoBehaviour); k = k.BaseType)
+                foreach (FieldInfo f in k.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                {
+                    object v = f.IsPublic || f.IsDefined(typeof(SerializeField), false) ? f.GetValue(values) : null;
+                    if (v is UnityEngine.Object o ? o != null : v != null)
+                        f.SetValue(manager, v);
+                }
+            while (copy.transform.childCount > 0)
+                copy.transform.GetChild(0).SetParent(manager.transform, false);
+            UnityEngine.Object.DestroyImmediate(copy);
         }
 
         public void RunScript(TextReader script)

@@ -15,6 +15,16 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips = new AnimationClip[0];
+        // The controller's transitions, plainly: a state entered while its bool parameter is true, and the default
+        // state taken again once that bool is false and the state has played through.
+        public List<AnimatorBoolState> boolStates = new List<AnimatorBoolState>();
+        public string defaultState = "";
+    }
+
+    public class AnimatorBoolState
+    {
+        public string parameter;
+        public string state;
     }
 
     public struct AnimatorStateInfo
@@ -103,9 +113,25 @@ namespace UnityEngine
             Play(stateName, layer, normalizedTime);
         }
 
+        // Follows the controller's bool transitions: a bool state stays while its bool holds or until played through.
+        void Transit()
+        {
+            if (runtimeAnimatorController == null) return;
+            AnimatorBoolState current = runtimeAnimatorController.boolStates.Find(b => b.state == state);
+            if (current != null && (GetBool(current.parameter) || elapsed < ClipFor(state).length)) return;
+            foreach (AnimatorBoolState b in runtimeAnimatorController.boolStates)
+                if (GetBool(b.parameter))
+                {
+                    Play(b.state);
+                    return;
+                }
+            if (current != null) Play(runtimeAnimatorController.defaultState);
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Advance();
+            Transit();
             if (stateClip == null) stateClip = ClipFor(state);
             float length = stateClip.length > 0f ? stateClip.length : 1f;
             return new AnimatorStateInfo
