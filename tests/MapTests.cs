@@ -1,0 +1,114 @@
+using System.IO;
+using System.Linq;
+using TabTale;
+using TabTale.Zenmenia;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    static class MapPlay
+    {
+        // Goes to the map; what went wrong before it (on the cover page) is not the map's.
+        public static Play Map(this Play p)
+        {
+            p.Do("load Map");
+            Host.Exceptions.Clear();
+            return p;
+        }
+    }
+
+    public class MapTests
+    {
+        // A saved record of the second day (after the first show): Dress and Home already entered.
+        const string SecondDay = "\"showTimes\":2,\"isFirstFlow\":false,\"firstEnterScenes\":\";Dress;Home\",\"appVersion\":\"0.2.1\"";
+
+        static Play WithRecord(string fields)
+        {
+            string folder = Play.NewFolder();
+            Directory.CreateDirectory(Path.Combine(folder, "persistent"));
+            File.WriteAllText(Path.Combine(folder, "persistent", "GameRecordState.json"), "{" + fields + "}");
+            return new Play(folder).Map();
+        }
+
+        static GameImageMapSceneManager Map()
+        {
+            return Object.FindObjectOfType<GameImageMapSceneManager>();
+        }
+
+        static void NoExceptions()
+        {
+            Assert.True(Host.Exceptions.Count == 0, string.Join("\n", Host.Exceptions.Select(e => e.GetType().Name + " " + e.Message + " " + e.StackTrace)));
+        }
+
+        static string Message()
+        {
+            return GameObject.Find("MobileMessagePopup(Clone)").GetComponentsInChildren<Text>().First(t => t.name == "classcontenttext").text;
+        }
+
+        [Fact]
+        public void AFreshMapCountsItsEntryShowsOneStarToGetAndTheFirstMessagesWithoutLoadingAScene()
+        {
+            Play p = new Play().Map().Do("wait 5");
+
+            Assert.Equal(1, p.Get<GameRecordStateModel>().GetInt("Map_EnteredCount"));
+            Assert.True(p.Logged("Map_duration_unlocked {Session_Number=1, Game_Duration=0, Scene_Entries_Count=-1}"));
+            Assert.Equal("0 / 1", Map().starText.text);
+            Assert.Equal("txt_message_0.1", Message());
+            Assert.Equal(PhoneMsgType.None, p.Get<GameData>().curMsg);
+
+            // The first message's only button leads nowhere: the next message follows on the map.
+            p.Do("click MobileMessagePopup(Clone)/Message/Message/GoButton", "wait 1", "scene");
+            Assert.Equal("txt_message_0.2", Message());
+            Assert.Single(Object.FindObjectsOfType<GamePhoneMessageAutoCountoller>());
+            Assert.True(p.Logged("scene: Map"));
+            NoExceptions();
+        }
+
+        [Fact]
+        public void OnTheSecondDayAStarEarnedInDressFliesToTheBar()
+        {
+            Play p = WithRecord(SecondDay + ",\"currentStar\":1").Do("wait 5");
+            Assert.Equal("1 / 3", Map().starText.text);
+
+            // What the dress-up's gift leaves for the map.
+            p.Get<GameData>().sceneIdList.Add(TabTale.Zenmenia.GameSceneId.Dress);
+            p.Get<GameRecordStateModel>().currentStar++;
+            p.Do("load Map");
+            GameObject star = new GameObject("Star");
+            star.SetActive(false);
+            star.AddComponent<GameMapStarMove>().targetPos = new GameObject("StarTarget").transform;
+            Map().mapStar = Enumerable.Range(0, 7).Select(i => i == 5 ? star : new GameObject("Star" + i)).ToArray();
+
+            p.Do("wait 1.5");
+            Assert.Equal("1 / 3", Map().starText.text);
+            p.Do("wait 1.5");
+            Assert.Equal("2 / 3", Map().starText.text);
+            Assert.True(p.Logged("Theather_Progress_Bar Progress 2/3"));
+            Assert.True(star == null);
+            Assert.True(p.Get<GameMainController>().isCanDrag);
+            NoExceptions();
+        }
+
+        [Fact]
+        public void TheRingingPhoneOpensTheWaitingMessageAndGoOpensTheRankPanel()
+        {
+            // The fans no longer reach rank 19: the rank drops and the message waits on the phone.
+            Play p = WithRecord(SecondDay + ",\"rankValue\":19,\"lastRank\":19")
+                .Do("add Phone UIMessageButtonView", "wait 5");
+            Assert.True(p.Logged("Phone_Ring"));
+            Assert.Null(GameObject.Find("MobileMessagePopup(Clone)"));
+
+            p.Do("click Phone", "wait 1");
+            Assert.Equal("txt_message_6.3", Message());
+            Assert.Equal("20", GameObject.Find("PhoneRankText").GetComponent<Text>().text);
+
+            p.Do("click MobileMessagePopup(Clone)/Message/Rank/GoButton", "wait 1");
+            Assert.True(p.Logged("Modal opened: UIPrefabs/RankBackground"));
+            Assert.True(p.Get<GameData>().isShowRankPar);
+            Assert.Null(GameObject.Find("MobileMessagePopup(Clone)"));
+            NoExceptions();
+        }
+    }
+}
