@@ -110,5 +110,75 @@ namespace Tests
             Assert.Null(GameObject.Find("MobileMessagePopup(Clone)"));
             NoExceptions();
         }
+
+        [Fact]
+        public void ABuildingButtonSwitchesToItsPlaceAfterTwoSeconds()
+        {
+            Play p = WithRecord(SecondDay)
+                .Do("add GameImageMapSceneManager/buttonParent/Dress GameLoadLevelMapButtonView targetSceneId=Dress", "wait 5",
+                    "click GameImageMapSceneManager/buttonParent/Dress", "wait 1.9");
+            Assert.False(p.Logged("Scene ID = Dress"));
+            Assert.False(p.Get<GameMainController>().isCanDrag);
+
+            p.Do("wait 0.2");
+            Assert.True(p.Logged("Scene ID = Dress"));
+            Assert.Equal(EnteySceneClickType.From_Map_Click, p.Get<GameData>().ClickEnteySceneType);
+            p.Do("wait 3", "scene");
+            Assert.True(p.Logged("scene: Dressup"));
+        }
+
+        [Fact]
+        public void ADragMovesTheMapWithinItsBoundsOnlyWhenTheMapAllowsIt()
+        {
+            Play p = new Play().Map().Do("set GameImageMapSceneManager/imageTopLeft Transform position 500,0,0", "wait 5");
+            Transform map = Map().mFingerGestureTrans;
+            DragGestureSignal drag = p.Get<DragGestureSignal>();
+            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(100000, 0) });
+            Assert.Equal(0f, map.position.x);
+
+            p = WithRecord(SecondDay).Do("set GameImageMapSceneManager/imageTopLeft Transform position 500,0,0", "wait 5");
+            map = Map().mFingerGestureTrans;
+            drag = p.Get<DragGestureSignal>();
+            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Started });
+            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(1000, 0) });
+            Assert.Equal(20f, map.position.x, 3);
+            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(100000, 0) });
+            Assert.Equal(500f, map.position.x);
+            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(-100000, 0) });
+            Assert.Equal(-500f, map.position.x);
+            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Ended });
+            NoExceptions();
+        }
+
+        [Fact]
+        public void RateUsOpensOnceAfterTwoPlacesAndNowStopsItForGood()
+        {
+            Play p = WithRecord(SecondDay);
+            p.Get<GameData>().RateusSceneList.AddRange(new[] { TabTale.Zenmenia.GameSceneId.Dress, TabTale.Zenmenia.GameSceneId.MakeUp });
+            p.Do("wait 5");
+            Assert.Single(p.Lines, l => l == "Modal opened: UIPrefabs/RateUsPrefab");
+            Assert.Empty(p.Get<GameData>().RateusSceneList);
+
+            p.Do("call RateUsPrefab(Clone) RateUsEventListener RateUsNow", "wait 1");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/RateUsPrefab"));
+            NoExceptions();
+
+            Play next = new Play(p.DataFolder).Map();
+            next.Get<GameData>().RateusSceneList.AddRange(new[] { TabTale.Zenmenia.GameSceneId.Dress, TabTale.Zenmenia.GameSceneId.MakeUp });
+            next.Do("wait 5");
+            Assert.False(next.Logged("Modal opened: UIPrefabs/RateUsPrefab"));
+        }
+
+        [Fact]
+        public void TheSpaLockHidesItsUIWhileSpaIsUnpaid()
+        {
+            Play p = WithRecord(SecondDay).Do("add SpaLock MapSceneLockView lockType=UI gameProductId=Spa",
+                "add SpaHouse MapSceneLockView lockType=ThreeDimensional gameProductId=Spa");
+            GameObject ui = p.Runner.Object("SpaLock"), house = p.Runner.Object("SpaHouse");
+            p.Do("wait 1");
+            Assert.False(ui.activeSelf);
+            Assert.True(house.activeSelf);
+            NoExceptions();
+        }
     }
 }
