@@ -112,6 +112,23 @@ namespace Tests
         }
 
         [Fact]
+        public void InTheFirstFlowTheVideoMessageLeadsToTheVideoAndClosingItToTheHomeMessage()
+        {
+            Play p = WithRecord("\"currentStar\":1,\"firstEnterScenes\":\";Dress\",\"appVersion\":\"0.2.1\"").Do("wait 5");
+            Assert.Equal("1 / 1", Map().starText.text);
+            Assert.Equal("txt_message_0.3", Message());
+
+            p.Do("click MobileMessagePopup(Clone)/Message/Message/GoButton", "wait 1");
+            Assert.True(p.Logged("Modal opened: UIPrefabs/VideoBackground"));
+            Assert.Null(GameObject.Find("MobileMessagePopup(Clone)"));
+
+            p.Do("call VideoBackground(Clone) TallenorUIPopupView DisappearPopupView", "wait 1");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/VideoBackground"));
+            Assert.Equal("txt_message_0.4", Message());
+            NoExceptions();
+        }
+
+        [Fact]
         public void ABuildingButtonSwitchesToItsPlaceAfterTwoSeconds()
         {
             Play p = WithRecord(SecondDay)
