@@ -117,6 +117,7 @@ namespace Tests
             Play p = WithRecord("\"currentStar\":1,\"firstEnterScenes\":\";Dress\",\"appVersion\":\"0.2.1\"").Do("wait 5");
             Assert.Equal("1 / 1", Map().starText.text);
             Assert.Equal("txt_message_0.3", Message());
+            Assert.Equal(0f, Map().phone.transform.localEulerAngles.z, 3);
 
             p.Do("click MobileMessagePopup(Clone)/Message/Message/GoButton", "wait 1");
             Assert.True(p.Logged("Modal opened: UIPrefabs/VideoBackground"));

@@ -376,8 +376,8 @@ using System.Collections.Generic;
                 phone.GetComponent<Image>().sprite = phoneHead;
                 yield return new WaitForSeconds(1.0f);
                 phone.GetComponent<Image>().sprite = oriPhoneHead;
-                LeanTween.cancel(this.transform.gameObject);
-                LeanTween.rotateZ(this.transform.gameObject, 0, 0.1f);
+                LeanTween.cancel(phone.transform.gameObject);
+                LeanTween.rotateZ(phone.transform.gameObject, 0, 0.1f);
                 gameData.curMsg = PhoneMsgType.FirstPlayNextTwo;
 				CreatePhoneMessage();
 				gameData.isFristFlowOpenVideo = true;
@@ -387,8 +387,8 @@ using System.Collections.Generic;
                 phone.GetComponent<Image>().sprite = phoneHead;
                 yield return new WaitForSeconds(1.0f);
                 phone.GetComponent<Image>().sprite = oriPhoneHead;
-                LeanTween.cancel(this.transform.gameObject);
-                LeanTween.rotateZ(this.transform.gameObject, 0, 0.1f);
+                LeanTween.cancel(phone.transform.gameObject);
+                LeanTween.rotateZ(phone.transform.gameObject, 0, 0.1f);
                 gameData.curMsg = PhoneMsgType.FirstHomeFinish;
 				CreatePhoneMessage();
 			}
@@ -428,8 +428,8 @@ using System.Collections.Generic;
                 phone.GetComponent<Image>().sprite = phoneHead;
                 yield return new WaitForSeconds(1.0f);
                 phone.GetComponent<Image>().sprite = oriPhoneHead;
-                LeanTween.cancel(this.transform.gameObject);
-                LeanTween.rotateZ(this.transform.gameObject, 0, 0.1f);
+                LeanTween.cancel(phone.transform.gameObject);
+                LeanTween.rotateZ(phone.transform.gameObject, 0, 0.1f);
                 CreatePhoneMessage();
 			}
 
