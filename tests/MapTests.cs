@@ -1,3 +1,5 @@
+using DateTime = System.DateTime;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using TabTale;
@@ -94,8 +96,10 @@ namespace Tests
         [Fact]
         public void TheRingingPhoneOpensTheWaitingMessageAndGoOpensTheRankPanel()
         {
-            // The fans no longer reach rank 19: the rank drops and the message waits on the phone.
-            Play p = WithRecord(SecondDay + ",\"rankValue\":19,\"lastRank\":19")
+            // Closed for four days at rank 19 with just enough fans: they fall at the start, the rank drops
+            // and its message waits on the phone.
+            string closed = DateTime.Now.AddDays(-4).ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+            Play p = WithRecord(SecondDay + ",\"rankValue\":19,\"lastRank\":19,\"fansValue\":400,\"CloseAppTime\":\"" + closed + "\"")
                 .Do("add Phone UIMessageButtonView", "wait 5");
             Assert.True(p.Logged("Phone_Ring"));
             Assert.Null(GameObject.Find("MobileMessagePopup(Clone)"));
@@ -103,6 +107,7 @@ namespace Tests
             p.Do("click Phone", "wait 1");
             Assert.Equal("txt_message_6.3", Message());
             Assert.Equal("20", GameObject.Find("PhoneRankText").GetComponent<Text>().text);
+            Assert.True(p.Get<GameRecordStateModel>().fansValue < 400);
 
             p.Do("click MobileMessagePopup(Clone)/Message/Rank/GoButton", "wait 1");
             Assert.True(p.Logged("Modal opened: UIPrefabs/RankBackground"));
