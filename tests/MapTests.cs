@@ -71,12 +71,12 @@ namespace Tests
         [Fact]
         public void OnTheSecondDayAStarEarnedInDressFliesToTheBar()
         {
-            Play p = WithRecord(SecondDay + ",\"currentStar\":1").Do("wait 5");
+            Play p = WithRecord(SecondDay + ",\"currentStar\":1").Do("add Gifts GameShowGift", "wait 5");
             Assert.Equal("1 / 3", Map().starText.text);
 
-            // What the dress-up's gift leaves for the map.
-            p.Get<GameData>().sceneIdList.Add(TabTale.Zenmenia.GameSceneId.Dress);
-            p.Get<GameRecordStateModel>().currentStar++;
+            // The gift that the dress-up asks for; the map closes it.
+            p.Get<GameRequestGiftSignal>().Dispatch(TabTale.Zenmenia.GameSceneId.Dress);
+            Assert.True(p.Logged("Modal opened: UIPrefabs/Gift"));
             p.Do("load Map");
             GameObject star = new GameObject("Star");
             star.SetActive(false);
@@ -84,6 +84,7 @@ namespace Tests
             Map().mapStar = Enumerable.Range(0, 7).Select(i => i == 5 ? star : new GameObject("Star" + i)).ToArray();
 
             p.Do("wait 1.5");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/Gift"));
             Assert.Equal("1 / 3", Map().starText.text);
             p.Do("wait 1.5");
             Assert.Equal("2 / 3", Map().starText.text);

@@ -101,9 +101,11 @@ namespace TabTale
             _open.Remove(handle);
         }
 
+        // Kept across scenes; not looked up by name, since a lookup under a scene's placeholders would make one up there.
+        static GameObject canvas;
+
         public static Transform DialogCanvas()
         {
-            var canvas = GameObject.Find(DialogCanvasName);
             if (canvas == null)
             {
                 canvas = new GameObject(DialogCanvasName);
