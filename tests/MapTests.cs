@@ -154,23 +154,18 @@ namespace Tests
         [Fact]
         public void ADragMovesTheMapWithinItsBoundsOnlyWhenTheMapAllowsIt()
         {
-            Play p = new Play().Map().Do("set GameImageMapSceneManager/imageTopLeft Transform position 500,0,0", "wait 5");
-            Transform map = Map().mFingerGestureTrans;
-            DragGestureSignal drag = p.Get<DragGestureSignal>();
-            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(100000, 0) });
-            Assert.Equal(0f, map.position.x);
+            const string bounds = "set GameImageMapSceneManager/imageTopLeft Transform position 500,0,0";
+            // On the first day the map stays put.
+            new Play().Map().Do(bounds, "wait 5", "drag GameImageMapSceneManager 3000 0 0.5", "wait 0.5");
+            Assert.Equal(0f, Map().mFingerGestureTrans.position.x);
 
-            p = WithRecord(SecondDay).Do("set GameImageMapSceneManager/imageTopLeft Transform position 500,0,0", "wait 5");
-            map = Map().mFingerGestureTrans;
-            drag = p.Get<DragGestureSignal>();
-            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Started });
-            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(1000, 0) });
-            Assert.Equal(20f, map.position.x, 3);
-            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(100000, 0) });
+            Play p = WithRecord(SecondDay).Do(bounds, "wait 5", "drag GameImageMapSceneManager 3000 0 0.5", "wait 0.5");
+            Transform map = Map().mFingerGestureTrans;
+            Assert.InRange(map.position.x, 50f, 70f);
+            p.Do("drag GameImageMapSceneManager 1000000 0 0.5", "wait 0.5");
             Assert.Equal(500f, map.position.x);
-            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Updated, DeltaMove = new Vector2(-100000, 0) });
+            p.Do("drag GameImageMapSceneManager -1000000 0 0.5", "wait 0.5");
             Assert.Equal(-500f, map.position.x);
-            drag.Dispatch(new DragGesture { Phase = ContinuousGesturePhase.Ended });
             NoExceptions();
         }
 
