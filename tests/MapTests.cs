@@ -172,6 +172,7 @@ namespace Tests
         [Fact]
         public void RateUsOpensOnceAfterTwoPlacesAndNowStopsItForGood()
         {
+            // As returns to the map from two unlocked places leave the list.
             Play p = WithRecord(SecondDay);
             p.Get<GameData>().RateusSceneList.AddRange(new[] { TabTale.Zenmenia.GameSceneId.Dress, TabTale.Zenmenia.GameSceneId.MakeUp });
             p.Do("wait 5");
@@ -184,7 +185,10 @@ namespace Tests
 
             Play next = new Play(p.DataFolder).Map();
             next.Get<GameData>().RateusSceneList.AddRange(new[] { TabTale.Zenmenia.GameSceneId.Dress, TabTale.Zenmenia.GameSceneId.MakeUp });
+            int closes = 0;
+            next.Get<RateUsCloseSignal>().AddListener(() => closes++);
             next.Do("wait 5");
+            Assert.Equal(1, closes);
             Assert.False(next.Logged("Modal opened: UIPrefabs/RateUsPrefab"));
         }
 
