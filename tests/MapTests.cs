@@ -78,10 +78,8 @@ namespace Tests
             p.Get<GameRequestGiftSignal>().Dispatch(TabTale.Zenmenia.GameSceneId.Dress);
             Assert.True(p.Logged("Modal opened: UIPrefabs/Gift"));
             p.Do("load Map");
-            GameObject star = new GameObject("Star");
-            star.SetActive(false);
-            star.AddComponent<GameMapStarMove>().targetPos = new GameObject("StarTarget").transform;
-            Map().mapStar = Enumerable.Range(0, 7).Select(i => i == 5 ? star : new GameObject("Star" + i)).ToArray();
+            GameObject star = Map().mapStar[5];
+            Assert.False(star.activeSelf);
 
             p.Do("wait 1.5");
             Assert.True(p.Logged("Modal closed: UIPrefabs/Gift"));
@@ -101,11 +99,11 @@ namespace Tests
             // and its message waits on the phone.
             string closed = DateTime.Now.AddDays(-4).ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             Play p = WithRecord(SecondDay + ",\"rankValue\":19,\"lastRank\":19,\"fansValue\":400,\"CloseAppTime\":\"" + closed + "\"")
-                .Do("add Phone UIMessageButtonView", "wait 5");
+                .Do("wait 5");
             Assert.True(p.Logged("Phone_Ring"));
             Assert.Null(GameObject.Find("MobileMessagePopup(Clone)"));
 
-            p.Do("click Phone", "wait 1");
+            p.Do("click GameImageMapSceneManager/Phone", "wait 1");
             Assert.Equal("txt_message_6.3", Message());
             Assert.Equal("20", GameObject.Find("PhoneRankText").GetComponent<Text>().text);
             Assert.True(p.Get<GameRecordStateModel>().fansValue < 400);
@@ -138,9 +136,7 @@ namespace Tests
         [Fact]
         public void ABuildingButtonSwitchesToItsPlaceAfterTwoSeconds()
         {
-            Play p = WithRecord(SecondDay)
-                .Do("add GameImageMapSceneManager/buttonParent/Dress GameLoadLevelMapButtonView targetSceneId=Dress", "wait 5",
-                    "click GameImageMapSceneManager/buttonParent/Dress", "wait 1.9");
+            Play p = WithRecord(SecondDay).Do("wait 5", "click GameImageMapSceneManager/Buildings/Dress", "wait 1.9");
             Assert.False(p.Logged("Scene ID = Dress"));
             Assert.False(p.Get<GameMainController>().isCanDrag);
 
@@ -154,12 +150,11 @@ namespace Tests
         [Fact]
         public void ADragMovesTheMapWithinItsBoundsOnlyWhenTheMapAllowsIt()
         {
-            const string bounds = "set GameImageMapSceneManager/imageTopLeft Transform position 500,0,0";
             // On the first day the map stays put.
-            new Play().Map().Do(bounds, "wait 5", "drag GameImageMapSceneManager 3000 0 0.5", "wait 0.5");
+            new Play().Map().Do("wait 5", "drag GameImageMapSceneManager 3000 0 0.5", "wait 0.5");
             Assert.Equal(0f, Map().mFingerGestureTrans.position.x);
 
-            Play p = WithRecord(SecondDay).Do(bounds, "wait 5", "drag GameImageMapSceneManager 3000 0 0.5", "wait 0.5");
+            Play p = WithRecord(SecondDay).Do("wait 5", "drag GameImageMapSceneManager 3000 0 0.5", "wait 0.5");
             Transform map = Map().mFingerGestureTrans;
             Assert.InRange(map.position.x, 50f, 70f);
             p.Do("drag GameImageMapSceneManager 1000000 0 0.5", "wait 0.5");
@@ -195,12 +190,10 @@ namespace Tests
         [Fact]
         public void TheSpaLockHidesItsUIWhileSpaIsUnpaid()
         {
-            Play p = WithRecord(SecondDay).Do("add SpaLock MapSceneLockView lockType=UI gameProductId=Spa",
-                "add SpaHouse MapSceneLockView lockType=ThreeDimensional gameProductId=Spa");
-            GameObject ui = p.Runner.Object("SpaLock"), house = p.Runner.Object("SpaHouse");
-            p.Do("wait 1");
-            Assert.False(ui.activeSelf);
-            Assert.True(house.activeSelf);
+            WithRecord(SecondDay).Do("wait 1");
+            Transform spa = Map().buttonParent.Find("Spa");
+            Assert.False(spa.Find("Lock").gameObject.activeSelf);
+            Assert.True(spa.gameObject.activeSelf);
             NoExceptions();
         }
     }
