@@ -19,6 +19,8 @@ namespace Tests
         /// <summary>A new game on a data folder (a fresh one unless given) started at its first scene.</summary>
         public Play(string dataFolder = null, string firstScene = "CoverPage")
         {
+            // The game before ends first, so that what it saves on leaving stays in its own folder.
+            Host.Reset();
             DataFolder = dataFolder ?? NewFolder();
             Host.DataFolder = DataFolder;
             Host.Log = Lines.Add;
