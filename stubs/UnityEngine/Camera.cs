@@ -21,14 +21,13 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
 
-        // The first enabled camera tagged MainCamera, else the first camera, else one made up (kept across scenes).
+        // The first enabled camera tagged MainCamera, else one made up (kept across scenes) for the scene's main camera.
         public static Camera main
         {
             get
             {
                 Camera[] all = FindObjectsOfType<Camera>();
                 foreach (Camera c in all) if (c.CompareTag("MainCamera")) return c;
-                if (all.Length > 0) return all[0];
                 if (madeUp == null)
                 {
                     var go = new GameObject("Main Camera");

@@ -40,15 +40,16 @@ namespace TabTale.Zenmenia
                 return;
 
             GameObject parentObj = GameObject.Find(ItemParentName) ?? new GameObject(ItemParentName);
-            Transform parent = parentObj.transform;
-            for (int i = parent.childCount - 1; i >= 0; i--)
-                Object.Destroy(parent.GetChild(i).gameObject);
             GridLayoutGroup grid = parentObj.GetComponent<GridLayoutGroup>();
             if (grid != null)
             {
                 grid.cellSize = categoryData.itemGrideCellVec;
                 grid.spacing = categoryData.itemGrideSpace;
             }
+            // Read after the grid: a UI part turns the object's Transform into a RectTransform.
+            Transform parent = parentObj.transform;
+            for (int i = parent.childCount - 1; i >= 0; i--)
+                Object.Destroy(parent.GetChild(i).gameObject);
 
             GameObject prefab = Resources.Load(categoryData.itemPrefabName, typeof(GameObject)) as GameObject;
             if (prefab == null)
