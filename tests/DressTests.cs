@@ -57,10 +57,7 @@ namespace Tests
             Camera camera = Camera.main;
             Vector3 doll = play.Get<GamePlayerDressController>().mCharacterTrans.position;
             Vector2 point = camera.WorldToScreenPoint(doll + Vector3.up * 0.3f);
-            // The finger on the screen, and the tap recognizer's signal (no bridge sends it yet).
-            Host.Touches.Add(new Touch { fingerId = 0, position = point, phase = TouchPhase.Ended });
-            play.Get<TapGestureSignal>().Dispatch(new TapGesture { Position = point });
-            Host.Touches.Clear();
+            play.Do(FormattableString.Invariant($"tap {point.x} {point.y}"), "wait 0.5");
             string tapped = play.Lines.Last(l => l.Contains("Tapped Object : ")).Split(": ").Last();
             string opened = play.Get<GameData>().lastSceneUICategoryData.categoryName;
             Assert.StartsWith(opened.ToLower(), tapped);

@@ -59,7 +59,13 @@ namespace UnityEngine
 
         public static int touchCount { get { return Host.Touches.Count; } }
         public static Touch[] touches { get { return Host.Touches.ToArray(); } }
-        public static Touch GetTouch(int index) { return Host.Touches[index]; }
+        public static Touch GetTouch(int index)
+        {
+            // The host's pointer is the device's finger: with no touches set, touch 0 is the pointer.
+            if (index == 0 && Host.Touches.Count == 0)
+                return new Touch { position = mouse, phase = mouseHeld ? TouchPhase.Stationary : TouchPhase.Ended };
+            return Host.Touches[index];
+        }
 
         internal static void Clear()
         {
