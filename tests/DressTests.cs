@@ -52,16 +52,6 @@ namespace Tests
                 Enumerable.Range(0, items.childCount).Select(i => items.GetChild(i).name).ToArray());
             Assert.True(items.GetChild(0).Find("Select").gameObject.activeSelf);
 
-            // A tap on a worn garment opens its category.
-            play.Do(Open("Dressup_Tutus"), "wait 1");
-            Camera camera = Camera.main;
-            Vector3 doll = play.Get<GamePlayerDressController>().mCharacterTrans.position;
-            Vector2 point = camera.WorldToScreenPoint(doll + Vector3.up * 0.3f);
-            play.Do(FormattableString.Invariant($"tap {point.x} {point.y}"), "wait 0.5");
-            string tapped = play.Lines.Last(l => l.Contains("Tapped Object : ")).Split(": ").Last();
-            string opened = play.Get<GameData>().lastSceneUICategoryData.categoryName;
-            Assert.StartsWith(opened.ToLower(), tapped);
-
             // A tutu takes the leotard off; a skirt brings it back; the worn default leotard chosen again stays on.
             play.Do(Open("Dressup_Tutus"), "wait 1", Choose("dressup_tutus_item_001_1"), "wait 2");
             Assert.Contains("dressup_tutus_item_001_1", Worn(play));
@@ -70,9 +60,22 @@ namespace Tests
             Assert.Contains("dressup_leotards_item_001_1", Worn(play));
             Assert.Contains("dressup_skirts_item_001_1", Worn(play));
             Assert.DoesNotContain("dressup_tutus_item_001_1", Worn(play));
+            // The camera stays where the category put it.
+            Assert.True(Vector3.Distance(new Vector3(-0.81f, 11.65f, 28.01f), Camera.main.transform.localPosition) < 0.01f);
             string[] before = Worn(play);
             play.Do(Open("Dressup_Leotards"), "wait 1", Choose("dressup_leotards_item_001_1"), "wait 2");
             Assert.Equal(before, Worn(play));
+
+            // A tap on a worn garment opens its category.
+            play.Do(Open("Dressup_Hairdeco"), "wait 1");
+            Camera camera = Camera.main;
+            Vector3 doll = play.Get<GamePlayerDressController>().mCharacterTrans.position;
+            Vector2 point = camera.WorldToScreenPoint(doll + Vector3.up * 0.3f);
+            play.Do(FormattableString.Invariant($"tap {point.x} {point.y}"), "wait 0.5");
+            string tapped = play.Lines.Last(l => l.Contains("Tapped Object : ")).Split(": ").Last();
+            string opened = play.Get<GameData>().lastSceneUICategoryData.categoryName;
+            Assert.StartsWith(opened.ToLower(), tapped);
+
             // The chosen skirt taken off again: it goes, and nothing comes in its place.
             play.Do(Open("Dressup_Skirts"), "wait 1", Choose("dressup_skirts_item_001_1"), "wait 2");
             Assert.DoesNotContain("dressup_skirts_item_001_1", Worn(play));
