@@ -21,13 +21,14 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
 
-        // The first enabled camera tagged MainCamera, else one made up (kept across scenes) for the scene's main camera.
+        // The first enabled camera tagged MainCamera (a scene's own before the made-up one), else one made up (kept
+        // across scenes) for the scene's main camera.
         public static Camera main
         {
             get
             {
                 Camera[] all = FindObjectsOfType<Camera>();
-                foreach (Camera c in all) if (c.CompareTag("MainCamera")) return c;
+                foreach (Camera c in all) if (c != madeUp && c.CompareTag("MainCamera")) return c;
                 if (madeUp == null)
                 {
                     var go = new GameObject("Main Camera");
