@@ -160,7 +160,7 @@ namespace TabTale.Zenmenia
 
 		public string ScreenshotPath(string pName)
 		{
-			return (Application.temporaryCachePath + pName + ".png");
+			return (Application.temporaryCachePath + "/" + pName + ".png");
 		}
 
 		public static T LoadResourceMatchDevice<T>(string pResName) where T : UnityEngine.Object
