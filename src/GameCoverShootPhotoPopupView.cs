@@ -119,6 +119,7 @@ public class GameCoverShootPhotoPopupView : GameView
 		this.mBtnOk.transform.localScale = Vector3.zero;
 		LeanTween.scale(this.mBtnOk, Vector3.one, 0.2f);
 		yield return new WaitForSeconds(0.2f);
+		base.StartCoroutine("Countdown");
 		this.IsCanClick = true;
 		yield break;
 	}

@@ -1,6 +1,8 @@
 using System.IO;
+using System.Linq;
 using TabTale.Zenmenia;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -33,7 +35,7 @@ namespace Tests
         }
 
         // The DragGesture the gesture bridge sends for a one-finger drag from a screen point.
-        static void Drag(Play play, Vector2 from, float dx)
+        static void Drag(Play play, Vector2 from, float dx, float dy = 0)
         {
             DragGestureSignal signal = play.Get<DragGestureSignal>();
             Host.Touches.Add(new Touch());
@@ -42,7 +44,7 @@ namespace Tests
             for (int i = 0; i < 4; i++)
             {
                 gesture.Phase = ContinuousGesturePhase.Updated;
-                gesture.DeltaMove = new Vector2(dx / 4, 0);
+                gesture.DeltaMove = new Vector2(dx / 4, dy / 4);
                 gesture.Position += gesture.DeltaMove;
                 signal.Dispatch(gesture);
                 Host.Step(Host.FrameStep);
@@ -76,6 +78,42 @@ namespace Tests
         }
 
         [Fact]
+        public void TheDollMovesThePinchZoomsTheCameraAndTheAlbumAndCameraBackgroundsShow()
+        {
+            Play play = Studio();
+            GameData data = play.Get<GameData>();
+            Transform root = GameObject.Find("MainCharacter_Parent").transform;
+            Vector3 before = root.position;
+            Vector2 doll = Camera.main.WorldToScreenPoint(GameObject.Find("MainCharacter").GetComponent<Collider>().bounds.center);
+            Drag(play, doll, 200, 50);
+            Assert.True(root.position.x != before.x);
+            Assert.Equal(1, data.PhotoStudioCenterImageIndex);
+
+            PinchGestureSignal pinch = play.Get<PinchGestureSignal>();
+            Host.Touches.Add(new Touch());
+            pinch.Dispatch(new PinchGesture { Phase = ContinuousGesturePhase.Started });
+            pinch.Dispatch(new PinchGesture { Phase = ContinuousGesturePhase.Updated, Delta = 100000 });
+            Host.Touches.Clear();
+            Assert.Equal(9f, Camera.main.transform.localPosition.z);
+
+            // An empty album gives an empty pick, which is ignored; a picture joins the backgrounds.
+            play.Do("click Canvas/Button_Album", "wait 1");
+            Assert.Equal(3, data.listPhotoImageData.Count);
+            Directory.CreateDirectory(Host.AlbumFolder);
+            File.WriteAllBytes(Path.Combine(Host.AlbumFolder, "me.png"), new Texture2D(4, 3).EncodeToPNG());
+            play.Do("click Canvas/Button_Album", "wait 1");
+            Assert.Equal(4, data.listPhotoImageData.Count);
+            Assert.Equal(4, play.Runner.Object("Canvas/Bg1").GetComponent<RawImage>().texture.width);
+
+            play.Do("click Canvas/Button_Camera", "wait 1");
+            GameObject back = play.Runner.Object("Canvas/BackCamera");
+            Assert.Equal(0f, back.transform.localPosition.y);
+            Assert.True(((WebCamTexture)back.GetComponent<RawImage>().texture).isPlaying);
+            Assert.Equal(1000f, play.Runner.Object("Canvas/Bg1").transform.localPosition.y);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void TheSnapshotWritesAPngAndSaveCopiesItIntoTheAlbum()
         {
             Play play = Studio().Do("click Canvas/Button_ScreenShot", "wait 1");
@@ -87,6 +125,75 @@ namespace Tests
 
             play.Do("click Button_SavePhoto", "wait 1");
             Assert.True(File.Exists(Path.Combine(Host.AlbumFolder, Path.GetFileName(shot))));
+            Assert.Empty(Host.Exceptions);
+
+            play.Do("call PhotoStudio_Photo_Prefab(Clone) PhotoStudioPhotoPrefabView prefabViewDisAppear", "wait 1",
+                "click GamePhotoSceneManager/gameLoadButton", "wait 3", "scene");
+            Assert.True(play.Logged("scene: TrainingRoom"));
+        }
+
+        // What the CoverShoot scene holds: the main camera's three viewpoints and the camera button
+        // with its cover frame and the three cover sprites (arrays, which the player's add cannot give).
+        static Play CoverShoot()
+        {
+            Play play = new Play().Do("load CoverShoot");
+            Host.AddComponent(Camera.main.gameObject, typeof(CoverShootCameraAni), c =>
+            {
+                CoverShootCameraAni ani = (CoverShootCameraAni)c;
+                ani.mCameraPos = new[] { new Vector3(0, 10, 25), new Vector3(2, 10, 20), new Vector3(-2, 12, 18) };
+                ani.mCameraAngel = new[] { new Vector3(10, -180, 0), new Vector3(10, -170, 0), new Vector3(15, -190, 0) };
+            });
+            play.Do("add Canvas/PhotoFrame/Cover UnityEngine.UI.Image");
+            Host.AddComponent(play.Runner.Object("Canvas/Button_TakePhoto"), typeof(GameCameraPhotoButtonView), c =>
+            {
+                GameCameraPhotoButtonView button = (GameCameraPhotoButtonView)c;
+                button.mPhotoBG = play.Runner.Object("Canvas/PhotoFrame");
+                button.mCoverSprs = new[] { "photo_cover1", "photo_cover2", "photo_cover3" }
+                    .Select(n => Resources.Load<Sprite>("CoverShoot/" + n)).ToArray();
+                button.targetPrefabStr = "UIPrefabs/CoverShoot_SelectPhoto_Prefab";
+            });
+            // The transition's end, as the level-loading command sends it.
+            play.Get<GameLoadLevelFinishedSignal>().Dispatch();
+            return play;
+        }
+
+        [Fact]
+        public void ThreeShotsWithTheChosenCoverFillTheSlotsAndTheBestIsSaved()
+        {
+            Play play = CoverShoot().Do("wait 1", "call Cover_Ella CoverView CoverClicked");
+            GameData data = play.Get<GameData>();
+            Assert.Equal(CoverIndex.Visionplay_ID, data.CurSelectCoverIndex);
+            play.Do("wait 1", "call Cover_Ella CoverView CoverClicked");
+            Assert.Equal(CoverIndex.Ella_ID, data.CurSelectCoverIndex);
+            Assert.True(play.Logged("Cover_Shoot_Selection : <Selected, Pink_Magazine>"));
+            play.Do("call CoverShoot_SelectCover_Prefab(Clone) GameCoverShootCoverPopupView selectCoverShoot", "wait 2");
+
+            Image frame = play.Runner.Object("Canvas/PhotoFrame/Cover").GetComponent<Image>();
+            // A second click within 1.2 s of the first is ignored.
+            play.Do("click Canvas/Button_TakePhoto", "wait 0.5", "click Canvas/Button_TakePhoto", "wait 0.3");
+            Assert.Equal(PhotoIndex.Photo0_ID, data.CurSelectPhotoIndex);
+            Assert.Null(data.getPhotoSprite(PhotoIndex.Photo1_ID));
+            Assert.Equal("photo_cover2", frame.sprite.name);
+            play.Do("wait 0.5", "click Canvas/Button_TakePhoto", "wait 1.5", "click Canvas/Button_TakePhoto", "wait 1.5");
+            Assert.Equal(PhotoIndex.Photo2_ID, data.CurSelectPhotoIndex);
+            for (int i = 0; i < 3; i++)
+            {
+                string shot = Path.Combine(play.DataFolder, "cache", "ZenmeNia_SuperModel_CoverShoot_" + i + ".png");
+                Assert.True(File.Exists(shot));
+                Assert.NotNull(data.getPhotoSprite((PhotoIndex)i));
+            }
+            Assert.False(play.Runner.Object("Canvas/Button_TakePhoto").activeSelf);
+            Assert.NotNull(GameObject.Find("CoverShoot_SelectPhoto_Prefab(Clone)"));
+            Texture2D png = new Texture2D(2, 2);
+            png.LoadImage(File.ReadAllBytes(Path.Combine(play.DataFolder, "cache", "ZenmeNia_SuperModel_CoverShoot_2.png")));
+            Assert.Equal((int)(562f * Screen.height / 768f), png.width);
+
+            play.Do("wait 3");
+            Assert.Equal("00:29", GameObject.Find("Clock").GetComponent<Text>().text);
+            play.Do("call Photo_0 PhotoView PhotoClicked",
+                "call CoverShoot_SelectPhoto_Prefab(Clone) GameCoverShootPhotoPopupView BtnSelectShotOKClick", "wait 2",
+                "click Button_CoverSave", "wait 1");
+            Assert.True(File.Exists(Path.Combine(Host.AlbumFolder, "ZenmeNia_SuperModel_CoverShoot_0.png")));
             Assert.Empty(Host.Exceptions);
         }
     }

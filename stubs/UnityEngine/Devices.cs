@@ -24,7 +24,7 @@ namespace UnityEngine
 
     public class WebCamTexture : Texture
     {
-        public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Back Camera", isFrontFacing = false } }; } }
+        public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Back Camera", isFrontFacing = false }, new WebCamDevice { name = "Front Camera", isFrontFacing = true } }; } }
 
         public bool isPlaying { get; private set; }
 
