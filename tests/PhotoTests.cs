@@ -132,24 +132,23 @@ namespace Tests
             Assert.True(play.Logged("scene: TrainingRoom"));
         }
 
-        // What the CoverShoot scene holds: the main camera's three viewpoints and the camera button
-        // with its cover frame and the three cover sprites (arrays, which the player's add cannot give).
+        // What the CoverShoot scene holds: the main camera's three viewpoints and the camera button with its
+        // cover frame and the three cover sprites (set here: the player's paths cannot name "Main Camera", and
+        // its values read a path for a GameObject field as numbers).
         static Play CoverShoot()
         {
-            Play play = new Play().Do("load CoverShoot");
+            Play play = new Play().Do("load CoverShoot", "add Canvas/PhotoFrame/Cover UnityEngine.UI.Image");
             Host.AddComponent(Camera.main.gameObject, typeof(CoverShootCameraAni), c =>
             {
                 CoverShootCameraAni ani = (CoverShootCameraAni)c;
                 ani.mCameraPos = new[] { new Vector3(0, 10, 25), new Vector3(2, 10, 20), new Vector3(-2, 12, 18) };
                 ani.mCameraAngel = new[] { new Vector3(10, -180, 0), new Vector3(10, -170, 0), new Vector3(15, -190, 0) };
             });
-            play.Do("add Canvas/PhotoFrame/Cover UnityEngine.UI.Image");
             Host.AddComponent(play.Runner.Object("Canvas/Button_TakePhoto"), typeof(GameCameraPhotoButtonView), c =>
             {
                 GameCameraPhotoButtonView button = (GameCameraPhotoButtonView)c;
                 button.mPhotoBG = play.Runner.Object("Canvas/PhotoFrame");
-                button.mCoverSprs = new[] { "photo_cover1", "photo_cover2", "photo_cover3" }
-                    .Select(n => Resources.Load<Sprite>("CoverShoot/" + n)).ToArray();
+                button.mCoverSprs = new[] { 1, 2, 3 }.Select(n => Resources.Load<Sprite>("CoverShoot/photo_cover" + n)).ToArray();
                 button.targetPrefabStr = "UIPrefabs/CoverShoot_SelectPhoto_Prefab";
             });
             // The transition's end, as the level-loading command sends it.
