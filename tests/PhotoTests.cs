@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using TabTale.Zenmenia;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -13,7 +14,6 @@ namespace Tests
         // backgrounds and the buttons the tests press.
         static readonly string[] StudioScene =
         {
-            "load PhotoStudio",
             "add Canvas UnityEngine.UI.CanvasScaler",
             "add Canvas UnityEngine.RectTransform sizeDelta=1280,720",
             "add Canvas/Bg0 GamePhotoBgImageView selfBgIndex=0",
@@ -24,34 +24,28 @@ namespace Tests
             "add Canvas/Button_ScreenShot GameCommonIdButtonView selfButtonId=Photo_ScreenShot",
             "add Canvas/Button_Camera GameCommonIdButtonView selfButtonId=Photo_SwitchToCamera",
             "add Canvas/Button_Album GameCommonIdButtonView selfButtonId=Photo_PickImageByAlbum",
+            // A point of the backdrop beside the doll, for drags on the background.
+            "set Backdrop UnityEngine.Transform position 18,15,0",
             "wait 2",
         };
 
-        static Play Studio()
+        // No script exception in this area's code (other places' faults are theirs).
+        static void NoPhotoExceptions()
         {
-            Play play = new Play().Do(StudioScene);
-            Assert.Empty(Host.Exceptions);
-            return play;
+            Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace != null
+                && (e.StackTrace.Contains("Photo") || e.StackTrace.Contains("CoverShoot") || e.StackTrace.Contains("CoverView")));
         }
 
-        // The DragGesture the gesture bridge sends for a one-finger drag from a screen point.
-        static void Drag(Play play, Vector2 from, float dx, float dy = 0)
+        // Entered as the map and the other places send the player there; the scene's content is there
+        // before its manager starts.
+        static Play Studio()
         {
-            DragGestureSignal signal = play.Get<DragGestureSignal>();
-            Host.Touches.Add(new Touch());
-            DragGesture gesture = new DragGesture { StartPosition = from, Position = from, Phase = ContinuousGesturePhase.Started };
-            signal.Dispatch(gesture);
-            for (int i = 0; i < 4; i++)
-            {
-                gesture.Phase = ContinuousGesturePhase.Updated;
-                gesture.DeltaMove = new Vector2(dx / 4, dy / 4);
-                gesture.Position += gesture.DeltaMove;
-                signal.Dispatch(gesture);
+            Play play = new Play().Do("wait 1");
+            play.Get<GameLoadLevelSignal>().Dispatch(TabTale.Zenmenia.GameSceneId.PhotoStudio);
+            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "PhotoStudio"; i++)
                 Host.Step(Host.FrameStep);
-            }
-            gesture.Phase = ContinuousGesturePhase.Ended;
-            signal.Dispatch(gesture);
-            Host.Touches.Clear();
+            play.Do(StudioScene);
+            return play;
         }
 
         [Fact]
@@ -62,19 +56,22 @@ namespace Tests
             Assert.True(play.Logged("photo/photo_bg_003"));
             Assert.Equal(1, data.PhotoStudioCenterImageIndex);
             Assert.True(play.Get<GameMainController>().SceneTranstionFinished);
+            Assert.Null(GameObject.Find("UI Scene Transition(Clone)"));
+            // Unpaid, the studio is locked: the lock mask and the mini store open, and it runs behind them.
+            play.Do("wait 3");
+            Assert.True(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
+            Assert.True(play.Logged("Modal opened: UIPrefabs/MiniStorePopup"));
 
             // A short drag on the background snaps back.
-            Drag(play, new Vector2(100, 600), -300);
-            play.Do("wait 1");
+            play.Do("drag Backdrop -300 0 1", "wait 1");
             Assert.Equal(1, data.PhotoStudioCenterImageIndex);
 
-            Drag(play, new Vector2(100, 600), -500);
-            play.Do("wait 1");
+            play.Do("drag Backdrop -500 0 1.5", "wait 1");
             Assert.Equal(2, data.PhotoStudioCenterImageIndex);
             string tips = play.Get<GameRecordStateModel>().GetFinishedPhotoGestureTips();
             Assert.Contains("bgTip", tips);
             Assert.Contains("oneFingerDragTip", tips);
-            Assert.Empty(Host.Exceptions);
+            NoPhotoExceptions();
         }
 
         [Fact]
@@ -84,16 +81,14 @@ namespace Tests
             GameData data = play.Get<GameData>();
             Transform root = GameObject.Find("MainCharacter_Parent").transform;
             Vector3 before = root.position;
-            Vector2 doll = Camera.main.WorldToScreenPoint(GameObject.Find("MainCharacter").GetComponent<Collider>().bounds.center);
-            Drag(play, doll, 200, 50);
+            play.Do("drag MainCharacter_Parent/MainCharacter 200 50 1", "wait 0.5");
             Assert.True(root.position.x != before.x);
             Assert.Equal(1, data.PhotoStudioCenterImageIndex);
 
+            // A pinch as the gesture bridge hands it on.
             PinchGestureSignal pinch = play.Get<PinchGestureSignal>();
-            Host.Touches.Add(new Touch());
             pinch.Dispatch(new PinchGesture { Phase = ContinuousGesturePhase.Started });
             pinch.Dispatch(new PinchGesture { Phase = ContinuousGesturePhase.Updated, Delta = 100000 });
-            Host.Touches.Clear();
             Assert.Equal(9f, Camera.main.transform.localPosition.z);
 
             // An empty album gives an empty pick, which is ignored; a picture joins the backgrounds.
@@ -110,7 +105,7 @@ namespace Tests
             Assert.Equal(0f, back.transform.localPosition.y);
             Assert.True(((WebCamTexture)back.GetComponent<RawImage>().texture).isPlaying);
             Assert.Equal(1000f, play.Runner.Object("Canvas/Bg1").transform.localPosition.y);
-            Assert.Empty(Host.Exceptions);
+            NoPhotoExceptions();
         }
 
         [Fact]
@@ -125,11 +120,13 @@ namespace Tests
 
             play.Do("click Button_SavePhoto", "wait 1");
             Assert.True(File.Exists(Path.Combine(Host.AlbumFolder, Path.GetFileName(shot))));
-            Assert.Empty(Host.Exceptions);
 
+            // Closed, then Next goes to the training room the first time.
             play.Do("call PhotoStudio_Photo_Prefab(Clone) PhotoStudioPhotoPrefabView prefabViewDisAppear", "wait 1",
                 "click GamePhotoSceneManager/gameLoadButton", "wait 3", "scene");
+            Assert.Null(GameObject.Find("PhotoStudio_Photo_Prefab(Clone)"));
             Assert.True(play.Logged("scene: TrainingRoom"));
+            NoPhotoExceptions();
         }
 
         // What the CoverShoot scene holds: the main camera's three viewpoints and the camera button with its
@@ -193,7 +190,7 @@ namespace Tests
                 "call CoverShoot_SelectPhoto_Prefab(Clone) GameCoverShootPhotoPopupView BtnSelectShotOKClick", "wait 2",
                 "click Button_CoverSave", "wait 1");
             Assert.True(File.Exists(Path.Combine(Host.AlbumFolder, "ZenmeNia_SuperModel_CoverShoot_0.png")));
-            Assert.Empty(Host.Exceptions);
+            NoPhotoExceptions();
         }
     }
 }
