@@ -190,6 +190,7 @@ namespace Tests
                 "call CoverShoot_SelectPhoto_Prefab(Clone) GameCoverShootPhotoPopupView BtnSelectShotOKClick", "wait 2",
                 "click Button_CoverSave", "wait 1");
             Assert.True(File.Exists(Path.Combine(Host.AlbumFolder, "ZenmeNia_SuperModel_CoverShoot_0.png")));
+            Assert.Same(data.getPhotoSprite(PhotoIndex.Photo0_ID), GameObject.Find("ShowPhoto").GetComponent<Image>().sprite);
             NoPhotoExceptions();
         }
     }
