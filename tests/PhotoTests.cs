@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using TabTale.Zenmenia;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -129,25 +128,21 @@ namespace Tests
             NoPhotoExceptions();
         }
 
-        // What the CoverShoot scene holds: the main camera's three viewpoints and the camera button with its
-        // cover frame and the three cover sprites (set here: the player's paths cannot name "Main Camera", and
-        // its values read a path for a GameObject field as numbers).
+        // What the CoverShoot scene holds: the main camera's three viewpoints (set here: the player's paths cannot
+        // name "Main Camera") and the camera button with its cover frame and the three cover sprites.
         static Play CoverShoot()
         {
-            Play play = new Play().Do("load CoverShoot", "add Canvas/PhotoFrame/Cover UnityEngine.UI.Image");
+            Play play = new Play().Do("load CoverShoot");
             Host.AddComponent(Camera.main.gameObject, typeof(CoverShootCameraAni), c =>
             {
                 CoverShootCameraAni ani = (CoverShootCameraAni)c;
                 ani.mCameraPos = new[] { new Vector3(0, 10, 25), new Vector3(2, 10, 20), new Vector3(-2, 12, 18) };
                 ani.mCameraAngel = new[] { new Vector3(10, -180, 0), new Vector3(10, -170, 0), new Vector3(15, -190, 0) };
             });
-            Host.AddComponent(play.Runner.Object("Canvas/Button_TakePhoto"), typeof(GameCameraPhotoButtonView), c =>
-            {
-                GameCameraPhotoButtonView button = (GameCameraPhotoButtonView)c;
-                button.mPhotoBG = play.Runner.Object("Canvas/PhotoFrame");
-                button.mCoverSprs = new[] { 1, 2, 3 }.Select(n => Resources.Load<Sprite>("CoverShoot/photo_cover" + n)).ToArray();
-                button.targetPrefabStr = "UIPrefabs/CoverShoot_SelectPhoto_Prefab";
-            });
+            play.Do("add Canvas/PhotoFrame/Cover UnityEngine.UI.Image",
+                "add Canvas/Button_TakePhoto GameCameraPhotoButtonView mPhotoBG=Canvas/PhotoFrame"
+                + " mCoverSprs=res:CoverShoot/photo_cover1;res:CoverShoot/photo_cover2;res:CoverShoot/photo_cover3"
+                + " targetPrefabStr=UIPrefabs/CoverShoot_SelectPhoto_Prefab");
             // The transition's end, as the level-loading command sends it.
             play.Get<GameLoadLevelFinishedSignal>().Dispatch();
             return play;
