@@ -107,18 +107,14 @@ namespace Tests
             NoPhotoExceptions();
         }
 
-        static Play CoverShoot()
-        {
-            Play play = new Play().Do("load CoverShoot");
-            // The transition's end, as the level-loading command sends it.
-            play.Get<GameLoadLevelFinishedSignal>().Dispatch();
-            return play;
-        }
-
         [Fact]
         public void ThreeShotsWithTheChosenCoverFillTheSlotsAndTheBestIsSaved()
         {
-            Play play = CoverShoot().Do("wait 1", "call Cover_Ella CoverView CoverClicked");
+            Play play = new Play().Do("load CoverShoot");
+            // The transition's end, as the level-loading command sends it: the cover popup opens.
+            play.Get<GameLoadLevelFinishedSignal>().Dispatch();
+            // A cover tapped in the popup's first 1.6 s is not taken.
+            play.Do("wait 1", "call Cover_Ella CoverView CoverClicked");
             GameData data = play.Get<GameData>();
             Assert.Equal(CoverIndex.Visionplay_ID, data.CurSelectCoverIndex);
             play.Do("wait 1", "call Cover_Ella CoverView CoverClicked");
