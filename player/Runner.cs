@@ -36,6 +36,8 @@ namespace Player
         };
 
         const string StartType = "TabTale.GameContextView";
+        // Sent by the game's transition when a switch ends; the host's load ends the same way.
+        const string LoadFinishedSignal = "TabTale.Zenmenia.GameLoadLevelFinishedSignal";
 
         readonly TextWriter output;
         // The runner whose game is on: one game at a time in a process, as in the Unity player.
@@ -124,6 +126,8 @@ namespace Player
                 case "load":
                     SceneManager.LoadScene(args[0]);
                     Host.Step(Host.FrameStep);
+                    object finished = Bound(FindType(LoadFinishedSignal));
+                    finished.GetType().GetMethod("Dispatch", Type.EmptyTypes).Invoke(finished, null);
                     break;
                 case "add":
                     Add(args);
