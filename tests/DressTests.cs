@@ -52,7 +52,7 @@ namespace Tests
                 Enumerable.Range(0, items.childCount).Select(i => items.GetChild(i).name).ToArray());
             Assert.True(items.GetChild(0).Find("Select").gameObject.activeSelf);
 
-            // A tutu takes the leotard off; a skirt brings it back; the worn default leotard chosen again stays on.
+            // A tutu takes the leotard off; a skirt brings it back; the worn leotard chosen again changes nothing.
             play.Do(Open("Dressup_Tutus"), "wait 1", Choose("dressup_tutus_item_001_1"), "wait 2");
             Assert.Contains("dressup_tutus_item_001_1", Worn(play));
             Assert.DoesNotContain("dressup_leotards_item_001_1", Worn(play));
@@ -65,6 +65,7 @@ namespace Tests
             string[] before = Worn(play);
             play.Do(Open("Dressup_Leotards"), "wait 1", Choose("dressup_leotards_item_001_1"), "wait 2");
             Assert.Equal(before, Worn(play));
+            Assert.True(play.Logged(" Already wear dressup_leotards_item_001_1"));
 
             // A tap on a worn garment opens its category.
             play.Do(Open("Dressup_Hairdeco"), "wait 1");
@@ -76,16 +77,13 @@ namespace Tests
             string opened = play.Get<GameData>().lastSceneUICategoryData.categoryName;
             Assert.StartsWith(opened.ToLower(), tapped);
 
-            // The chosen skirt taken off again: it goes, and nothing comes in its place.
-            play.Do(Open("Dressup_Skirts"), "wait 1", Choose("dressup_skirts_item_001_1"), "wait 2");
-            Assert.DoesNotContain("dressup_skirts_item_001_1", Worn(play));
-            Assert.Equal(200, play.Get<GamePlayerDressController>().mCharacterController.GetDressScore());
+            Assert.Equal(300, play.Get<GamePlayerDressController>().mCharacterController.GetDressScore());
 
-            // Earrings, necklace and gloves together count once.
+            // Earrings, necklace and gloves together count 100 once.
             play.Do(Open("Dressup_Earrings"), "wait 1", Choose("dressup_earrings_item_001_1"), "wait 2",
                 Choose("dressup_necklace_item_001_1"), "wait 2", Choose("dressup_gloves_item_001_1"), "wait 2");
             Assert.Contains("dressup_gloves_item_001_1", Worn(play));
-            Assert.Equal(300, play.Get<GamePlayerDressController>().mCharacterController.GetDressScore());
+            Assert.Equal(400, play.Get<GamePlayerDressController>().mCharacterController.GetDressScore());
             Assert.Empty(Host.Exceptions);
         }
 

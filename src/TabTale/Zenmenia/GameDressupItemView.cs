@@ -94,10 +94,6 @@ namespace TabTale.Zenmenia
 					showMiniStoreSignal.Dispatch(false);
 				}
 			}
-			else if (mIsSelect)
-			{
-				dressController.mCurCharacterController.RemoveClothByClothAssetData(dressAssetData);
-			}
 			else
 			{
 				dressController.mCurCharacterController.MakeCharacterFaceToCamera();
