@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Linq;
+using TabTale.Zenmenia;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class MakeupTests
+    {
+        const string Scene = "GameMakeupSceneManager";
+        const string Tool = Scene + "/DragTool";
+        const string Items = Scene + "/UIItemParent";
+
+        // The MakeUp scene with what its scene file holds for these jobs: the UI camera and the drag tool.
+        static Play EnterMakeUp(Play play)
+        {
+            return play.Do("load MakeUp",
+                "add " + Scene + "/UICamera UnityEngine.Camera orthographic=true orthographicSize=360",
+                "add " + Tool + " UnityEngine.RectTransform",
+                "add " + Tool + " TabTale.Zenmenia.GameMakeupDragToolView",
+                "wait 3",
+                "call " + Scene + "/UICategoryParent/Makeup_Lipstick TabTale.Zenmenia.GameMakeupCategoryView OnClick",
+                "wait 1");
+        }
+
+        static Color32[] FacePixels()
+        {
+            var head = GameObject.Find("MainCharacter_Parent/MainCharacter/model_basic_001_head_001");
+            return ((Texture2D)head.GetComponent<SkinnedMeshRenderer>().material.mainTexture).GetPixels32();
+        }
+
+        [Fact]
+        public void LipstickStrokePaintsTheFaceAndScoresOnce()
+        {
+            Play play = new Play();
+            var stars = new List<string>();
+            play.Get<GenerateStarSingal>().AddListener((a, b) => stars.Add(a + "," + b));
+            EnterMakeUp(play);
+            int before = Host.Exceptions.Count;
+            Assert.NotNull(GameObject.Find(Items + "/makeup_lipstick_item_001"));
+            Assert.NotNull(GameObject.Find(Items + "/makeup_lipstick_item_002"));
+
+            // A skin-coloured face, so that the (blank, white) lipstick shows.
+            var skin = new Texture2D(64, 64);
+            skin.SetPixels32(Enumerable.Repeat(new Color32(230, 180, 160, 255), 64 * 64).ToArray());
+            var head = GameObject.Find("MainCharacter_Parent/MainCharacter/model_basic_001_head_001");
+            head.GetComponent<SkinnedMeshRenderer>().material.mainTexture = skin;
+
+            play.Do("click " + Items + "/makeup_lipstick_item_001", "wait 1",
+                "set " + Tool + " UnityEngine.Transform position 1100,250,0", "drag " + Tool + " 100 0 1", "wait 1");
+            Assert.All(FacePixels(), c => Assert.Equal(new Color32(230, 180, 160, 255), c));
+            Assert.Empty(stars);
+            Assert.Empty(play.Get<GameData>().MakeupToolsRecordList);
+
+            play.Do("set " + Tool + " UnityEngine.Transform position 700,250,0", "drag " + Tool + " 100 0 1", "wait 1");
+            Assert.Contains(FacePixels(), c => c.r == 255 && c.g == 255);
+            Assert.Equal(new[] { "5,35" }, stars);
+            Assert.Equal(new[] { AssetCategoryType.Makeup_Lipstick }, play.Get<GameData>().MakeupToolsRecordList);
+
+            play.Do("set " + Tool + " UnityEngine.Transform position 700,250,0", "drag " + Tool + " 100 0 1", "wait 1");
+            Assert.Single(stars);
+            Assert.Single(play.Get<GameData>().MakeupToolsRecordList);
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
+
+        [Fact]
+        public void LockedLipstickWithoutAVideoAsksForTheMiniStore()
+        {
+            Play play = new Play();
+            play.Get<GameRecordStateModel>().CanShowAds = false;
+            var store = new List<bool>();
+            play.Get<GameShowMiniStoreSignal>().AddListener(store.Add);
+            EnterMakeUp(play);
+            int before = Host.Exceptions.Count;
+
+            play.Do("click " + Items + "/makeup_lipstick_item_002", "wait 1");
+            Assert.Equal(new[] { false }, store);
+            Assert.True(GameObject.Find(Items + "/makeup_lipstick_item_002").transform.Find("Locked").gameObject.activeSelf);
+            Assert.False(GameObject.Find(Items + "/makeup_lipstick_item_002").transform.Find("Select").gameObject.activeSelf);
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
+    }
+}
