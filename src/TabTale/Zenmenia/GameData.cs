@@ -1595,6 +1595,7 @@ namespace TabTale.Zenmenia
 
             InitSpaToolsData();
             listNoseStripTrans = new List<Transform>();
+            listSpaPaintPos = new List<Vector2>();
 
             listSpaOverCategory = new List<AssetCategoryType>();
             listTipCategoryDatas = new List<AssetCategoryType>();

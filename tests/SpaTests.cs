@@ -1,0 +1,138 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using RenreRia.MakeupSalon;
+using TabTale.Zenmenia;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class SpaTests
+    {
+        const string Scene = "GameSpaSceneManager";
+        const string Plate = Scene + "/ToolsPlate";
+
+        // The Spa scene with what its scene file holds for these jobs: the UI camera and the tools plate.
+        static Play EnterSpa()
+        {
+            return new Play().Do("load Spa",
+                "add " + Scene + "/UICamera UnityEngine.Camera orthographic=true orthographicSize=360",
+                "add " + Plate + " TabTale.Zenmenia.GameSpaToolsPlateView",
+                "wait 3");
+        }
+
+        static bool LayerPainted(Play play, int id)
+        {
+            TallenorMakeupPaintKit kit = play.Get<GameMakeupController>().mMainMakeupKit;
+            var layers = (IDictionary)typeof(TallenorMakeupPaintKit).GetField("mLayers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kit);
+            return ((TallenorMakeupPaintInfo)layers[id]).IsPainted;
+        }
+
+        // The screen point of a face UV (ModelPrefabs/head_mesh_face: a quad, uv over its corners), lowered by dy.
+        static string ScreenOf(Play play, Vector2 uv, float dy = 0f)
+        {
+            Transform face = play.Get<GameMakeupController>().MakeupTargetTrans;
+            Vector3 p = Camera.main.WorldToScreenPoint(face.TransformPoint(new Vector3(-0.107f + 0.1f * uv.x, 0.995f + 0.1f * uv.y, 0.1f)));
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1},0", p.x, p.y - dy);
+        }
+
+        static void Place(Play play, string tool, Vector2 uv, float dy = 0f)
+        {
+            play.Do("set " + tool + " UnityEngine.Transform position " + ScreenOf(play, uv, dy));
+        }
+
+        [Fact]
+        public void NoseStripPlacedAndPulledOffErasesItsLayerScoresAndBringsTheSteam()
+        {
+            Play play = EnterSpa();
+            int before = Host.Exceptions.Count;
+            var stars = new List<string>();
+            play.Get<GenerateStarSingal>().AddListener((a, b) => stars.Add(a + "," + b));
+            Assert.NotNull(GameObject.Find("Stooge_0_Parent/Stooge_0"));
+            Assert.All(new[] { 1, 2, 3, 4, 5, 6, 7, 101 }, id => Assert.True(LayerPainted(play, id)));
+
+            string strip = Plate + "/Spa_Tool_Nosestrip(Clone)/Holder/Nosestrip";
+            play.Do("click " + Scene + "/UICategoryParent/Spa_Nosestrip", "wait 1", "click " + strip, "wait 1");
+            Assert.False(LayerPainted(play, 2));
+            Assert.Equal(0, play.Get<GameData>().SPAScore);
+
+            play.Do("drag " + strip + " 0 -200 0.5", "wait 1");
+            Assert.Equal(300, play.Get<GameData>().SPAScore);
+            Assert.Equal(new[] { "5,13" }, stars);
+            Assert.NotNull(GameObject.Find(Plate + "/Spa_Tool_Steam(Clone)/Steam"));
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
+
+        [Fact]
+        public void SteamHeldOverTheFaceErasesItsLayerAndReleasedEarlyStartsAgain()
+        {
+            Play play = EnterSpa();
+            int before = Host.Exceptions.Count;
+            string steam = Plate + "/Spa_Tool_Steam(Clone)/Steam";
+            play.Do("click " + Scene + "/UICategoryParent/Spa_Steam", "wait 1");
+            // The steam comes out 100 pixels above the hand.
+            Place(play, steam, new Vector2(0.5f, 0.5f), 100);
+            play.Do("drag " + steam + " 0 0 2", "wait 1");
+            Assert.True(LayerPainted(play, 4));
+            Assert.False(GameObject.Find(steam).transform.Find("Bar").gameObject.activeSelf);
+
+            Place(play, steam, new Vector2(0.5f, 0.5f), 100);
+            play.Do("drag " + steam + " 0 0 3.6", "wait 1");
+            Assert.False(LayerPainted(play, 4));
+            Assert.True(play.Logged("steam"));
+            Assert.Contains(AssetCategoryType.Spa_Steam, play.Get<GameData>().listSpaOverCategory);
+            Assert.NotNull(GameObject.Find(Plate + "/Spa_Tool_Pouch(Clone)/Pouch"));
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
+
+        [Fact]
+        public void PouchPointsErasedOneByOneBringTheConcealer()
+        {
+            Play play = EnterSpa();
+            int before = Host.Exceptions.Count;
+            string pouch = Plate + "/Spa_Tool_Pouch(Clone)/Pouch";
+            play.Do("click " + Scene + "/UICategoryParent/Spa_Pouch", "wait 1");
+            var points = new[] { new Vector2(0.3281f, 0.375f), new Vector2(0.4023f, 0.375f), new Vector2(0.7109f, 0.3789f), new Vector2(0.7871f, 0.375f) };
+            for (int i = 0; i < points.Length; i++)
+            {
+                Place(play, pouch, points[i]);
+                play.Do("drag " + pouch + " 0 0 0.2", "wait 0.5");
+                Assert.True(play.Logged("Spa_Pouch num " + (3 - i)));
+            }
+            Assert.True(play.Logged("Concealer out"));
+            Assert.False(LayerPainted(play, 5));
+            Assert.NotNull(GameObject.Find(Plate + "/Spa_Tool_Concealer(Clone)/Concealer"));
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
+
+        [Fact]
+        public void CleanserStrokeRunsOnAFreshGameAndTheNeedleErasesOnlyAPimpleInReach()
+        {
+            Play play = EnterSpa();
+            int before = Host.Exceptions.Count;
+            string cleanser = Plate + "/Spa_Tool_Cleanser(Clone)/Cleanser";
+            play.Do("click " + Scene + "/UICategoryParent/Spa_Cleanser", "wait 1");
+            Place(play, cleanser, new Vector2(0.3f, 0.5f));
+            play.Do("drag " + cleanser + " -40 0 0.5", "wait 1");
+            Assert.Empty(Host.Exceptions.Skip(before));
+
+            GameData data = play.Get<GameData>();
+            string needle = Plate + "/Spa_Tool_Pimple(Clone)/Needle";
+            play.Do("click " + Scene + "/UICategoryParent/Spa_Pimple", "wait 1");
+            Place(play, needle, new Vector2(0.5f, 0.95f));
+            play.Do("drag " + needle + " 0 0 0.2", "wait 0.5");
+            Assert.Equal(7, data.listPimeplePos.Count);
+
+            Vector2 pimple = data.listPimeplePos[2];
+            Place(play, needle, pimple);
+            play.Do("drag " + needle + " 0 0 0.2", "wait 0.5");
+            Assert.Equal(6, data.listPimeplePos.Count);
+            Assert.DoesNotContain(pimple, data.listPimeplePos);
+            Assert.Equal(7, data.listPimepleSwabPos.Count);
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
+    }
+}
