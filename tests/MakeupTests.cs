@@ -80,5 +80,39 @@ namespace Tests
             Assert.False(GameObject.Find(Items + "/makeup_lipstick_item_002").transform.Find("Select").gameObject.activeSelf);
             Assert.Empty(Host.Exceptions.Skip(before));
         }
+
+        [Fact]
+        public void StickerSetsTheFaceDetailAndASecondClickClearsIt()
+        {
+            Play play = EnterMakeUp(new Play());
+            int before = Host.Exceptions.Count;
+            string sticker = Items + "/makeup_painting_item_001";
+            Material body = GameObject.Find("MainCharacter_Parent/MainCharacter/model_basic_001_body_001").GetComponent<SkinnedMeshRenderer>().material;
+            play.Do("call " + Scene + "/UICategoryParent/Makeup_Painting TabTale.Zenmenia.GameMakeupCategoryView OnClick", "wait 1",
+                "click " + sticker, "wait 1");
+            Assert.NotNull(body.GetTexture("_DetailTex3"));
+            Assert.Equal("makeup_painting_item_001", play.Get<GameData>().lastPaintingData);
+
+            play.Do("click " + sticker, "wait 1");
+            Assert.Null(body.GetTexture("_DetailTex3"));
+            Assert.Equal("", play.Get<GameData>().lastPaintingData);
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
+
+        [Fact]
+        public void WearItemPutsOnAClothAndASecondClickTakesItOff()
+        {
+            Play play = EnterMakeUp(new Play());
+            int before = Host.Exceptions.Count;
+            string brow = Items + "/makeup_eyebrow_item_002";
+            string worn = "MainCharacter_Parent/MainCharacter/makeup_eyebrow_item_002";
+            play.Do("call " + Scene + "/UICategoryParent/Makeup_Eyebrow TabTale.Zenmenia.GameMakeupCategoryView OnClick", "wait 1",
+                "click " + brow, "wait 2");
+            Assert.NotNull(GameObject.Find(worn));
+
+            play.Do("click " + brow, "wait 2");
+            Assert.Null(GameObject.Find(worn));
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
     }
 }
