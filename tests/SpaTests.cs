@@ -7,6 +7,7 @@ using RenreRia.MakeupSalon;
 using TabTale.Zenmenia;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -47,7 +48,16 @@ namespace Tests
         [Fact]
         public void NoseStripPlacedAndPulledOffErasesItsLayerScoresAndBringsTheSteam()
         {
-            Play play = EnterSpa();
+            // Spa is locked (unpaid): entered through a level button it shows the lock mask, then the mini store.
+            Play play = new Play().Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Spa", "click Btn");
+            var miniStore = new List<bool>();
+            play.Get<GameShowMiniStoreSignal>().AddListener(miniStore.Add);
+            play.Do("wait 5");
+            Assert.NotNull(Object.FindObjectOfType<GameSceneLockMaskView>());
+            play.Do("add " + Scene + "/UICamera UnityEngine.Camera orthographic=true orthographicSize=360",
+                "add " + Plate + " TabTale.Zenmenia.GameSpaToolsPlateView", "wait 1");
+            Assert.Equal(new[] { true }, miniStore);
+            Assert.NotNull(Object.FindObjectOfType<GameMiniStoreManager>());
             int before = Host.Exceptions.Count;
             var stars = new List<string>();
             play.Get<GenerateStarSingal>().AddListener((a, b) => stars.Add(a + "," + b));

@@ -33,6 +33,12 @@ namespace UnityEngine
             if (down && !Input.mouseHeld) Input.downFrame[KeyCode.Mouse0] = Time.frameCount + 1;
             if (!down && Input.mouseHeld) Input.upFrame[KeyCode.Mouse0] = Time.frameCount + 1;
             Input.mouseHeld = down;
+            // On a handheld the pressed pointer is also touch 0, as the device reports it.
+            if (Platform == RuntimePlatform.Android || Platform == RuntimePlatform.IPhonePlayer)
+            {
+                touches.Clear();
+                if (down) touches.Add(new Touch { fingerId = 0, position = screenPos, phase = TouchPhase.Moved });
+            }
         }
 
         // GetKeyDown and GetKey hold in the next frame, GetKeyUp in the one after.
