@@ -12,13 +12,10 @@ namespace Tests
         const string Tool = Scene + "/DragTool";
         const string Items = Scene + "/UIItemParent";
 
-        // The MakeUp scene with what its scene file holds for these jobs: the UI camera and the drag tool.
+        // The MakeUp scene with its lipstick category open.
         static Play EnterMakeUp(Play play)
         {
             return play.Do("load MakeUp",
-                "add " + Scene + "/UICamera UnityEngine.Camera orthographic=true orthographicSize=360",
-                "add " + Tool + " UnityEngine.RectTransform",
-                "add " + Tool + " TabTale.Zenmenia.GameMakeupDragToolView",
                 "wait 3",
                 "call " + Scene + "/UICategoryParent/Makeup_Lipstick TabTale.Zenmenia.GameMakeupCategoryView OnClick",
                 "wait 1");

@@ -16,12 +16,10 @@ namespace Tests
         const string Scene = "GameSpaSceneManager";
         const string Plate = Scene + "/ToolsPlate";
 
-        // The Spa scene with what its scene file holds for these jobs: the UI camera and the tools plate.
+        // The Spa scene, entered directly.
         static Play EnterSpa()
         {
             return new Play().Do("load Spa",
-                "add " + Scene + "/UICamera UnityEngine.Camera orthographic=true orthographicSize=360",
-                "add " + Plate + " TabTale.Zenmenia.GameSpaToolsPlateView",
                 "wait 3");
         }
 
@@ -54,8 +52,7 @@ namespace Tests
             play.Get<GameShowMiniStoreSignal>().AddListener(miniStore.Add);
             play.Do("wait 5");
             Assert.NotNull(Object.FindObjectOfType<GameSceneLockMaskView>());
-            play.Do("add " + Scene + "/UICamera UnityEngine.Camera orthographic=true orthographicSize=360",
-                "add " + Plate + " TabTale.Zenmenia.GameSpaToolsPlateView", "wait 1");
+            play.Do("wait 1");
             Assert.Equal(new[] { true }, miniStore);
             Assert.NotNull(Object.FindObjectOfType<GameMiniStoreManager>());
             int before = Host.Exceptions.Count;
