@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Animation, AnimationState, WrapMode): legacy clips play for their length
-// (placeholder clips 1 s) as Time moves. A clip asked for by a name it does not hold is made up (1 s).
+// (placeholder clips 1 s) as Time moves; a clip that does not loop stops at its end, its time back to 0. A clip asked for by a name it does not hold is made up (1 s).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -25,9 +25,11 @@ namespace UnityEngine
             set { float t = time; stateSpeed = value; time = t; }
         }
 
+        float Played() { return playing ? startOffset + (Time.time - startTime) * stateSpeed : startOffset; }
+
         public float time
         {
-            get { return playing ? startOffset + (Time.time - startTime) * stateSpeed : startOffset; }
+            get { Running(); return Played(); }
             set { startOffset = value; startTime = Time.time; }
         }
 
@@ -44,7 +46,7 @@ namespace UnityEngine
             if (!playing) return false;
             WrapMode w = wrapMode == WrapMode.Default ? clip.wrapMode : wrapMode;
             if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) return true;
-            if (time >= length) playing = false;
+            if (Played() >= length) { playing = false; startOffset = 0f; }
             return playing;
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.Animator, AnimatorStateInfo, AnimatorClipInfo, RuntimeAnimatorController,
 // AnimationClip): a named state plays for its length (1 s unless the controller holds a clip of that name) as Time
-// moves; parameters are kept. There is no state graph: the state set by Play stays until the next Play.
+// moves; parameters are kept. The state graph is the controller's list of transitions (a data asset gives it): without
+// one, the state set by Play stays until the next Play.
 using System.Collections.Generic;
 using System.Text;
 
@@ -19,12 +20,22 @@ namespace UnityEngine
         // state taken again once that bool is false and the state has played through.
         public List<AnimatorBoolState> boolStates = new List<AnimatorBoolState>();
         public string defaultState = "";
+        public AnimatorTransition[] transitions = new AnimatorTransition[0];
     }
 
     public class AnimatorBoolState
     {
         public string parameter;
         public string state;
+    }
+
+    // Enters "to" while the parameter is on (non-zero), or, with no parameter, once "from" has played through.
+    // An empty "from" is any state.
+    public class AnimatorTransition
+    {
+        public string from = "";
+        public string parameter = "";
+        public string to = "";
     }
 
     public struct AnimatorStateInfo
@@ -128,11 +139,34 @@ namespace UnityEngine
             if (current != null) Play(runtimeAnimatorController.defaultState);
         }
 
+        // Takes the controller's transitions that hold now, one after another.
+        void Follow()
+        {
+            if (runtimeAnimatorController == null || runtimeAnimatorController.transitions == null) return;
+            for (int hops = 0; hops < 8; hops++)
+            {
+                float length = stateClip.length > 0f ? stateClip.length : 1f;
+                AnimatorTransition next = null;
+                foreach (AnimatorTransition t in runtimeAnimatorController.transitions)
+                    if (t.to != state && (string.IsNullOrEmpty(t.from) || t.from == state)
+                        && (string.IsNullOrEmpty(t.parameter) ? elapsed >= length : Param(t.parameter).value != 0f))
+                    {
+                        next = t;
+                        break;
+                    }
+                if (next == null) return;
+                elapsed = string.IsNullOrEmpty(next.parameter) ? elapsed - length : 0f;
+                state = next.to;
+                stateClip = ClipFor(state);
+            }
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             Advance();
             Transit();
             if (stateClip == null) stateClip = ClipFor(state);
+            Follow();
             float length = stateClip.length > 0f ? stateClip.length : 1f;
             return new AnimatorStateInfo
             {
