@@ -56,13 +56,17 @@ namespace UnityEngine
         readonly List<AnimationState> states = new List<AnimationState>();
 
         public AnimationClip clip;
+        // The clips the object holds, as the scene or prefab gives them.
+        public AnimationClip[] animations = new AnimationClip[0];
         public WrapMode wrapMode = WrapMode.Default;
 
         AnimationState StateOf(string name, bool make)
         {
             foreach (AnimationState s in states) if (s.name == name) return s;
             if (!make) return null;
-            AnimationClip c = clip != null && clip.name == name ? clip : new AnimationClip { name = name };
+            AnimationClip c = clip != null && clip.name == name ? clip : null;
+            if (c == null && animations != null) foreach (AnimationClip a in animations) if (a != null && a.name == name) c = a;
+            if (c == null) c = new AnimationClip { name = name };
             var st = new AnimationState { clip = c, wrapMode = wrapMode };
             states.Add(st);
             return st;
