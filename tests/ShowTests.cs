@@ -19,6 +19,45 @@ namespace Tests
         }
 
         [Fact]
+        public void APerformanceScoresItsDanceAndSavesItsVideoRecord()
+        {
+            Play p = new Play().Do("wait 1");
+            GameRecordStateModel record = p.Get<GameRecordStateModel>();
+            record.SetCharacterRecord(GameCharacterTypes.Ada, new List<string>());
+            record.currentStar = record.maxStar;
+            p.Do("load Show", "set GameShowSceneManager GameShowSceneManager initDanceStep Start",
+                "set MainCharacter_Parent/MainCharacter Animator runtimeAnimatorController res:Show/Animator/CharacterAnimator",
+                "wait 2");
+            GameData data = p.Get<GameData>();
+            Assert.Equal(DanceStep.DesignStage, data.curDanceStep);
+
+            // A routine of three moves, the first an advanced one.
+            for (int i = 0; i < data.designDanceDataArray.Length; i++)
+                data.designDanceDataArray[i] = -1;
+            data.designDanceDataArray[0] = 3;
+            data.designDanceDataArray[1] = 5;
+            data.designDanceDataArray[2] = 3;
+            data.designDanceAdvancedArray[0] = true;
+            Host.Exceptions.Clear();
+            p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.PlayDance);
+            p.Do("wait 20");
+            Assert.Equal(DanceStep.PlayDance, data.curDanceStep);
+            p.Do("wait 40");
+
+            Assert.Equal(DanceStep.Finished, data.curDanceStep);
+            Assert.Equal(500, data.DanceScore);
+            Assert.Equal(2, record.showTimes);
+            Assert.Equal(1, record.ShowCompleteTimes);
+            Assert.Equal(1, record.ShowVideoTotalNum);
+            RecordVideoData video = LitJson.JsonMapper.ToObject<RecordVideoData>(Assert.Single(record.ShowRecordList));
+            Assert.Equal("1_0", video.showName);
+            Assert.Equal("3;5;3;", video.animOrderIndex);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "ShowRecordTexture_1_0.png")));
+            Assert.True(p.Logged("Modal opened: UIPrefabs/ShowViewVideoUIPrefab"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void TheFinalScoreCountsTheScenesAndPicksTheStarTier()
         {
             Play p = StartShow();
