@@ -29,12 +29,13 @@ namespace UnityEngine
         public string state;
     }
 
-    // Enters "to" while the parameter is on (non-zero), or, with no parameter, once "from" has played through.
-    // An empty "from" is any state.
+    // Enters "to" while the parameter is on (non-zero, or equal to a non-zero value), or, with no parameter, once
+    // "from" has played through. An empty "from" is any state.
     public class AnimatorTransition
     {
         public string from = "";
         public string parameter = "";
+        public float value;
         public string to = "";
     }
 
@@ -149,7 +150,8 @@ namespace UnityEngine
                 AnimatorTransition next = null;
                 foreach (AnimatorTransition t in runtimeAnimatorController.transitions)
                     if (t.to != state && (string.IsNullOrEmpty(t.from) || t.from == state)
-                        && (string.IsNullOrEmpty(t.parameter) ? elapsed >= length : Param(t.parameter).value != 0f))
+                        && (string.IsNullOrEmpty(t.parameter) ? elapsed >= length
+                            : t.value != 0f ? Param(t.parameter).value == t.value : Param(t.parameter).value != 0f))
                     {
                         next = t;
                         break;

@@ -4,7 +4,8 @@ using UnityEngine.EventSystems;
 namespace TabTale.Zenmenia
 {
     /// <summary>
-    /// A dance button of the catwalk: shown at a place on the stage, a tap in time sends its score, then it goes.
+    /// A dance button of the catwalk: shown at a place on the stage for lifeTime seconds. A tap sends its score and
+    /// the new total; a button left untapped sends 0, which makes a walking character fall.
     /// </summary>
     public class DanceSceneButton : GameView, IPointerClickHandler
     {
@@ -14,9 +15,17 @@ namespace TabTale.Zenmenia
         [Inject]
         public TShowSendScoreSignal sendScoreSignal { get; set; }
 
+        [Inject]
+        public TShowScoreChangeSignal scoreChangeSignal { get; set; }
+
+        [Inject]
+        public GameData gameData { get; set; }
+
+        public bool Clicked { get; private set; }
+
         public void Init()
         {
-            Destroy(gameObject, lifeTime);
+            Invoke("TimeOut", lifeTime);
         }
 
         public void SetButtonPosition(TallenorDanceOneButtonClickData pData, bool pShow, Vector3 pScorePos)
@@ -25,9 +34,20 @@ namespace TabTale.Zenmenia
             gameObject.SetActive(pShow);
         }
 
-        public void OnPointerClick(PointerEventData eventData)
+        private void TimeOut()
         {
+            sendScoreSignal.Dispatch(0);
+            Destroy(gameObject);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (Clicked)
+                return;
+            Clicked = true;
+            CancelInvoke("TimeOut");
             sendScoreSignal.Dispatch(score);
+            scoreChangeSignal.Dispatch(gameData.TShowScore);
             Destroy(gameObject);
         }
     }

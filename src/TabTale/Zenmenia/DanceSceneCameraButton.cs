@@ -1,34 +1,21 @@
-using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace TabTale.Zenmenia
 {
     /// <summary>
-    /// The catwalk's camera button: a tap in time while she poses sends its score, then it goes.
+    /// The catwalk's camera button, shown while she poses: a tap scores like a dance button and flashes the camera
+    /// effect on her.
     /// </summary>
-    public class DanceSceneCameraButton : GameView, IPointerClickHandler
+    public class DanceSceneCameraButton : DanceSceneButton
     {
-        public int score = 10;
-        public float lifeTime = 2f;
-
         [Inject]
-        public TShowSendScoreSignal sendScoreSignal { get; set; }
+        public TShowCameraEffectSignal cameraEffectSignal { get; set; }
 
-        public void Init()
+        public override void OnPointerClick(PointerEventData eventData)
         {
-            Destroy(gameObject, lifeTime);
-        }
-
-        public void SetButtonPosition(TallenorDanceOneButtonClickData pData, bool pShow, Vector3 pScorePos)
-        {
-            ((RectTransform)transform).anchoredPosition = pData.buttonPos;
-            gameObject.SetActive(pShow);
-        }
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            sendScoreSignal.Dispatch(score);
-            Destroy(gameObject);
+            if (!Clicked)
+                cameraEffectSignal.Dispatch();
+            base.OnPointerClick(eventData);
         }
     }
 }
