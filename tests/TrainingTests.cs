@@ -26,14 +26,6 @@ namespace Tests
             return p;
         }
 
-        // A tap on the screen as the gesture bridge hands it on (the finger is down while the gesture is told).
-        static void Tap(Play p)
-        {
-            Host.Touches.Add(new Touch());
-            p.Get<TapGestureSignal>().Dispatch(null);
-            Host.Touches.Clear();
-        }
-
         static string Count()
         {
             return GameObject.Find("Training/JumpCountText").GetComponent<Text>().text;
@@ -62,7 +54,7 @@ namespace Tests
             p.Do("wait 1");
             Assert.Equal(stopped, Rope()["rope02"].normalizedTime);
 
-            Tap(p);
+            p.Do("tap 640 360");
             Assert.False(GameObject.Find("Training/Tip").activeSelf);
             p.Do("wait 1");
             Assert.Equal("1", Count());
@@ -81,7 +73,7 @@ namespace Tests
         {
             Play p = StartJumping(4);
             p.Do("wait 5");
-            Tap(p);
+            p.Do("tap 640 360");
             // The tip's pause held the clock: 4 s of play are still to run.
             p.Do("wait 3");
             Assert.False(p.Logged("Modal opened: UIPrefabs/TrainingFinishedPrefab"));
@@ -91,7 +83,7 @@ namespace Tests
 
             string count = Count();
             int sounds = p.Lines.Count;
-            Tap(p);
+            p.Do("tap 640 360");
             p.Do("wait 2");
             Assert.Equal(count, Count());
             Assert.DoesNotContain(p.Lines.GetRange(sounds, p.Lines.Count - sounds), l => l.Contains("PlaySound [6.01]"));
