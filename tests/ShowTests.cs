@@ -19,6 +19,16 @@ namespace Tests
         }
 
         [Fact]
+        public void OnAFreshRecordTheStarGateOpensAndItsCloseGoesToTheMap()
+        {
+            Play p = StartShow();
+            Assert.True(p.Logged("Modal opened: UIPrefabs/ShowEnterLimitUIPrefab"));
+            Assert.Equal(DanceStep.Start, p.Get<GameData>().curDanceStep);
+            p.Do("click ShowLimitClose", "wait 3", "scene");
+            Assert.True(p.Logged("scene: Map"));
+        }
+
+        [Fact]
         public void APerformanceScoresItsDanceAndSavesItsVideoRecord()
         {
             Play p = new Play().Do("wait 1");
