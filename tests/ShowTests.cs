@@ -78,6 +78,7 @@ namespace Tests
             data.StageScore = 400;
             data.DanceScore = 3200;
             data.EffectsScore = 1720;
+            p.Get<GameRecordStateModel>().CanShowAds = false;
             p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.ShowFinalScore);
             p.Do("wait 6");
             Assert.True(p.Logged("Modal opened: UIPrefabs/ShowFinalScoreUIPrefab"));
@@ -89,6 +90,11 @@ namespace Tests
             Assert.True(view.totalTitle[1].activeSelf);
             Assert.Equal(PhoneMsgType.WinMain, data.curMsg);
             Assert.True(p.Logged("Fashion_Show_Winning_Animation"));
+
+            // Replay without the dance product and with no video ready: the mini store.
+            p.Do("click ShowFinalScoreReplay");
+            Assert.True(p.Logged("Modal opened: UIPrefabs/MiniStorePopup"));
+            Assert.Equal(GameProductId.UltimateDance, data.LimitShowSceneProductId);
             Assert.Empty(Host.Exceptions);
         }
     }
