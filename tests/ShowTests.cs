@@ -29,6 +29,22 @@ namespace Tests
         }
 
         [Fact]
+        public void VotingThreeStarsFillsThree()
+        {
+            Play p = StartShow();
+            var stars = new GameObject[5];
+            for (int i = 0; i < 5; i++)
+                stars[i] = p.Runner.Object("VotingStars/Star" + i);
+            Object.FindObjectOfType<GameShowSceneManager>().votingStars = stars;
+            Host.Exceptions.Clear();
+            p.Get<GameCommonNameButtonSignal>().Dispatch("VotingStar2");
+            p.Do("wait 0.5");
+            Assert.Equal(new[] { 1f, 1f, 1f, 0f, 0f }, System.Array.ConvertAll(stars, s => s.transform.GetChild(0).localScale.x));
+            Assert.True(p.Get<GameRecordStateModel>().HasBoolKey("ShowVotingStarsUITip"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void APerformanceScoresItsDanceAndSavesItsVideoRecord()
         {
             Play p = new Play().Do("wait 1");
