@@ -25,7 +25,6 @@ namespace Tests
         {
             Play p = new Play().Do("wait 1");
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            record.SetCharacterRecord(GameCharacterTypes.Ada, new List<string>());
             record.SetFirstEnteredScene(TabTale.Zenmenia.GameSceneId.Show, false);
             p.Do("load Empty", "wait 0.1");
             GameObject root = p.Runner.Object("GameTShowSceneManager");
@@ -43,7 +42,7 @@ namespace Tests
                 m.mDanceCameraButtonPrefab = Resources.Load<GameObject>("TShow/DanceCameraButton");
             });
             var cmds = new List<string>();
-            cmds.Add("set MainCharacter_Parent/MainCharacter Animator runtimeAnimatorController res:TShow/CharacterAnimator");
+            cmds.Add("set MainCharacter_Parent/MainCharacter Animator runtimeAnimatorController res:Animators/TShow");
             cmds.Add("add Canvas_TShow/ScoreBar TShowScoreBarView");
             cmds.Add("add Canvas_TShow/Score TShowScoreView");
             p.Do(cmds.ToArray());

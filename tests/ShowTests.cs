@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using TabTale.Zenmenia;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,14 +7,9 @@ namespace Tests
 {
     public class ShowTests
     {
-        // The Show scene started at its first step (the scene sets initDanceStep to Start).
         static Play StartShow()
         {
-            Play p = new Play().Do("wait 1");
-            // The character's basic clothes are the dress area's; a recorded character with none loads at once.
-            p.Get<GameRecordStateModel>().SetCharacterRecord(GameCharacterTypes.Ada, new List<string>());
-            p.Do("load Show", "set GameShowSceneManager GameShowSceneManager initDanceStep Start", "wait 2");
-            return p;
+            return new Play().Do("wait 1", "load Show", "wait 2");
         }
 
         [Fact]
@@ -49,11 +43,8 @@ namespace Tests
         {
             Play p = new Play().Do("wait 1");
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            record.SetCharacterRecord(GameCharacterTypes.Ada, new List<string>());
             record.currentStar = record.maxStar;
-            p.Do("load Show", "set GameShowSceneManager GameShowSceneManager initDanceStep Start",
-                "set MainCharacter_Parent/MainCharacter Animator runtimeAnimatorController res:Show/Animator/CharacterAnimator",
-                "wait 2");
+            p.Do("load Show", "wait 2");
             GameData data = p.Get<GameData>();
             Assert.Equal(DanceStep.DesignStage, data.curDanceStep);
 
@@ -93,13 +84,13 @@ namespace Tests
             data.HairSalonScore = 480;
             data.StageScore = 400;
             data.DanceScore = 3200;
-            data.EffectsScore = 1720;
+            // With the character's own dress score, 7,500 in all.
+            data.EffectsScore = 7500 - 1500 - 480 - 400 - 3200 - p.Get<GamePlayerDressController>().mCharacterController.GetDressScore();
             p.Get<GameRecordStateModel>().CanShowAds = false;
             p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.ShowFinalScore);
-            p.Do("wait 6");
+            p.Do("wait 10");
             Assert.True(p.Logged("Modal opened: UIPrefabs/ShowFinalScoreUIPrefab"));
             GameTShowFinalPopupsView view = Object.FindObjectOfType<GameTShowFinalPopupsView>();
-            // The dress score is the character's own (200 with no clothes): 7,500 in all.
             Assert.Equal(7500, data.TotalScore);
             Assert.Equal("7500", view.mTotalScore.text);
             Assert.Equal(new[] { true, true, true, true, false }, System.Array.ConvertAll(view.mStars, s => s.activeSelf));

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using TabTale.Zenmenia;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,32 +7,29 @@ namespace Tests
 {
     public class TrainingTests
     {
-        // The TrainingRoom scene with the rope game's content as the scene holds it, the rope game chosen.
+        // The TrainingRoom scene with the rope game chosen.
         static Play StartJumping(float totalTime)
         {
-            Play p = new Play().Do("wait 1");
-            // The character's basic clothes are the dress area's; a recorded character with none loads at once.
-            p.Get<GameRecordStateModel>().SetCharacterRecord(GameCharacterTypes.Ada, new List<string>());
-            p.Do("load TrainingRoom",
-                "set MainCharacter_Parent/MainCharacter Animator runtimeAnimatorController res:Training/CharacterAnimator",
-                "add Training GameJumpTrainingView",
-                "add Training GameTraningGoldView",
-                "add Training GameTrainingTimerView totalTime=" + totalTime,
-                "set Training/ropeTrans Animation animations res:Training/rope01;res:Training/rope02;res:Training/rope03",
-                "wait 2");
+            Play p = new Play().Do("wait 1", "load TrainingRoom",
+                "set GameTrainingSceneManager/Training GameTrainingTimerView totalTime " + totalTime, "wait 2");
             Host.Exceptions.Clear();
             p.Do("click Training_Jumping");
             return p;
         }
 
+        static GameObject At(string path)
+        {
+            return GameObject.Find("GameTrainingSceneManager").transform.Find(path).gameObject;
+        }
+
         static string Count()
         {
-            return GameObject.Find("Training/JumpCountText").GetComponent<Text>().text;
+            return At("Training/JumpCount").GetComponent<Text>().text;
         }
 
         static Animation Rope()
         {
-            return GameObject.Find("Training/ropeTrans").GetComponent<Animation>();
+            return At("Training/Rope").GetComponent<Animation>();
         }
 
         [Fact]
@@ -49,17 +45,17 @@ namespace Tests
             // The first tip stops the rope before its first pass.
             p.Do("wait 1.6");
             Assert.True(p.Get<GameRecordStateModel>().firstTrainingJumpingTipShowed);
-            Assert.True(GameObject.Find("Training/Tip").activeSelf);
+            Assert.True(At("Training/Tip").activeSelf);
             float stopped = Rope()["rope02"].normalizedTime;
             p.Do("wait 1");
             Assert.Equal(stopped, Rope()["rope02"].normalizedTime);
 
             p.Do("tap 640 360");
-            Assert.False(GameObject.Find("Training/Tip").activeSelf);
+            Assert.False(At("Training/Tip").activeSelf);
             p.Do("wait 1");
             Assert.Equal("1", Count());
             Assert.Equal(20, gold);
-            Assert.NotNull(GameObject.Find("scoreParentTrans/ScoreParent(Clone)"));
+            Assert.NotNull(At("ScoreParent/ScoreParent(Clone)"));
 
             // No tap on the next pass: she falls, the rope changes and the count stays.
             p.Do("wait 2");
@@ -79,7 +75,7 @@ namespace Tests
             Assert.False(p.Logged("Modal opened: UIPrefabs/TrainingFinishedPrefab"));
             p.Do("wait 3.5");
             Assert.True(p.Logged("Modal opened: UIPrefabs/TrainingFinishedPrefab"));
-            Assert.False(GameObject.Find("Training/ropeTrans").activeSelf);
+            Assert.False(At("Training/Rope").activeSelf);
 
             string count = Count();
             int sounds = p.Lines.Count;
