@@ -45,5 +45,36 @@ namespace Tests
             Assert.True(ok.raycastTarget);
             Assert.Empty(Host.Exceptions);
         }
+    
+        [Fact]
+        public void AnEffectWorksOnceTheCurtainIsOpenScoresOnceAndIsRecorded()
+        {
+            Play p = new Play().Do("wait 1");
+            GameRecordStateModel record = p.Get<GameRecordStateModel>();
+            record.currentStar = record.maxStar;
+            p.Do("load Show", "wait 2");
+            GameData data = p.Get<GameData>();
+            data.designDanceDataArray[0] = 3;
+            // The effect's sound view (on the particles) is joined and plays with them.
+            Assert.Empty(Host.Exceptions);
+            const string button = "click GameShowSceneManager/Canvas/PlayDance/Particle_01";
+
+            // Before the play step's curtain opens the effect does nothing.
+            p.Do(button);
+            Assert.Equal("", data.curRecordVideoData.danceEffectData);
+            p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.PlayDance);
+            p.Do("wait 1");
+            Assert.True(data.canPlayDanceEffect);
+            p.Do(button, "wait 0.5", button);
+            Assert.Equal(40, data.EffectsScore);
+            Assert.Single(data.curRecordVideoData.danceEffectData.Split(';', System.StringSplitOptions.RemoveEmptyEntries));
+            Assert.EndsWith(",Particle_01;", data.curRecordVideoData.danceEffectData);
+
+            // Played again after its 5 s: recorded again, scored once.
+            p.Do("wait 5", button);
+            Assert.Equal(40, data.EffectsScore);
+            Assert.Equal(2, data.curRecordVideoData.danceEffectData.Split(';', System.StringSplitOptions.RemoveEmptyEntries).Length);
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace TabTale.Zenmenia
 {
-    public class  GamePlayParticleSoundView  : MonoBehaviour
+    public class  GamePlayParticleSoundView  : View
     {
         #region Injection
         [Inject]
