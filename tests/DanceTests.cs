@@ -76,5 +76,43 @@ namespace Tests
             Assert.Equal(2, data.curRecordVideoData.danceEffectData.Split(';', System.StringSplitOptions.RemoveEmptyEntries).Length);
             Assert.Empty(Host.Exceptions);
         }
+    
+        [Fact]
+        public void AStageItemSwapsItsCategorysModelAndScoresOncePerCategory()
+        {
+            Play p = new Play().Do("wait 1");
+            GameRecordStateModel record = p.Get<GameRecordStateModel>();
+            record.currentStar = record.maxStar;
+            p.Do("load Show", "wait 2");
+            GameData data = p.Get<GameData>();
+            Assert.Equal(DanceStep.DesignStage, data.curDanceStep);
+            Transform stage = GameObject.Find("GameShowSceneManager/Environment/Stage").transform;
+            int score = data.StageScore;
+
+            p.Do("click GameShowSceneManager/Canvas/DesignStage/Stage_Bg_02", "wait 0.1");
+            Assert.Equal("Stage_Bg_02", stage.GetChild(0).name);
+            Assert.Equal(1, stage.childCount);
+            Assert.Equal(score + 80, data.StageScore);
+            p.Do("click GameShowSceneManager/Canvas/DesignStage/Stage_Bg_03", "wait 0.1");
+            Assert.Equal("Stage_Bg_03", stage.GetChild(0).name);
+            Assert.Equal(score + 80, data.StageScore);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void InTheTheatreKeyAPlaysTheClipsInSequence()
+        {
+            Play p = new Play().Do("wait 1", "load Theatre", "key A");
+            Animation dance = GameObject.Find("GameTheatreSceneManager/Character").GetComponent<Animation>();
+            var played = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < 60; i++)
+            {
+                p.Do("wait 0.1");
+                if (played.Count == 0 || played[played.Count - 1] != dance.clip.name)
+                    played.Add(dance.clip.name);
+            }
+            Assert.Equal(new[] { "dance_002", "dance_007", "dance_010", "dance_011", "dance_012" }, played);
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }

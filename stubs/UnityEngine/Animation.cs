@@ -110,7 +110,13 @@ namespace UnityEngine
             return StateOf(name, true).clip;
         }
 
-        public int GetClipCount() { return states.Count; }
+        public int GetClipCount()
+        {
+            var names = new List<string>();
+            if (animations != null) foreach (AnimationClip a in animations) if (a != null && !names.Contains(a.name)) names.Add(a.name);
+            foreach (AnimationState st in states) if (!names.Contains(st.name)) names.Add(st.name);
+            return names.Count;
+        }
 
         public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
     }
