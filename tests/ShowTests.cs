@@ -104,5 +104,23 @@ namespace Tests
             Assert.Equal(GameProductId.UltimateDance, data.LimitShowSceneProductId);
             Assert.Empty(Host.Exceptions);
         }
+    
+        [Fact]
+        public void TheSavedVideosPanelListsTheRecordsNewestFirst()
+        {
+            Play p = new Play().Do("wait 1", "load Map", "wait 2");
+            GameRecordStateModel record = p.Get<GameRecordStateModel>();
+            for (int i = 1; i <= 3; i++)
+                record.AddShowRecordData(LitJson.JsonMapper.ToJson(new RecordVideoData { showName = i + "_0", showTimesIndex = i, fansNum = (i * 100).ToString() }));
+            Host.Exceptions.Clear();
+            p.Get<GameLoadMyStatusSignal>().Dispatch(MyStatusType.Video);
+            p.Do("wait 1");
+            Assert.Equal(2, p.Get<GameData>().curMapPopupStatus);
+            ShowRecordVideoItemView[] items = Object.FindObjectOfType<ShowRecordVideoUIPopupView>().targetGride.GetComponentsInChildren<ShowRecordVideoItemView>();
+            Assert.Equal(new[] { "300", "200", "100" }, System.Array.ConvertAll(items, v => v.fansNumText.text));
+            Assert.Equal("Show 3", items[0].titleContentText.text);
+            Assert.Equal(5, Object.FindObjectOfType<ShowRecordVideoUIPopupView>().targetGride.transform.childCount);
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }
