@@ -106,20 +106,36 @@ namespace Tests
         }
     
         [Fact]
-        public void TheSavedVideosPanelListsTheRecordsNewestFirst()
+        public void TheSavedVideosPanelListsTheRecordsNewestFirstAndPlaysOne()
         {
-            Play p = new Play().Do("wait 1", "load Map", "wait 2");
+            Play p = new Play().Do("wait 1");
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            for (int i = 1; i <= 3; i++)
-                record.AddShowRecordData(LitJson.JsonMapper.ToJson(new RecordVideoData { showName = i + "_0", showTimesIndex = i, fansNum = (i * 100).ToString() }));
+            record.currentStar = record.maxStar;
+            p.Do("load Show", "wait 2");
+            GameData data = p.Get<GameData>();
+            data.designDanceDataArray[0] = 3;
+            data.designDanceDataArray[1] = 5;
+            p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.PlayDance);
+            p.Do("wait 60", "load Map", "wait 3");
+            // Two newer records beside the one the show saved.
+            for (int i = 2; i <= 3; i++)
+                record.AddShowRecordData(LitJson.JsonMapper.ToJson(new RecordVideoData { showName = i + "_0", showTimesIndex = i, fansNum = (i * 1000).ToString() }));
             Host.Exceptions.Clear();
             p.Get<GameLoadMyStatusSignal>().Dispatch(MyStatusType.Video);
             p.Do("wait 1");
-            Assert.Equal(2, p.Get<GameData>().curMapPopupStatus);
-            ShowRecordVideoItemView[] items = Object.FindObjectOfType<ShowRecordVideoUIPopupView>().targetGride.GetComponentsInChildren<ShowRecordVideoItemView>();
-            Assert.Equal(new[] { "300", "200", "100" }, System.Array.ConvertAll(items, v => v.fansNumText.text));
-            Assert.Equal("Show 3", items[0].titleContentText.text);
-            Assert.Equal(5, Object.FindObjectOfType<ShowRecordVideoUIPopupView>().targetGride.transform.childCount);
+            ShowRecordVideoUIPopupView panel = Object.FindObjectOfType<ShowRecordVideoUIPopupView>();
+            ShowRecordVideoItemView[] items = panel.targetGride.GetComponentsInChildren<ShowRecordVideoItemView>();
+            Assert.Equal(new[] { "3000", "2000" }, new[] { items[0].fansNumText.text, items[1].fansNumText.text });
+            Assert.Equal("Show 1", items[2].titleContentText.text);
+            Assert.Equal(5, panel.targetGride.transform.childCount);
+
+            // Playing the show's own record (its button's wired call) marks it seen and plays it to its end.
+            items[2].PlayTargetVideo();
+            Assert.True(data.isPlayingRecord);
+            p.Do("wait 40");
+            Assert.False(data.isPlayingRecord);
+            Assert.False(LitJson.JsonMapper.ToObject<RecordVideoData>(record.ShowRecordList[0]).isNew);
+            Assert.True(LitJson.JsonMapper.ToObject<RecordVideoData>(record.ShowRecordList[1]).isNew);
             Assert.Empty(Host.Exceptions);
         }
     }
