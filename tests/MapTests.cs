@@ -55,7 +55,7 @@ namespace Tests
             Play p = new Play().Map().Do("wait 5");
 
             Assert.Equal(1, p.Get<GameRecordStateModel>().GetInt("Map_EnteredCount"));
-            Assert.True(p.Logged("Map_duration_unlocked {Session_Number=1, Game_Duration=0, Scene_Entries_Count=-1}"));
+            Assert.True(p.Logged("Map_duration_unlocked {Session_Number=1, Game_Duration=0, Scene_Entries_Count=1}"));
             Assert.Equal("0 / 1", Map().starText.text);
             Assert.Equal("txt_message_0.1", Message());
             Assert.Equal(PhoneMsgType.None, p.Get<GameData>().curMsg);

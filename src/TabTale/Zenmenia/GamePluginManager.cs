@@ -750,7 +750,7 @@ namespace TabTale.Zenmenia
 			Dictionary<string, object> paraDic = new Dictionary<string, object>();
 			paraDic.Add("Session_Number",recordStateModel.totalSessionNum.ToString());
 			paraDic.Add("Game_Duration", recordStateModel.totalTime.ToString());
-			paraDic.Add("Scene_Entries_Count", recordStateModel.GetInt(countKey).ToString());
+			paraDic.Add("Scene_Entries_Count", countValue.ToString());
 			recordStateModel.SetInt(countKey, countValue);
 			flurryAnalystics.LogEvent(pEvent, paraDic, false);
 			
