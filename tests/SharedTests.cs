@@ -169,9 +169,8 @@ namespace Tests
             play.Get<GiftGoldMoveFinishSignal>().AddListener(() => giftGold++);
             var generate = play.Get<GenerateStarSingal>();
 
-            // The restaurant's first meal: five coins sharing 35.
-            generate.Dispatch(5, 35);
-            play.Do("wait 1");
+            // The restaurant's first meal, dropped on her mouth: five coins sharing 35.
+            play.Do("drag Foods/Hamburg/Handle 0 360 1", "wait 1");
             Assert.Equal(5, Object.FindObjectsOfType<GameRestaurantGoldMoveView>().Length);
             Assert.Equal(0f, data.GetSceneValue(SceneId.Restaurant));
             play.Do("wait 9");
