@@ -43,6 +43,11 @@ namespace Tests
             p.Do(Skill(2), "wait 0.5");
             Assert.Equal(new[] { 1, 2, 3, -1, -1, -1, -1, -1 }, data.designDanceDataArray);
             Assert.True(ok.raycastTarget);
+
+            // A slot's delete button empties that slot, and OK stops taking touches again.
+            p.Do("click " + Design + "DanceList/Slot1/Delete", "wait 0.5");
+            Assert.Equal(new[] { 1, -1, 3, -1, -1, -1, -1, -1 }, data.designDanceDataArray);
+            Assert.False(ok.raycastTarget);
             Assert.Empty(Host.Exceptions);
         }
     
@@ -57,7 +62,11 @@ namespace Tests
             data.designDanceDataArray[0] = 3;
             // The effect's sound view (on the particles) is joined and plays with them.
             Assert.Empty(Host.Exceptions);
-            const string button = "click GameShowSceneManager/Canvas/PlayDance/Particle_01";
+            // The effects category loads its list; an item of it picks the effect of its name.
+            p.Do("click GameShowSceneManager/Canvas/PlayDance/Particles", "wait 0.5");
+            const string list = "click GameShowSceneManager/Canvas/PlayDance/Show_Items_Particles(Clone)/Grid/";
+            const string button = list + "Particle_01";
+            int Entries() => data.curRecordVideoData.danceEffectData.Split(';', System.StringSplitOptions.RemoveEmptyEntries).Length;
 
             // Before the play step's curtain opens the effect does nothing.
             p.Do(button);
@@ -67,16 +76,27 @@ namespace Tests
             Assert.True(data.canPlayDanceEffect);
             p.Do(button, "wait 0.5", button);
             Assert.Equal(40, data.EffectsScore);
-            Assert.Single(data.curRecordVideoData.danceEffectData.Split(';', System.StringSplitOptions.RemoveEmptyEntries));
+            Assert.Equal(1, Entries());
             Assert.EndsWith(",Particle_01;", data.curRecordVideoData.danceEffectData);
+
+            // The audience's sound plays its clip; the light shows its shadow.
+            AudioSource sound = GameObject.Find("GameShowSceneManager/Effects/Viewer/Viewer_Effect_1").GetComponent<AudioSource>();
+            Transform shadow = GameObject.Find("GameShowSceneManager/Effects/Light_Effect_1").transform;
+            Assert.Equal(Vector3.zero, shadow.localScale);
+            p.Do(list + "Viewer_Effect_1", list + "Light_Effect_1", "wait 0.1");
+            Assert.True(sound.isPlaying);
+            Assert.Equal(Vector3.one, shadow.localScale);
+            Assert.Equal(120, data.EffectsScore);
+            Assert.Contains(",Viewer_Effect_1;", data.curRecordVideoData.danceEffectData);
+            Assert.EndsWith(",Light_Effect_1;", data.curRecordVideoData.danceEffectData);
 
             // Played again after its 5 s: recorded again, scored once.
             p.Do("wait 5", button);
-            Assert.Equal(40, data.EffectsScore);
-            Assert.Equal(2, data.curRecordVideoData.danceEffectData.Split(';', System.StringSplitOptions.RemoveEmptyEntries).Length);
+            Assert.Equal(120, data.EffectsScore);
+            Assert.Equal(4, Entries());
             Assert.Empty(Host.Exceptions);
         }
-    
+
         [Fact]
         public void AStageItemSwapsItsCategorysModelAndScoresOncePerCategory()
         {
@@ -89,11 +109,11 @@ namespace Tests
             Transform stage = GameObject.Find("GameShowSceneManager/Environment/Stage").transform;
             int score = data.StageScore;
 
-            p.Do("click GameShowSceneManager/Canvas/DesignStage/Stage_Bg_02", "wait 0.1");
+            p.Do("click GameShowSceneManager/Canvas/DesignStage/Show_Items_Bgs(Clone)/Grid/Stage_Bg_02", "wait 0.1");
             Assert.Equal("Stage_Bg_02", stage.GetChild(0).name);
             Assert.Equal(1, stage.childCount);
             Assert.Equal(score + 80, data.StageScore);
-            p.Do("click GameShowSceneManager/Canvas/DesignStage/Stage_Bg_03", "wait 0.1");
+            p.Do("click GameShowSceneManager/Canvas/DesignStage/Show_Items_Bgs(Clone)/Grid/Stage_Bg_03", "wait 0.1");
             Assert.Equal("Stage_Bg_03", stage.GetChild(0).name);
             Assert.Equal(score + 80, data.StageScore);
             Assert.Empty(Host.Exceptions);
