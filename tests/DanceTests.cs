@@ -12,10 +12,8 @@ namespace Tests
         [Fact]
         public void PressedSkillsFillTheFreeSlotsAndOkWaitsForAllOfThem()
         {
-            Play p = new Play().Do("wait 1");
+            Play p = ShowTests.InTheShow();
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            record.currentStar = record.maxStar;
-            p.Do("load Show", "wait 2");
             GameData data = p.Get<GameData>();
             Host.Exceptions.Clear();
             p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.DesignDance);
@@ -54,10 +52,7 @@ namespace Tests
         [Fact]
         public void AnEffectWorksOnceTheCurtainIsOpenScoresOnceAndIsRecorded()
         {
-            Play p = new Play().Do("wait 1");
-            GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            record.currentStar = record.maxStar;
-            p.Do("load Show", "wait 2");
+            Play p = ShowTests.InTheShow();
             GameData data = p.Get<GameData>();
             data.designDanceDataArray[0] = 3;
             // The effect's sound view (on the particles) is joined and plays with them.
@@ -100,10 +95,7 @@ namespace Tests
         [Fact]
         public void AStageItemSwapsItsCategorysModelAndScoresOncePerCategory()
         {
-            Play p = new Play().Do("wait 1");
-            GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            record.currentStar = record.maxStar;
-            p.Do("load Show", "wait 2");
+            Play p = ShowTests.InTheShow();
             GameData data = p.Get<GameData>();
             Assert.Equal(DanceStep.DesignStage, data.curDanceStep);
             Transform stage = GameObject.Find("GameShowSceneManager/Environment/Stage").transform;

@@ -12,6 +12,15 @@ namespace Tests
             return new Play().Do("wait 1", "load Show", "wait 2");
         }
 
+        // A new game with the stars the show asks for, in the Show.
+        internal static Play InTheShow()
+        {
+            Play p = new Play().Do("wait 1");
+            GameRecordStateModel record = p.Get<GameRecordStateModel>();
+            record.currentStar = record.maxStar;
+            return p.Do("load Show", "wait 2");
+        }
+
         [Fact]
         public void OnAFreshRecordTheStarGateOpensAndItsCloseGoesToTheMap()
         {
@@ -41,10 +50,8 @@ namespace Tests
         [Fact]
         public void APerformanceScoresItsDanceAndSavesItsVideoRecord()
         {
-            Play p = new Play().Do("wait 1");
+            Play p = ShowTests.InTheShow();
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            record.currentStar = record.maxStar;
-            p.Do("load Show", "wait 2");
             GameData data = p.Get<GameData>();
             Assert.Equal(DanceStep.DesignStage, data.curDanceStep);
 
@@ -108,10 +115,8 @@ namespace Tests
         [Fact]
         public void TheSavedVideosPanelListsTheRecordsNewestFirstAndPlaysOne()
         {
-            Play p = new Play().Do("wait 1");
+            Play p = ShowTests.InTheShow();
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            record.currentStar = record.maxStar;
-            p.Do("load Show", "wait 2");
             GameData data = p.Get<GameData>();
             data.designDanceDataArray[0] = 3;
             data.designDanceDataArray[1] = 5;
