@@ -7,8 +7,8 @@ namespace TabTale.Zenmenia
 	/// <summary>
 	/// A dress-up item button (UIPrefabs/Dressup_Item_button), as the make-up wear item: it takes its item from
 	/// InitUICategoryItemButtonSignal, shows its icon, lock and chosen state; a click puts the item on (and the
-	/// character plays a dress pose for its category) or takes the chosen one off. The camera stays where the
-	/// dress-up category put it.
+	/// character plays a dress pose for its category); the worn item asks again and changes nothing. The camera
+	/// stays where the dress-up category put it.
 	/// </summary>
 	public class GameDressupItemView : GameView, IPointerClickHandler
 	{
@@ -55,7 +55,6 @@ namespace TabTale.Zenmenia
 
 		private bool mIsUnlocked;
 		private bool mIsRvReady;
-		private bool mIsSelect;
 
 		protected override void OnRegister()
 		{
@@ -123,8 +122,7 @@ namespace TabTale.Zenmenia
 			TallenorAssetData worn = dressController.mCurCharacterController.GetDressupStatusRef(dressAssetData.targetCategoryType);
 			if (worn == null)
 				return;
-			mIsSelect = worn.targetAssetId == dressAssetData.targetAssetId;
-			mSelectObj.SetActive(mIsSelect);
+			mSelectObj.SetActive(worn.targetAssetId == dressAssetData.targetAssetId);
 		}
 
 		private void InitLockStatus()
@@ -156,8 +154,7 @@ namespace TabTale.Zenmenia
 		{
 			if (pTargetData.targetCategoryType != dressAssetData.targetCategoryType)
 				return;
-			mIsSelect = pTargetData.targetAssetId == dressAssetData.targetAssetId;
-			mSelectObj.SetActive(mIsSelect);
+			mSelectObj.SetActive(pTargetData.targetAssetId == dressAssetData.targetAssetId);
 		}
 	}
 }
