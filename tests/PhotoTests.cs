@@ -77,6 +77,8 @@ namespace Tests
             play.Do("click Button_PickImageFromAlbum", "wait 1");
             Assert.Equal(4, data.listPhotoImageData.Count);
             Assert.Equal(4, play.Runner.Object("Bg1").GetComponent<RawImage>().texture.width);
+            // Cropped for the screen's 16:9, the 4:3 picture shows three quarters of its height.
+            Assert.Equal(0.75f, play.Runner.Object("Bg1").GetComponent<RawImage>().uvRect.height, 3);
 
             play.Do("click Button_SwitchToCameraImageBg", "wait 1");
             GameObject back = play.Runner.Object("BackCamera");
@@ -99,28 +101,26 @@ namespace Tests
             play.Do("click Button_SavePhoto", "wait 1");
             Assert.True(File.Exists(Path.Combine(Host.AlbumFolder, Path.GetFileName(shot))));
 
-            // Closed, then Next goes to the training room the first time.
-            play.Do("call PhotoStudio_Photo_Prefab(Clone) PhotoStudioPhotoPrefabView prefabViewDisAppear", "wait 1",
-                "click GamePhotoSceneManager/gameLoadButton", "wait 3", "scene");
+            // Closed, then Next goes to the training room the first time, and to the restaurant after.
+            play.Do("click Button_ClosePhoto", "wait 1", "click Button_Next", "wait 3", "scene");
             Assert.Null(GameObject.Find("PhotoStudio_Photo_Prefab(Clone)"));
             Assert.True(play.Logged("scene: TrainingRoom"));
+            Assert.False(play.Get<GameRecordStateModel>().FirstPhotoNextButton);
             NoPhotoExceptions();
         }
 
         [Fact]
         public void ThreeShotsWithTheChosenCoverFillTheSlotsAndTheBestIsSaved()
         {
-            Play play = new Play().Do("load CoverShoot");
-            // The transition's end, as the level-loading command sends it: the cover popup opens.
-            play.Get<GameLoadLevelFinishedSignal>().Dispatch();
-            // A cover tapped in the popup's first 1.6 s is not taken.
-            play.Do("wait 1", "call Cover_Ella CoverView CoverClicked");
+            // The load ends the transition: the cover popup opens. A cover tapped in its first 1.6 s is not taken.
+            Play play = new Play().Do("load CoverShoot", "wait 1", "click Cover_Ella");
             GameData data = play.Get<GameData>();
             Assert.Equal(CoverIndex.Visionplay_ID, data.CurSelectCoverIndex);
-            play.Do("wait 1", "call Cover_Ella CoverView CoverClicked");
+            play.Do("wait 1", "click Cover_Ella");
             Assert.Equal(CoverIndex.Ella_ID, data.CurSelectCoverIndex);
             Assert.True(play.Logged("Cover_Shoot_Selection : <Selected, Pink_Magazine>"));
-            play.Do("call CoverShoot_SelectCover_Prefab(Clone) GameCoverShootCoverPopupView selectCoverShoot", "wait 2");
+            play.Do("click Button_SelectCover", "wait 2");
+            Assert.Null(GameObject.Find("CoverShoot_SelectCover_Prefab(Clone)"));
 
             GameCameraPhotoButtonView camera = Object.FindObjectOfType<GameCameraPhotoButtonView>();
             Image frame = camera.mPhotoBG.GetComponentInChildren<Image>(true);
@@ -145,11 +145,11 @@ namespace Tests
 
             play.Do("wait 3");
             Assert.Equal("00:29", GameObject.Find("Clock").GetComponent<Text>().text);
-            play.Do("call Photo_0 PhotoView PhotoClicked",
-                "call CoverShoot_SelectPhoto_Prefab(Clone) GameCoverShootPhotoPopupView BtnSelectShotOKClick", "wait 2",
-                "click Button_CoverSave", "wait 1");
+            play.Do("click Photo_0", "click Button_PhotoOK", "wait 2", "click Button_CoverSave", "wait 1");
             Assert.True(File.Exists(Path.Combine(Host.AlbumFolder, "ZenmeNia_SuperModel_CoverShoot_0.png")));
             Assert.Same(data.getPhotoSprite(PhotoIndex.Photo0_ID), GameObject.Find("ShowPhoto").GetComponent<Image>().sprite);
+            play.Do("click Button_ClosePhoto", "wait 1");
+            Assert.Null(GameObject.Find("CoverShoot_SelectPhoto_Prefab(Clone)"));
             NoPhotoExceptions();
         }
     }
