@@ -30,7 +30,7 @@ public class RankItemView : GameView {
 	public GameObject mNameHand;
 
 	void Start () {
-		
+		setMyRank();
 	}
 	
 	void Update () {

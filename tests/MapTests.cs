@@ -57,12 +57,17 @@ namespace Tests
             Assert.Equal(1, p.Get<GameRecordStateModel>().GetInt("Map_EnteredCount"));
             Assert.True(p.Logged("Map_duration_unlocked {Session_Number=1, Game_Duration=0, Scene_Entries_Count=1}"));
             Assert.Equal("0 / 1", Map().starText.text);
-            Assert.Equal("txt_message_0.1", Message());
+            Assert.Equal("Hi, welcome to the city! I will help you become a dance star.", Message());
             Assert.Equal(PhoneMsgType.None, p.Get<GameData>().curMsg);
+            // Every message and button the popup can show has its English text.
+            foreach (PhoneMsgContent msg in Object.FindObjectOfType<GamePhoneMessageAutoCountoller>().content)
+                foreach (PhoneContentItem item in msg.content)
+                    foreach (string key in item.btnLocalization.Select(b => "invitation_txt_" + b).Append("txt_message_" + item.contentLocalization))
+                        Assert.NotEqual(key, GameLocalization.Get(key));
 
             // The first message's only button leads nowhere: the next message follows on the map.
             p.Do("click MobileMessagePopup(Clone)/Message/Message/GoButton", "wait 1", "scene");
-            Assert.Equal("txt_message_0.2", Message());
+            Assert.Equal("Your first show is coming! Go to the boutique and choose an outfit.", Message());
             Assert.Single(Object.FindObjectsOfType<GamePhoneMessageAutoCountoller>());
             Assert.True(p.Logged("scene: Map"));
             NoExceptions();
@@ -104,7 +109,7 @@ namespace Tests
             Assert.Null(GameObject.Find("MobileMessagePopup(Clone)"));
 
             p.Do("click GameImageMapSceneManager/Phone", "wait 1");
-            Assert.Equal("txt_message_6.3", Message());
+            Assert.StartsWith("Some fans have left: your rank went down.", Message());
             Assert.Equal("20", GameObject.Find("PhoneRankText").GetComponent<Text>().text);
             Assert.True(p.Get<GameRecordStateModel>().fansValue < 400);
 
@@ -120,16 +125,38 @@ namespace Tests
         {
             Play p = WithRecord("\"currentStar\":1,\"firstEnterScenes\":\";Dress\",\"appVersion\":\"0.2.1\"").Do("wait 5");
             Assert.Equal("1 / 1", Map().starText.text);
-            Assert.Equal("txt_message_0.3", Message());
+            Assert.Equal("You look great! Take a look at the show videos.", Message());
             Assert.Equal(0f, Map().phone.transform.localEulerAngles.z, 3);
 
             p.Do("click MobileMessagePopup(Clone)/Message/Message/GoButton", "wait 1");
             Assert.True(p.Logged("Modal opened: UIPrefabs/VideoBackground"));
             Assert.Null(GameObject.Find("MobileMessagePopup(Clone)"));
 
-            p.Do("call VideoBackground(Clone) TallenorUIPopupView DisappearPopupView", "wait 1");
+            p.Do("click VideoBackground(Clone)/Close", "wait 1");
             Assert.True(p.Logged("Modal closed: UIPrefabs/VideoBackground"));
-            Assert.Equal("txt_message_0.4", Message());
+            Assert.StartsWith("Now make it your own look", Message());
+            NoExceptions();
+        }
+
+        [Fact]
+        public void TheMapShowsTheDressCodeAndItsButtonsOpenTheRankWithThePlayersRowTheVideosAndTheStore()
+        {
+            Play p = WithRecord(SecondDay).Do("wait 5");
+            GameData data = p.Get<GameData>();
+            Assert.Equal(data.CurMasterProperty + " & " + data.CurDeputyProperty, GameObject.Find("DressCode").GetComponent<TextMesh>().text);
+
+            p.Do("click GameImageMapSceneManager/MyRank", "wait 1");
+            RankItemView row = Object.FindObjectOfType<RankItemView>();
+            Assert.Equal(data.curCharacterName, row.mPlayerName.text);
+            Assert.Equal(GameButtonID.RankPlayerClickName, row.mPlayerNameBG.GetComponent<GameCommonIdButtonView>().selfButtonId);
+            Assert.Equal(GameButtonID.RankPlayerClick, row.mPlayerIcon.GetComponent<GameCommonIdButtonView>().selfButtonId);
+
+            p.Do("click RankBackground(Clone)/Close", "wait 1", "click GameImageMapSceneManager/MyVideos", "wait 1");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/RankBackground"));
+            Assert.True(p.Logged("Modal opened: UIPrefabs/VideoBackground"));
+
+            p.Do("click VideoBackground(Clone)/Close", "wait 1", "click GameImageMapSceneManager/Buildings/Store", "wait 1");
+            Assert.NotNull(Object.FindObjectOfType<GameStorePopupView>());
             NoExceptions();
         }
 

@@ -56,23 +56,35 @@ namespace Tests
             Assert.Single(miniStore);
 
             // A tap on the mask opens the mini store at once; its GoStore button turns it into the full store.
-            play.Do("call SceneLockMaskPerfab(Clone) TabTale.Zenmenia.GameSceneLockMaskView OnLockClick", "wait 0.1",
+            play.Do("click SceneLockMaskPerfab(Clone)/GrayBg", "wait 0.1",
                 "click MiniStorePopup(Clone)/ScaleParent/GoStore", "wait 1");
             Assert.Null(Object.FindObjectOfType<GameMiniStoreManager>());
             Assert.NotNull(Object.FindObjectOfType<GameStorePopupView>());
             play.Do("click StorePopup(Clone)/ScaleParent/Close", "wait 1");
+            Assert.Single(Object.FindObjectsOfType<GameSceneLockMaskView>());
 
-            // The store is no place: its button opens the full store over the scene.
+            // The mask's map button closes it as it switches.
+            play.Do("click SceneLockMaskPerfab(Clone)/ScaleParent/MapButton", "wait 8");
+            Assert.Null(Object.FindObjectOfType<GameSceneLockMaskView>());
+
+            // The store is no place: its building opens the full store over the map.
             int stores = 0;
             play.Get<GameShowNormalStoreSignal>().AddListener(() => stores++);
             int before = play.Lines.Count;
-            play.Do("add Store TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Store", "click Store", "wait 1", "scene");
+            play.Do("click GameImageMapSceneManager/Buildings/Store", "wait 1", "scene");
             Assert.Equal(1, stores);
             Assert.True(play.Logged("Scene ID = Store"));
-            Assert.Equal(1, play.Lines.Count(l => l.Contains("New Scene Loaded! Empty")));
-            Assert.Equal(SceneId.Clinic, play.Get<GameData>().currentSceneId);
+            Assert.DoesNotContain(play.Lines.Skip(before), l => l.Contains("New Scene Loaded!"));
+            Assert.Equal(SceneId.Map, play.Get<GameData>().currentSceneId);
             Assert.Equal(9, Object.FindObjectOfType<GameStorePopupView>().GetComponentsInChildren<GameBuyButtonView>().Length);
             Assert.Equal(9, play.Lines.Skip(before).Count(l => l.Contains("UpdatePrice : ")));
+
+            // The next locked place opens one mask, then one mini store.
+            play.Do("click StorePopup(Clone)/ScaleParent/Close", "wait 1", "click GameImageMapSceneManager/Buildings/PhotoStudio", "wait 6.2");
+            Assert.Single(Object.FindObjectsOfType<GameSceneLockMaskView>());
+            play.Do("wait 1");
+            Assert.Single(Object.FindObjectsOfType<GameMiniStoreManager>());
+            Assert.Equal(3, miniStore.Count);
             NoExceptionIn(new[] { "GameLoadLevel", "GameSceneLock", "GameMiniStore", "GameStorePopup", "GameBuyButton" });
         }
 
