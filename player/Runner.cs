@@ -152,6 +152,13 @@ namespace Player
                     Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0]));
                     Host.Step(Host.FrameStep);
                     break;
+                case "type":
+                    // The user's typing: the field's new text (onValueChanged), then the end of the edit.
+                    UnityEngine.UI.InputField field = Component(args[0], "UnityEngine.UI.InputField") as UnityEngine.UI.InputField;
+                    field.text = string.Join(" ", args.Skip(1));
+                    field.onEndEdit.Invoke(field.text);
+                    Host.Step(Host.FrameStep);
+                    break;
                 case "scene":
                     output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
                     break;

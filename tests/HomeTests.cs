@@ -29,14 +29,14 @@ namespace Tests
             Assert.True(play.Logged("PlaySound [BGM_Cover] layer=Music loop=True"));
 
             SoundManager sound = play.Get<SoundManager>();
-            play.Do("add CoverUI/SoundButton GameMusicSettingButtonView", "call CoverUI/SoundButton GameMusicSettingButtonView OnClick");
+            play.Do("click CoverUI/SoundButton");
             Assert.True(sound.IsLayerMuted(SoundLayer.Music));
             Assert.True(play.Logged("Sound_Off"));
-            play.Do("call CoverUI/SoundButton GameMusicSettingButtonView OnClick");
+            play.Do("click CoverUI/SoundButton");
             Assert.False(sound.IsLayerMuted(SoundLayer.Music));
             Assert.True(play.Logged("Sound_On"));
 
-            play.Do("add CoverUI/ForParents GameForParentButtonView", "click CoverUI/ForParents");
+            play.Do("click CoverUI/ForParents");
             Assert.True(play.Logged("{Cover_Page : <Clicks, Privacy_Policy>}"));
             Assert.True(play.Logged("https://www.studio.example/privacy_policy_none_multiview.html"));
 
@@ -45,20 +45,15 @@ namespace Tests
             Assert.Empty(Host.Exceptions);
         }
 
-        // The age gate of a cover: shown by CheckForAgeGate unless the key is stored.
+        // The cover's age gate, shown by CheckForAgeGate unless the key is stored.
         static GameObject AgeGate(Play play)
         {
-            play.Do("add AgeGate/Age5 GameAgeGateDragView targetAge=5", "add AgeGate/Age30 GameAgeGateDragView targetAge=30",
-                "add AgeGate GameAgeGateView");
-            GameObject gate = GameObject.Find("AgeGate");
-            gate.SetActive(false);
-            Host.AddComponent(new GameObject("AgeGateCheck"), typeof(CheckForAgeGate), c => ((CheckForAgeGate)c).ageGate = gate);
             play.Do("wait 0.1");
-            return gate;
+            return Object.FindObjectOfType<GameCoverPageManager>().transform.Find("AgeGate").gameObject;
         }
 
         [Fact]
-        public void AgeGateKeepsAWrongAnswerOrAClickAfterADragAndStoresARightOne()
+        public void AgeGateKeepsAWrongAnswerOrAClickAfterADragAndARightOneOpensTheParentsPage()
         {
             Play play = NewGame();
             GameObject gate = AgeGate(play);
@@ -67,28 +62,25 @@ namespace Tests
             play.Do("click AgeGate/Age5", "drag AgeGate/Age30 0 -40", "click AgeGate/Age30");
             Assert.True(gate.activeSelf);
             Assert.False(PlayerPrefs.HasKey("AgeGateConfirmed"));
+            Assert.False(play.Logged("Privacy_Policy"));
 
             play.Do("click AgeGate/Age30");
             Assert.False(gate.activeSelf);
             Assert.True(PlayerPrefs.HasKey("AgeGateConfirmed"));
+            Assert.True(play.Logged("{Cover_Page : <Clicks, Privacy_Policy>}"));
 
             Assert.False(AgeGate(NewGame(play.DataFolder)).activeSelf);
             Assert.Empty(Host.Exceptions);
         }
 
-        // Home, entered with its edit-name and next buttons as the scene holds them.
         static Play Home()
         {
-            return NewGame().Do("load Home", "wait 3",
-                "add HomeUI/HomeEditNameButton TabTale.Zenmenia.TallenorNameButtonView selfButtonName=HomeEditNameButton",
-                "add HomeUI/NextButton TabTale.Zenmenia.TallenorNameButtonView selfButtonName=NextButton", "wait 0.1");
+            return NewGame().Do("load Home", "wait 3");
         }
 
         static void EnterName(Play play, string name)
         {
-            play.Do("set HomeEditNameUIPrefab(Clone)/NameInput UnityEngine.UI.Text text " + name,
-                "call HomeEditNameUIPrefab(Clone) TextEditView ProcessTextChangeEvent", "wait 0.1",
-                "click HomeEditNameUIPrefab(Clone)/HomeEditNameOk");
+            play.Do("type HomeEditNameUIPrefab(Clone)/NameInput " + name, "wait 0.1", "click HomeEditNameUIPrefab(Clone)/HomeEditNameOk");
         }
 
         [Fact]
@@ -96,8 +88,7 @@ namespace Tests
         {
             Play play = Home();
             GameData gameData = play.Get<GameData>();
-            play.Do("add HomeUI/NoseTab DanceUICategoryView targetDanceStep=Start selfName=UIPrefabs/Home_Items_Nose",
-                "click HomeUI/NoseTab", "wait 1", "click Home_Items_Nose(Clone)/Grid/nose_02");
+            play.Do("click HomeUI/NoseTab", "wait 1", "click Home_Items_Nose(Clone)/Grid/nose_02");
             Assert.Equal(1, gameData.DesignFaceDataDic[DesignFaceStep.Nose]);
             Assert.Contains("nose_02", gameData.designFaceDataList);
             Assert.DoesNotContain("nose_04", gameData.designFaceDataList);
@@ -107,7 +98,7 @@ namespace Tests
             Assert.Equal(100f, morph.GetPercent(13));
             Assert.Equal(0f, morph.GetPercent(15));
 
-            play.Do("click HomeEditNameButton");
+            play.Do("click HomeUI/HomeEditNameButton");
             EnterName(play, "Lily");
             Assert.Equal("Lily", gameData.curCharacterName);
             Assert.Empty(Object.FindObjectsOfType<TextEditView>());
@@ -136,10 +127,7 @@ namespace Tests
         [Fact]
         public void RoleTapOnASecondDollMakesItTheRoleAndEndsItsDesign()
         {
-            Play play = NewGame().Do("load Home", "wait 3", "load Role",
-                "add GameRoleSceneManager/sceneuiroot/Bella GameHomeCharacterView characterType=Bella",
-                "add RoleUI/Continue GameRoleDressAndLoadLevelButtonView targetSceneId=Map",
-                "set GameRoleSceneManager/mainCamera UnityEngine.Transform position 998.8,40,-200", "wait 3");
+            Play play = NewGame().Do("load Home", "wait 3", "load Role", "wait 3");
             bool finished = false;
             play.Get<GameDesignCharacterFinishedSignal>().AddListener(() => finished = true);
 

@@ -83,8 +83,27 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        public class OnChangeEvent : UnityEvent<string> { }
+        public class SubmitEvent : UnityEvent<string> { }
+
         public Graphic placeholder;
-        public string text = "";
+        public Text textComponent;
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public SubmitEvent onEndEdit = new SubmitEvent();
+        string value = "";
+
+        // As in Unity: a new text shows in the text component and raises onValueChanged.
+        public string text
+        {
+            get { return value; }
+            set
+            {
+                if (this.value == (value ?? "")) return;
+                this.value = value ?? "";
+                if (textComponent != null) textComponent.text = this.value;
+                onValueChanged.Invoke(this.value);
+            }
+        }
     }
 
     [RequireComponent(typeof(RectTransform))]

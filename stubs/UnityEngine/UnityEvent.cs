@@ -53,6 +53,10 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
         public override int GetPersistentEventCount() { return calls.Count; }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
+        public void Invoke(T0 arg0)
+        {
+            foreach (PersistentCall p in persistent.ToArray()) p.Invoke();
+            foreach (UnityAction<T0> c in calls.ToArray()) c(arg0);
+        }
     }
 }
