@@ -28,7 +28,7 @@ namespace Tests
 
         static string Open(string category)
         {
-            return "call " + Scene + "UICategoryParent/" + category + " TabTale.Zenmenia.GameMakeupCategoryView OnClick";
+            return "click " + Scene + "UICategoryParent/" + category;
         }
 
         static string Choose(string itemId)
@@ -92,7 +92,6 @@ namespace Tests
         {
             Play play = new Play().Do("wait 2", "load Dressup", "wait 3",
                 Open("Dressup_Skirts"), "wait 1", Choose("dressup_skirts_item_001_1"), "wait 2",
-                "add " + Scene + "MapButton TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Map",
                 "click " + Scene + "MapButton", "wait 5");
             Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("Dress"));
             Assert.True(play.Logged("Dressup score 300"));

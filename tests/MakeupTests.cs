@@ -17,7 +17,7 @@ namespace Tests
         {
             return play.Do("load MakeUp",
                 "wait 3",
-                "call " + Scene + "/UICategoryParent/Makeup_Lipstick TabTale.Zenmenia.GameMakeupCategoryView OnClick",
+                "click " + Scene + "/UICategoryParent/Makeup_Lipstick",
                 "wait 1");
         }
 
@@ -85,7 +85,7 @@ namespace Tests
             int before = Host.Exceptions.Count;
             string sticker = Items + "/makeup_painting_item_001";
             Material body = GameObject.Find("MainCharacter_Parent/MainCharacter/model_basic_001_body_001").GetComponent<SkinnedMeshRenderer>().material;
-            play.Do("call " + Scene + "/UICategoryParent/Makeup_Painting TabTale.Zenmenia.GameMakeupCategoryView OnClick", "wait 1",
+            play.Do("click " + Scene + "/UICategoryParent/Makeup_Painting", "wait 1",
                 "click " + sticker, "wait 1");
             Assert.NotNull(body.GetTexture("_DetailTex3"));
             Assert.Equal("makeup_painting_item_001", play.Get<GameData>().lastPaintingData);
@@ -103,7 +103,7 @@ namespace Tests
             int before = Host.Exceptions.Count;
             string brow = Items + "/makeup_eyebrow_item_002";
             string worn = "MainCharacter_Parent/MainCharacter/makeup_eyebrow_item_002";
-            play.Do("call " + Scene + "/UICategoryParent/Makeup_Eyebrow TabTale.Zenmenia.GameMakeupCategoryView OnClick", "wait 1",
+            play.Do("click " + Scene + "/UICategoryParent/Makeup_Eyebrow", "wait 1",
                 "click " + brow, "wait 2");
             Assert.NotNull(GameObject.Find(worn));
 
