@@ -21,10 +21,14 @@ namespace Tests
                 "wait 1");
         }
 
-        static Color32[] FacePixels()
+        static Material Skin(string model)
         {
-            var head = GameObject.Find("MainCharacter_Parent/MainCharacter/model_basic_001_head_001");
-            return ((Texture2D)head.GetComponent<SkinnedMeshRenderer>().material.mainTexture).GetPixels32();
+            return GameObject.Find("MainCharacter_Parent/MainCharacter/" + model).GetComponent<SkinnedMeshRenderer>().material;
+        }
+
+        static Color32[] FacePixels(string model = "model_basic_001_head_001")
+        {
+            return ((Texture2D)Skin(model).mainTexture).GetPixels32();
         }
 
         [Fact]
@@ -39,10 +43,7 @@ namespace Tests
             Assert.NotNull(GameObject.Find(Items + "/makeup_lipstick_item_002"));
 
             // A skin-coloured face, so that the (blank, white) lipstick shows.
-            var skin = new Texture2D(64, 64);
-            skin.SetPixels32(Enumerable.Repeat(new Color32(230, 180, 160, 255), 64 * 64).ToArray());
-            var head = GameObject.Find("MainCharacter_Parent/MainCharacter/model_basic_001_head_001");
-            head.GetComponent<SkinnedMeshRenderer>().material.mainTexture = skin;
+            Skin("model_basic_001_head_001").mainTexture = SkinTexture();
 
             play.Do("click " + Items + "/makeup_lipstick_item_001", "wait 1",
                 "set " + Tool + " UnityEngine.Transform position 1100,250,0", "drag " + Tool + " 100 0 1", "wait 1");
@@ -58,6 +59,33 @@ namespace Tests
             play.Do("set " + Tool + " UnityEngine.Transform position 700,250,0", "drag " + Tool + " 100 0 1", "wait 1");
             Assert.Single(stars);
             Assert.Single(play.Get<GameData>().MakeupToolsRecordList);
+            Assert.Empty(Host.Exceptions.Skip(before));
+        }
+
+        static Texture2D SkinTexture()
+        {
+            var skin = new Texture2D(64, 64);
+            skin.SetPixels32(Enumerable.Repeat(new Color32(230, 180, 160, 255), 64 * 64).ToArray());
+            return skin;
+        }
+
+        [Fact]
+        public void GlossCheekEyeLineAndEyeShadowStrokesAreRecorded()
+        {
+            Play play = EnterMakeUp(new Play());
+            int before = Host.Exceptions.Count;
+            // A skin-coloured eye layer, so that the (blank, white) eye shadow shows.
+            Skin("model_basic_001_eyeshadow_001").mainTexture = SkinTexture();
+            foreach (string category in new[] { "EyeShadow", "Lipgloss", "Cheek", "Eyeline" })
+            {
+                play.Do("call " + Scene + "/UICategoryParent/Makeup_" + category + " TabTale.Zenmenia.GameMakeupCategoryView OnClick", "wait 1",
+                    "click " + Items + "/makeup_" + category.ToLower() + "_item_001", "wait 1",
+                    "set " + Tool + " UnityEngine.Transform position 700,250,0", "drag " + Tool + " 100 0 1", "wait 1");
+                if (category == "EyeShadow")
+                    Assert.Contains(FacePixels("model_basic_001_eyeshadow_001"), c => c.r == 255 && c.g == 255);
+            }
+            Assert.Equal(new[] { AssetCategoryType.Makeup_EyeShadow, AssetCategoryType.Makeup_Lipgloss, AssetCategoryType.Makeup_Cheek,
+                AssetCategoryType.Makeup_Eyeline }, play.Get<GameData>().MakeupToolsRecordList);
             Assert.Empty(Host.Exceptions.Skip(before));
         }
 

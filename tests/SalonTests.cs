@@ -1,6 +1,7 @@
 // The hair salon, clinic and restaurant, played through the host as the player does.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using TabTale.Zenmenia;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -107,6 +108,29 @@ namespace Tests
             play.Do(DyeRed, "wait 4");
             Assert.Empty(paid);
             Assert.Equal(4, Member<GameHairSalonSceneManager>(play, "currentIndex"));
+        }
+
+        [Fact]
+        public void EveryDyeAndStyleWearsItsHairItemAndBackGivesTheDefaultStyle()
+        {
+            Play play = Enter("HairSalon");
+            play.Do(Shampoo, "wait 4", Rinse, "wait 4", Dry, "wait 4", Comb, "wait 1",
+                "click BugPanel/Bug1", "click BugPanel/Bug2", "click BugPanel/Bug3", "click BugPanel/Bug4", "wait 4");
+            var worn = new HashSet<string>();
+            void Wear(params string[] steps)
+            {
+                play.Do(steps);
+                worn.Add(play.Get<GamePlayerDressController>().mCharacterController.GetDressupStatusRef(AssetCategoryType.HairSalon_Hair).targetAssetId);
+            }
+            foreach (string colour in new[] { "Red", "Yellow", "Mauve", "Cyan", "Blue", "Purple", "Lime", "LightBrown" })
+            {
+                play.Do("drag Items/Dye/" + colour + "/Handle 100 0 3", "wait 4");
+                foreach (HairType style in System.Enum.GetValues(typeof(HairType)).Cast<HairType>().Skip(1))
+                    Wear("drag Items/Comb/" + style + "/Handle 100 0 2.5", "wait 1");
+                Wear("click Items/Comb/Back", "wait 4");
+            }
+            Assert.Equal(play.Get<GameData>().HairTypeID.Values.SelectMany(c => c.Values).OrderBy(i => i), worn.OrderBy(i => i));
+            Assert.Empty(Host.Exceptions);
         }
 
         [Fact]

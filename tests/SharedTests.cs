@@ -71,8 +71,10 @@ namespace Tests
             Assert.True(play.Logged("Scene ID = Store"));
             Assert.Equal(1, play.Lines.Count(l => l.Contains("New Scene Loaded! Empty")));
             Assert.Equal(SceneId.Clinic, play.Get<GameData>().currentSceneId);
-            Assert.Equal(9, Object.FindObjectOfType<GameStorePopupView>().GetComponentsInChildren<GameBuyButtonView>().Length);
+            GameBuyButtonView[] buttons = Object.FindObjectOfType<GameStorePopupView>().GetComponentsInChildren<GameBuyButtonView>();
+            Assert.Equal(9, buttons.Length);
             Assert.Equal(9, play.Lines.Skip(before).Count(l => l.Contains("UpdatePrice : ")));
+            Assert.All(buttons, b => Assert.StartsWith("$", b.price.text));
             NoExceptionIn(new[] { "GameLoadLevel", "GameSceneLock", "GameMiniStore", "GameStorePopup", "GameBuyButton" });
         }
 

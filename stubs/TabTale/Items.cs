@@ -1,7 +1,7 @@
 // Stand-in for the publisher SDK's item configuration (TabTale.ItemConfigModel, ItemConfigData,
 // GenericPropertyData, AssetData, IAPConfigModel). The game's items are read with LitJson from
 // the TextAsset "ItemConfig" (src/Resources/ItemConfig.json):
-// { "items": [ { "id", "category", "index", "iapConfigId", "properties": [ { "id" } ],
+// { "items": [ { "id", "category", "index", "iapConfigId", "price" (a product's), "properties": [ { "id" } ],
 //                "assets": [ { "id": "Model" | "Material" | "Icon", "value": path } ] } ] }
 using System;
 using System.Collections.Generic;
@@ -33,6 +33,7 @@ namespace TabTale
         public string category = string.Empty;
         public int index;
         public string iapConfigId = string.Empty;
+        public string price = string.Empty;
         public List<GenericPropertyData> properties = new List<GenericPropertyData>();
         public List<AssetData> assets = new List<AssetData>();
     }

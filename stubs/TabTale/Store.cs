@@ -1,6 +1,7 @@
 // Stand-in for the publisher SDK's billing and store (TabTale.IBillingService, StoreManager,
 // purchase results and signals) and its network check (TabTale.NetworkCheck). Nothing is sold:
 // every product reads unpaid and a purchase ends unpaid, unless a test sets BillingService.Paid.
+// A product's price is the one its item data (ItemConfig) gives.
 using System;
 using strange.extensions.signal.impl;
 using UnityEngine;
@@ -73,9 +74,13 @@ namespace TabTale
             return false;
         }
 
+        [Inject]
+        public ItemConfigModel itemConfigModel { get; set; }
+
         public string GetLocalizedPriceString(string iapId)
         {
-            return string.Empty;
+            ItemConfigData item = itemConfigModel.GetItemByIapConfigId(iapId);
+            return item != null ? item.price : string.Empty;
         }
     }
 

@@ -11,11 +11,8 @@ namespace TabTale.Zenmenia
     {
         public TallenorMakeupMask(Texture2D pMask, int? pTypeId = null)
         {
-            Mask = pMask;
             Info = new TallenorMakeupPaintInfo(pTypeId ?? 0, pMask, new Color32[0]);
         }
-
-        public Texture2D Mask { get; private set; }
 
         public TallenorMakeupPaintInfo Info { get; private set; }
 

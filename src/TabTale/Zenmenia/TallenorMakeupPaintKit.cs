@@ -78,8 +78,6 @@ namespace TabTale.Zenmenia
 
         public bool IsEraseMode { get; set; }
 
-        public Texture2D Canvas { get { return mCanvas; } }
-
         public void SetCurrentCanvasLayer(int pLayerId)
         {
             PaintEnd();
