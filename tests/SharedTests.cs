@@ -76,8 +76,10 @@ namespace Tests
             Assert.True(play.Logged("Scene ID = Store"));
             Assert.DoesNotContain(play.Lines.Skip(before), l => l.Contains("New Scene Loaded!"));
             Assert.Equal(SceneId.Map, play.Get<GameData>().currentSceneId);
-            Assert.Equal(9, Object.FindObjectOfType<GameStorePopupView>().GetComponentsInChildren<GameBuyButtonView>().Length);
+            GameBuyButtonView[] buttons = Object.FindObjectOfType<GameStorePopupView>().GetComponentsInChildren<GameBuyButtonView>();
+            Assert.Equal(9, buttons.Length);
             Assert.Equal(9, play.Lines.Skip(before).Count(l => l.Contains("UpdatePrice : ")));
+            Assert.All(buttons, b => Assert.StartsWith("$", b.price.text));
 
             // The next locked place opens one mask, then one mini store.
             play.Do("click StorePopup(Clone)/ScaleParent/Close", "wait 1", "click GameImageMapSceneManager/Buildings/PhotoStudio", "wait 6.2");
