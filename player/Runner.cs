@@ -98,6 +98,11 @@ namespace Player
                     if (v is UnityEngine.Object o ? o != null : v != null)
                         f.SetValue(manager, v);
                 }
+            // A call wired to the root (target "") goes to the manager's object, which the root stands for.
+            foreach (Component c in copy.GetComponentsInChildren<Component>(true))
+                foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+                    if (f.GetValue(c) is UnityEngine.Events.UnityEventBase e)
+                        e.persistent.ForEach(p => { if (p.target == copy) p.target = manager.gameObject; });
             while (copy.transform.childCount > 0)
                 copy.transform.GetChild(0).SetParent(manager.transform, false);
             UnityEngine.Object.DestroyImmediate(copy);

@@ -122,7 +122,7 @@ namespace Tests
 
             // The cotton does nothing to a spray spot.
             play.Do("drag Tools/Cotton/Handle 400 0 2", "wait 1");
-            Assert.Equal(3, GameObject.Find("Sick").transform.childCount);
+            Assert.Equal(6, GameObject.Find("Sick").transform.childCount);
             Assert.Empty(treated);
             Assert.False(data.GetClinicItemState(GameClinicItemId.Corron));
 
@@ -132,6 +132,14 @@ namespace Tests
             Assert.True(((Dictionary<GameClinicItemId, bool>)Member<GameClinicSceneManager>(play, "ItemCompleteState"))[GameClinicItemId.Spray]);
             Assert.Equal(new[] { (5, 13) }, stars);
             Assert.True(GameObject.Find("Tools/Spray/Done").activeSelf);
+
+            // The cotton clears its own spots; done, it leaves its place to its done mark.
+            play.Do("drag Tools/Cotton/Handle 0 -300 2", "wait 4");
+            Assert.True(data.GetClinicItemState(GameClinicItemId.Corron));
+            Assert.Equal(new[] { GameClinicItemId.Spray, GameClinicItemId.Corron }, treated);
+            Assert.Equal(new[] { (5, 13), (5, 13) }, stars);
+            Assert.Single(Object.FindObjectsOfType<GameClinicSparyView>());
+            Assert.True(GameObject.Find("Tools/CottonDone").activeSelf);
             Assert.Empty(Host.Exceptions);
 
             play.Do("add HomeButton GameLoadLevelButtonView targetSceneId=Map", "click HomeButton", "wait 5");
@@ -145,6 +153,16 @@ namespace Tests
             var stars = Stars(play);
             var eaten = new List<GameRestaurantItemId>();
             play.Get<RestaurantPlayAniSignal>().AddListener(eaten.Add);
+
+            // Held, a food blinks the tip's circle and shows the hand; let go, both go off.
+            GameObject salad = GameObject.Find("Foods/Salad/Handle");
+            Transform tip = Object.FindObjectOfType<GameRestaurantTipView>().transform;
+            Host.PointerDown(salad);
+            play.Do("wait 1");
+            Assert.True(tip.Find("Circle/Ring").gameObject.activeSelf);
+            Assert.True(tip.Find("Hand").gameObject.activeSelf);
+            Host.PointerUp(salad);
+            Assert.False(tip.Find("Circle/Ring").gameObject.activeSelf);
 
             // Dropped away from the mouth: the food goes back, nothing is sent.
             play.Do("drag Foods/Cake/Handle 300 -200 1", "wait 1");
@@ -169,6 +187,10 @@ namespace Tests
 
             play.Do("click NextButton", "wait 4", "scene");
             Assert.True(play.Logged("scene: PhotoStudio"));
+
+            // Next also called ChangeNextSceneId: on the next visit the bubble leads to the map.
+            play.Do("load Restaurant", "wait 3", "click Bubble", "wait 5", "scene");
+            Assert.True(play.Logged("scene: Map"));
         }
     }
 }

@@ -161,13 +161,12 @@ namespace Tests
         public void CoinsRaiseTheSceneValueAndAFullBarOpensTheGift()
         {
             Play play = new Play().Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Restaurant",
-                "click Btn", "wait 7", "add UI/Gift TabTale.Zenmenia.GameShowGift");
+                "click Btn", "wait 7");
             GameData data = play.Get<GameData>();
             var gifts = new List<SceneId>();
             int giftGold = 0;
             play.Get<GameRequestGiftSignal>().AddListener(gifts.Add);
             play.Get<GiftGoldMoveFinishSignal>().AddListener(() => giftGold++);
-            var generate = play.Get<GenerateStarSingal>();
 
             // The restaurant's first meal, dropped on her mouth: five coins sharing 35.
             play.Do("drag Foods/Hamburg/Handle 0 360 1", "wait 1");
@@ -178,15 +177,18 @@ namespace Tests
             Assert.Empty(Object.FindObjectsOfType<GameRestaurantGoldMoveView>());
             Assert.Empty(gifts);
 
-            // Two more meals fill the bar: it stops at 100 and asks for the gift once.
-            generate.Dispatch(5, 35);
-            generate.Dispatch(5, 35);
-            play.Do("wait 10");
+            // Two more meals fill the bar: it stops at 100 and asks for the scene's gift once, whose gold raises the times.
+            play.Do("drag Foods/Cake/Handle -108 360 1", "wait 12", "drag Foods/Salad/Handle -216 360 1", "wait 12");
             Assert.Equal(100f, data.GetSceneValue(SceneId.Restaurant));
             Assert.Equal(new[] { SceneId.Restaurant }, gifts);
+            Assert.True(play.Logged("Modal opened: UIPrefabs/Gift"));
             Assert.Equal(1, giftGold);
             Assert.Equal(2, play.Get<GameRecordStateModel>().restaurantSceneTimes);
             Assert.Null(GameObject.Find("Gift(Clone)"));
+
+            // The map shows the new star: it flies to the bar.
+            play.Do("load Map", "wait 3");
+            Assert.True(play.Logged("Theather_Progress_Bar Progress 1/1"));
             NoExceptionIn(new[] { "GameSceneStarView", "GameRestaurantGoldMoveView", "GameShowGift", "GameGiftGoldView" });
         }
 

@@ -39,6 +39,7 @@ namespace Tests
             int gold = 0;
             p.Get<GoldMoveFinishSignal>().AddListener(v => gold = v);
             p.Do("wait 3.2");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/TrainingSelectPrefab"));
             Assert.Equal("0", Count());
             Assert.Equal("rope01", Rope().clip.name);
 
@@ -83,6 +84,26 @@ namespace Tests
             p.Do("wait 2");
             Assert.Equal(count, Count());
             Assert.DoesNotContain(p.Lines.GetRange(sounds, p.Lines.Count - sounds), l => l.Contains("PlaySound [6.01]"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void FiveJumpsOpenTheGiftWhoseGoldEndsTheRoom()
+        {
+            Play p = new Play().Do("wait 1", "load Map", "wait 5", "click GameImageMapSceneManager/Buildings/TrainingRoom", "wait 6");
+            Host.Exceptions.Clear();
+            p.Do("click Training_Jumping", "wait 4.9");
+            for (int i = 0; i < 5; i++)
+                p.Do("tap 640 360", "wait 2.3");
+            Assert.Equal("5", Count());
+            Assert.True(p.Logged("Modal opened: UIPrefabs/Gift"));
+            Assert.Contains(TabTale.Zenmenia.GameSceneId.TrainingRoom, p.Get<GameData>().sceneIdList);
+            Assert.False(p.Logged("Modal opened: UIPrefabs/TrainingFinishedPrefab"));
+
+            // The gift's gold lands: the times rise and the room ends long before its clock would.
+            p.Do("wait 3");
+            Assert.Equal(2, p.Get<GameRecordStateModel>().ropeJumpSceneTimes);
+            Assert.True(p.Logged("Modal opened: UIPrefabs/TrainingFinishedPrefab"));
             Assert.Empty(Host.Exceptions);
         }
     }

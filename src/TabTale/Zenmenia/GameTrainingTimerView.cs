@@ -1,6 +1,7 @@
 /*
  * The training's clock: StartTimingSignal starts it, PauseTimeSignal pauses (true) and resumes (false) it, and when
- * totalTime seconds have run it dispatches TimeOutSignal.
+ * totalTime seconds have run it dispatches TimeOutSignal. A full bar's gift stops the game and holds the clock; the
+ * landing of its gold (GiftGoldMoveFinishSignal) ends the time.
  */
 using UnityEngine;
 
@@ -11,6 +12,7 @@ namespace TabTale.Zenmenia
         [Inject] public StartTimingSignal mStartTimingSignal { get; set; }
         [Inject] public PauseTimeSignal mPauseTimeSignal { get; set; }
         [Inject] public TimeOutSignal mTimeOutSignal { get; set; }
+        [Inject] public GiftGoldMoveFinishSignal giftGoldMoveFinishSignal { get; set; }
 
         public float totalTime = 30f;
 
@@ -23,12 +25,14 @@ namespace TabTale.Zenmenia
             base.OnRegister();
             mStartTimingSignal.AddListener(StartTiming);
             mPauseTimeSignal.AddListener(PauseTiming);
+            giftGoldMoveFinishSignal.AddListener(EndTiming);
         }
 
         protected override void OnUnRegister()
         {
             mStartTimingSignal.RemoveListener(StartTiming);
             mPauseTimeSignal.RemoveListener(PauseTiming);
+            giftGoldMoveFinishSignal.RemoveListener(EndTiming);
             base.OnUnRegister();
         }
 
@@ -50,10 +54,15 @@ namespace TabTale.Zenmenia
                 return;
             leftTime -= Time.deltaTime;
             if (leftTime <= 0)
-            {
-                isTiming = false;
-                mTimeOutSignal.Dispatch();
-            }
+                EndTiming();
+        }
+
+        private void EndTiming()
+        {
+            if (!isTiming)
+                return;
+            isTiming = false;
+            mTimeOutSignal.Dispatch();
         }
     }
 }
