@@ -105,11 +105,6 @@ namespace Player
                         e.persistent.ForEach(p => { if (p.target == copy) p.target = manager.gameObject; });
             while (copy.transform.childCount > 0)
                 copy.transform.GetChild(0).SetParent(manager.transform, false);
-            // A button wired to the manager (the root, "") calls the manager's own object.
-            foreach (UnityEngine.UI.Button b in manager.GetComponentsInChildren<UnityEngine.UI.Button>(true))
-                foreach (UnityEngine.Events.PersistentCall p in b.onClick.persistent)
-                    if (p.target == copy)
-                        p.target = manager.gameObject;
             UnityEngine.Object.DestroyImmediate(copy);
         }
 
