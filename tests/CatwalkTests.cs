@@ -9,37 +9,38 @@ namespace Tests
     public class CatwalkTests
     {
         [Fact]
-        public void TappedButtonsScoreAndFillTheBarAndMissedOnesSendZero()
+        public void TappedButtonsFillTheBarForTheCameraStepAndMissedOnesSendZero()
         {
-            Play p = new Play().Do("wait 1");
-            // The catwalk's tutorial has been seen.
-            p.Get<GameRecordStateModel>().SetFirstEnteredScene(TabTale.Zenmenia.GameSceneId.Show, false);
-            p.Do("load TShow");
-            Host.Exceptions.Clear();
+            // A visit to the Show has passed the catwalk's tutorial.
+            Play p = new Play().Do("wait 1", "load Show", "wait 2");
             var sent = new List<int>();
             p.Get<TShowSendScoreSignal>().AddListener(sent.Add);
-            // The end of the level load (the switching command's finish signal) starts the walk.
-            p.Get<GameLoadLevelFinishedSignal>().Dispatch();
+            int full = 0, flashes = 0;
+            p.Get<ScoreBarFullSignal>().AddListener(() => full++);
+            p.Get<TShowCameraEffectSignal>().AddListener(() => flashes++);
+            Host.Exceptions.Clear();
+            p.Do("load TShow");
             GameData data = p.Get<GameData>();
-            Image bar = GameObject.Find("GameTShowSceneManager/Canvas_TShow/ScoreBar").GetComponent<Image>();
             Text score = GameObject.Find("GameTShowSceneManager/Canvas_TShow/Score").GetComponent<Text>();
+            GameObject finish = GameObject.Find("GameTShowSceneManager/Finish");
+            Assert.False(finish.activeSelf);
 
-            // The first stretch of the walk: every button that shows up is tapped.
-            for (int i = 0; i < 24; i++)
+            // The first stretch and its pose: every button that shows up is tapped, the camera's too.
+            for (int i = 0; i < 70; i++)
             {
                 p.Do("wait 0.5");
                 foreach (DanceSceneButton button in Object.FindObjectsOfType<DanceSceneButton>())
                     Host.Click(button.gameObject);
             }
-            Assert.True(data.TShowScore > 0);
             Assert.DoesNotContain(0, sent);
             Assert.Equal(data.TShowScore.ToString(), score.text);
-            Assert.True(bar.fillAmount > 0f);
+            Assert.Equal(1, full);
+            Assert.True(flashes > 0);
 
             // Then none: the buttons go untapped and send 0, and the show runs to its end.
-            p.Do("wait 40");
+            p.Do("wait 90");
             Assert.Contains(0, sent);
-            Assert.True(GameObject.Find("GameTShowSceneManager/mFinishObj").activeSelf);
+            Assert.True(finish.activeSelf);
             Assert.Empty(Host.Exceptions);
         }
     }
