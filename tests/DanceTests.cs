@@ -7,7 +7,7 @@ namespace Tests
 {
     public class DanceTests
     {
-        const string Design = "GameShowSceneManager/Canvas/DesignDance/";
+        const string Design = "GameShowSceneManager/UICamera/Canvas/DesignDance/";
 
         [Fact]
         public void PressedSkillsFillTheFreeSlotsAndOkWaitsForAllOfThem()
@@ -55,11 +55,13 @@ namespace Tests
             Play p = ShowTests.InTheShow();
             GameData data = p.Get<GameData>();
             data.designDanceDataArray[0] = 3;
-            // The effect's sound view (on the particles) is joined and plays with them.
+            // The effect's sound waits for the effect.
+            AudioSource effectSound = GameObject.Find("GameShowSceneManager/Effects/Particle_01/Particles").GetComponent<AudioSource>();
+            Assert.False(effectSound.isPlaying);
             Assert.Empty(Host.Exceptions);
             // The effects category loads its list; an item of it picks the effect of its name.
-            p.Do("click GameShowSceneManager/Canvas/PlayDance/Particles", "wait 0.5");
-            const string list = "click GameShowSceneManager/Canvas/PlayDance/Show_Items_Particles(Clone)/Grid/";
+            p.Do("click GameShowSceneManager/UICamera/Canvas/PlayDance/Particles", "wait 0.5");
+            const string list = "click GameShowSceneManager/UICamera/Canvas/PlayDance/Show_Items_Particles(Clone)/Grid/";
             const string button = list + "Particle_01";
             int Entries() => data.curRecordVideoData.danceEffectData.Split(';', System.StringSplitOptions.RemoveEmptyEntries).Length;
 
@@ -73,6 +75,7 @@ namespace Tests
             Assert.Equal(40, data.EffectsScore);
             Assert.Equal(1, Entries());
             Assert.EndsWith(",Particle_01;", data.curRecordVideoData.danceEffectData);
+            Assert.True(effectSound.isPlaying);
 
             // The audience's sound plays its clip; the light shows its shadow.
             AudioSource sound = GameObject.Find("GameShowSceneManager/Effects/Viewer/Viewer_Effect_1").GetComponent<AudioSource>();
@@ -101,11 +104,11 @@ namespace Tests
             Transform stage = GameObject.Find("GameShowSceneManager/Environment/Stage").transform;
             int score = data.StageScore;
 
-            p.Do("click GameShowSceneManager/Canvas/DesignStage/Show_Items_Bgs(Clone)/Grid/Stage_Bg_02", "wait 0.1");
+            p.Do("click GameShowSceneManager/UICamera/Canvas/DesignStage/Show_Items_Bgs(Clone)/Grid/Stage_Bg_02", "wait 0.1");
             Assert.Equal("Stage_Bg_02", stage.GetChild(0).name);
             Assert.Equal(1, stage.childCount);
             Assert.Equal(score + 80, data.StageScore);
-            p.Do("click GameShowSceneManager/Canvas/DesignStage/Show_Items_Bgs(Clone)/Grid/Stage_Bg_03", "wait 0.1");
+            p.Do("click GameShowSceneManager/UICamera/Canvas/DesignStage/Show_Items_Bgs(Clone)/Grid/Stage_Bg_03", "wait 0.1");
             Assert.Equal("Stage_Bg_03", stage.GetChild(0).name);
             Assert.Equal(score + 80, data.StageScore);
             Assert.Empty(Host.Exceptions);

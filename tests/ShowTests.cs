@@ -31,53 +31,74 @@ namespace Tests
             Assert.True(p.Logged("scene: Map"));
         }
 
-        [Fact]
-        public void VotingThreeStarsFillsThree()
+        const string UI = "GameShowSceneManager/UICamera/Canvas/";
+        const string Skills = UI + "DesignDance/Skills/Scroll/Grid/";
+
+        // In the Show: the stage designed, three moves chosen (the second one dragged onto its slot) and played.
+        static Play Perform()
         {
-            Play p = StartShow();
-            var stars = new GameObject[5];
-            for (int i = 0; i < 5; i++)
-                stars[i] = p.Runner.Object("VotingStars/Star" + i);
-            Object.FindObjectOfType<GameShowSceneManager>().votingStars = stars;
-            Host.Exceptions.Clear();
-            p.Get<GameCommonNameButtonSignal>().Dispatch("VotingStar2");
-            p.Do("wait 0.5");
-            Assert.Equal(new[] { 1f, 1f, 1f, 0f, 0f }, System.Array.ConvertAll(stars, s => s.transform.GetChild(0).localScale.x));
-            Assert.True(p.Get<GameRecordStateModel>().HasBoolKey("ShowVotingStarsUITip"));
-            Assert.Empty(Host.Exceptions);
+            return InTheShow().Do("click " + UI + "DesignStage/Next", "wait 1", "click " + Skills + "Skill0", "wait 0.5",
+                "drag " + Skills + "Skill1 0 650 1", "wait 0.5", "click " + Skills + "Skill2", "wait 1",
+                "click " + UI + "DesignDance/Buttons/SwitchToPlayDance");
         }
 
         [Fact]
         public void APerformanceScoresItsDanceAndSavesItsVideoRecord()
         {
-            Play p = ShowTests.InTheShow();
+            Host.Exceptions.Clear();
+            Play p = Perform();
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
             GameData data = p.Get<GameData>();
-            Assert.Equal(DanceStep.DesignStage, data.curDanceStep);
-
-            // A routine of three moves, the first an advanced one.
-            for (int i = 0; i < data.designDanceDataArray.Length; i++)
-                data.designDanceDataArray[i] = -1;
-            data.designDanceDataArray[0] = 3;
-            data.designDanceDataArray[1] = 5;
-            data.designDanceDataArray[2] = 3;
-            data.designDanceAdvancedArray[0] = true;
-            Host.Exceptions.Clear();
-            p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.PlayDance);
+            Assert.Equal(new[] { 1, 2, 3, -1, -1, -1, -1, -1 }, data.designDanceDataArray);
             p.Do("wait 20");
             Assert.Equal(DanceStep.PlayDance, data.curDanceStep);
+
+            // The back button pauses it in its popup; the popup's close resumes it.
+            p.Do("key Escape");
+            Assert.True(p.Logged("Modal opened: UIPrefabs/ShowPauseUIPrefab"));
+            Assert.Equal(0f, Time.timeScale);
+            p.Do("click ShowPauseClose");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(p.Logged("Modal closed: UIPrefabs/ShowPauseUIPrefab"));
             p.Do("wait 40");
 
             Assert.Equal(DanceStep.Finished, data.curDanceStep);
-            Assert.Equal(500, data.DanceScore);
+            Assert.Equal(300, data.DanceScore);
             Assert.Equal(2, record.showTimes);
             Assert.Equal(1, record.ShowCompleteTimes);
             Assert.Equal(1, record.ShowVideoTotalNum);
             RecordVideoData video = LitJson.JsonMapper.ToObject<RecordVideoData>(Assert.Single(record.ShowRecordList));
             Assert.Equal("1_0", video.showName);
-            Assert.Equal("3;5;3;", video.animOrderIndex);
+            Assert.Equal("1;2;3;", video.animOrderIndex);
+            // The show's new fans are the player's.
+            Assert.Equal(video.fansNum, record.fansValue.ToString());
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "ShowRecordTexture_1_0.png")));
             Assert.True(p.Logged("Modal opened: UIPrefabs/ShowViewVideoUIPrefab"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void TheVoteOnTheRivalsVideoEndsInTheFinalScoreWhoseCloseShowsTheNewRankOnTheMap()
+        {
+            Host.Exceptions.Clear();
+            Play p = Perform().Do("wait 60", "click ViewVideoClose", "wait 1",
+                "click " + UI + "Voting/Judge/Dialog/VotingPlayButton", "wait 1");
+            GameData data = p.Get<GameData>();
+            Assert.True(data.isPlayingRecord);
+            p.Do("wait 60");
+            GameObject[] stars = Object.FindObjectOfType<GameShowSceneManager>().votingStars;
+            // The rival's video has played to its end: the stars are up.
+            Assert.Equal(Vector3.one, stars[0].transform.parent.localScale);
+
+            p.Do("click " + UI + "Voting/Stars/VotingStar2", "wait 0.5");
+            Assert.Equal(new[] { 1f, 1f, 1f, 0f, 0f }, System.Array.ConvertAll(stars, s => s.transform.GetChild(0).localScale.x));
+            p.Do("click " + UI + "Voting/Stars/VotingStarFinished", "wait 6");
+            Assert.False(data.isPlayingRecord);
+            Assert.True(p.Logged("Modal opened: UIPrefabs/ShowFinalScoreUIPrefab"));
+            p.Do("wait 5", "click ShowFinalScoreClose", "wait 5", "scene");
+            Assert.True(p.Logged("scene: Map"));
+            Assert.Equal(19, p.Get<GameRecordStateModel>().rankValue);
+            Assert.Equal(PhoneMsgType.ShowRankFirst, data.curMsg);
             Assert.Empty(Host.Exceptions);
         }
 
@@ -93,7 +114,6 @@ namespace Tests
             data.DanceScore = 3200;
             // With the character's own dress score, 7,500 in all.
             data.EffectsScore = 7500 - 1500 - 480 - 400 - 3200 - p.Get<GamePlayerDressController>().mCharacterController.GetDressScore();
-            p.Get<GameRecordStateModel>().CanShowAds = false;
             p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.ShowFinalScore);
             p.Do("wait 10");
             Assert.True(p.Logged("Modal opened: UIPrefabs/ShowFinalScoreUIPrefab"));
@@ -105,10 +125,10 @@ namespace Tests
             Assert.Equal(PhoneMsgType.WinMain, data.curMsg);
             Assert.True(p.Logged("Fashion_Show_Winning_Animation"));
 
-            // Replay without the dance product and with no video ready: the mini store.
-            p.Do("click ShowFinalScoreReplay");
-            Assert.True(p.Logged("Modal opened: UIPrefabs/MiniStorePopup"));
-            Assert.Equal(GameProductId.UltimateDance, data.LimitShowSceneProductId);
+            // Replay without the dance product: its rewarded video, then the dance design again.
+            p.Do("click ShowFinalScoreReplay", "wait 0.5");
+            Assert.Equal(DanceStep.DesignDance, data.curDanceStep);
+            Assert.True(p.Logged("Modal closed: UIPrefabs/ShowFinalScoreUIPrefab"));
             Assert.Empty(Host.Exceptions);
         }
     

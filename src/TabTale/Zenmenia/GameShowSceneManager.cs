@@ -1239,6 +1239,7 @@ namespace TabTale.Zenmenia
             //计算fans数量
             int pFansNum = recordStateModel.fansValue + gameData.StageScore + gameData.DanceScore + gameData.EffectsScore + gameData.DressUpScore + gameData.MakeUpScore + gameData.HairSalonScore;
             gameData.curRecordVideoData.fansNum = pFansNum.ToString();
+            recordStateModel.fansValue = pFansNum;
 
             gameData.curRecordVideoData.showName = recordStateModel.ShowCompleteTimes.ToString() + "_" + curShowVideoIndex.ToString();
             gameData.curRecordVideoData.preViewTexturePath = pluginManager.TempTextureName + recordStateModel.ShowCompleteTimes.ToString() + "_" + curShowVideoIndex.ToString();
