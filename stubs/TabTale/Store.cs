@@ -61,7 +61,7 @@ namespace TabTale
     public class BillingService : IBillingService
     {
         // Set by tests alone: every product then reads paid and a purchase succeeds.
-        public static bool Paid { get; set; }
+        public static bool Paid { get; internal set; }
 
         public bool IsPurchased(string iapId)
         {
