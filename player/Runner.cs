@@ -148,6 +148,9 @@ namespace Player
                 case "tap":
                     Host.Tap(new Vector2(Float(args[0]), Float(args[1])));
                     break;
+                case "pinch":
+                    Host.Pinch(new Vector2(Float(args[0]), Float(args[1])), Float(args[2]), args.Length > 3 ? Float(args[3]) : 0.5f);
+                    break;
                 case "key":
                     Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0]));
                     Host.Step(Host.FrameStep);

@@ -202,7 +202,10 @@ namespace Tests
             // A back-handling button on top takes the press; the cover page is not asked.
             play.Do("add Back UnityEngine.UI.Button", "add Back TabTale.Zenmenia.GameBackButtonHandleView");
             int clicks = 0;
-            GameObject.Find("Back").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => clicks++);
+            UnityEngine.UI.Button back = GameObject.Find("Back").GetComponent<UnityEngine.UI.Button>();
+            // Wired as a persistent call, as the inspector does: only such a button takes the press.
+            back.onClick.persistent.Add(new UnityEngine.Events.PersistentCall { target = back.gameObject, method = "IsInteractable" });
+            back.onClick.AddListener(() => clicks++);
             play.Do("key Escape");
             Assert.Equal(1, clicks);
             Assert.False(play.Logged("Andriod_BackButton"));

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the input half of the host's entry (Host.SetMouse, PressKey, Touches, PointerDown/Up,
-// Click, Drag, Tap, DragScreen). Pointer events go to the handler components of the object (or the nearest parent
-// that has one), as the EventSystem sends them; Input shows the same pointer.
+// Click, Drag, Tap, Pinch, DragScreen). Pointer events go to the handler components of the object (or the nearest
+// parent that has one), as the EventSystem sends them; Input shows the same pointer.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -81,7 +81,9 @@ namespace UnityEngine
                 {
                     if (!(c is T handler) || (c is Behaviour b && !b.isActiveAndEnabled)) continue;
                     found = true;
-                    call(handler);
+                    // A handler's exception is logged and the event goes on, as the EventSystem does.
+                    try { call(handler); }
+                    catch (Exception e) { Engine.Report(e); }
                 }
                 if (found) return t.gameObject;
             }
@@ -179,6 +181,25 @@ namespace UnityEngine
             SetMouse(screenPos, true);
             Step(FrameStep);
             SetMouse(screenPos, false);
+            Step(FrameStep);
+        }
+
+        // Two touches level about a screen point, 200 pixels apart, their gap scaled by scale over the given time
+        // (frames are stepped), then lifted.
+        public static void Pinch(Vector2 center, float scale, float seconds)
+        {
+            Hook();
+            int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
+            for (int i = 0; i <= frames + 1; i++)
+            {
+                TouchPhase phase = i == 0 ? TouchPhase.Began : i > frames ? TouchPhase.Ended : TouchPhase.Moved;
+                Vector2 half = new Vector2(100f * (1f + (scale - 1f) * Math.Min(i, frames) / frames), 0f);
+                touches.Clear();
+                touches.Add(new Touch { fingerId = 0, position = center - half, phase = phase });
+                touches.Add(new Touch { fingerId = 1, position = center + half, phase = phase });
+                Step(FrameStep);
+            }
+            touches.Clear();
             Step(FrameStep);
         }
 

@@ -28,8 +28,8 @@ namespace UnityEngine
         public override int width { get { return w; } set { } }
         public override int height { get { return h; } set { } }
 
-        // Blank textures start opaque white (the engine's placeholder art).
-        public Texture2D() : this(8, 8) { }
+        // Blank textures start opaque white (the engine's placeholder art), at a size real art has.
+        public Texture2D() : this(256, 256) { }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {

@@ -30,7 +30,7 @@ namespace UnityEngine.Events
     {
         public List<PersistentCall> persistent = new List<PersistentCall>();
 
-        // No inspector here: every listener counts as a wired ("persistent") one.
+        // Only the calls wired in prefab data count, as the inspector's do in Unity; AddListener's do not.
         public abstract int GetPersistentEventCount();
     }
 
@@ -39,7 +39,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
         public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public override int GetPersistentEventCount() { return calls.Count + persistent.Count; }
+        public override int GetPersistentEventCount() { return persistent.Count; }
         public void Invoke()
         {
             foreach (PersistentCall p in persistent.ToArray()) p.Invoke();
@@ -52,7 +52,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public override int GetPersistentEventCount() { return calls.Count; }
+        public override int GetPersistentEventCount() { return persistent.Count; }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 }

@@ -83,15 +83,19 @@ namespace UnityEngine
         AssetBundle() { }
         internal AssetBundle(string name) { this.name = name ?? ""; }
 
-        // Which placeholder the bundle's main asset is, guessed from the bundle's name. A model whose components a job
-        // needs ships as a prefab data file "AssetBundles/<bundle name>" under Resources: its SkinnedMeshRenderer.
+        // Which placeholder the bundle's main asset is, guessed from the bundle's name. A bundle's asset that a job
+        // needs ships as a data file "AssetBundles/<bundle name>" under Resources: a model's prefab (its
+        // SkinnedMeshRenderer), or an asset of a type (a blank texture).
         public Object mainAsset
         {
             get
             {
                 if (main != null) return main;
-                GameObject shipped = Resources.Load<GameObject>("AssetBundles/" + name);
-                if (shipped != null && !shipped.isPlaceholder) return main = shipped.GetComponent<SkinnedMeshRenderer>();
+                if (File.Exists(Path.Combine(Host.ResourcesFolder, "AssetBundles", name + ".json")))
+                {
+                    Object shipped = Resources.Load("AssetBundles/" + name);
+                    return main = shipped is GameObject model ? model.GetComponent<SkinnedMeshRenderer>() : shipped;
+                }
                 string n = name.ToLowerInvariant();
                 Type t = n.Contains("mat") ? typeof(Material) : n.Contains("icon") ? typeof(Texture2D) : typeof(SkinnedMeshRenderer);
                 return main = Placeholder(t, name);
@@ -106,7 +110,7 @@ namespace UnityEngine
         public void Unload(bool unloadAllLoadedObjects) { }
 
         // A blank asset of the asked type: a model is a template object with a SkinnedMeshRenderer (a quad mesh, a few
-        // bones and a material over a white texture); materials have a white texture; textures are 8x8 white.
+        // bones and a material over a white texture); materials have a white texture; textures are 256x256 white.
         internal static Object Placeholder(Type type, string name)
         {
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -124,7 +128,7 @@ namespace UnityEngine
             }
             if (type == typeof(Material) || type == typeof(Object)) return new Material { name = name, mainTexture = new Texture2D { name = name } };
             if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D { name = name };
-            if (type == typeof(Sprite)) return Sprite.Create(new Texture2D { name = name }, new Rect(0f, 0f, 8f, 8f), new Vector2(0.5f, 0.5f));
+            if (type == typeof(Sprite)) return Sprite.Create(new Texture2D { name = name }, new Rect(0f, 0f, 256f, 256f), new Vector2(0.5f, 0.5f));
             var made = (Object)Activator.CreateInstance(type, true);
             made.name = name;
             return made;

@@ -1,0 +1,67 @@
+using System.Collections;
+using System.Globalization;
+using System.Reflection;
+using RenreRia.MakeupSalon;
+using TabTale.Zenmenia;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // Jobs that rest on the engine stand-in and the host behaving as the Unity player does.
+    public class EngineTests
+    {
+        [Fact]
+        public void EachNeedleTouchErasesOnlyItsOwnPimple()
+        {
+            Play play = new Play().Do("load Spa", "wait 3");
+            GameData data = play.Get<GameData>();
+            TallenorMakeupPaintKit kit = play.Get<GameMakeupController>().mMainMakeupKit;
+            var pimples = (TallenorMakeupPaintInfo)((IDictionary)typeof(TallenorMakeupPaintKit)
+                .GetField("mLayers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kit))[1];
+            string needle = "GameSpaSceneManager/ToolsPlate/Spa_Tool_Pimple(Clone)/Needle";
+            play.Do("click GameSpaSceneManager/UICategoryParent/Spa_Pimple", "wait 1");
+            Transform face = play.Get<GameMakeupController>().MakeupTargetTrans;
+            for (int left = 7; left > 0; left--)
+            {
+                Assert.Equal(left, data.listPimeplePos.Count);
+                Assert.True(pimples.IsPainted);
+                // The screen point of the pimple's face UV (ModelPrefabs/head_mesh_face: a quad, uv over its corners).
+                Vector2 uv = data.listPimeplePos[0];
+                Vector3 p = Camera.main.WorldToScreenPoint(face.TransformPoint(new Vector3(-0.107f + 0.1f * uv.x, 0.995f + 0.1f * uv.y, 0.1f)));
+                play.Do(string.Format(CultureInfo.InvariantCulture, "set {0} UnityEngine.Transform position {1},{2},0", needle, p.x, p.y),
+                    "drag " + needle + " 0 0 0.2", "wait 0.5");
+            }
+            Assert.Empty(data.listPimeplePos);
+            Assert.False(pimples.IsPainted);
+        }
+
+        [Fact]
+        public void TheShowsReplayWithTheVideoReadyPlaysTheVideoAndReplays()
+        {
+            Play play = new Play().Do("wait 1", "load Show", "wait 2");
+            Host.Exceptions.Clear();
+            play.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.ShowFinalScore);
+            play.Do("wait 3", "click ShowFinalScoreReplay", "wait 1");
+            Assert.True(play.Logged("RewardedAds: video for Theatre_Replay_RV watched"));
+            Assert.Equal(DanceStep.DesignDance, play.Get<GameData>().curDanceStep);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void ThePhotoStudiosBackgroundsAreTexturesAndAPinchZoomsWithinBounds()
+        {
+            Play play = new Play().Do("wait 1", "load PhotoStudio", "wait 2");
+            for (int i = 0; i < 3; i++)
+                Assert.Equal("photo_bg_00" + (i + 1), play.Runner.Object("Bg" + i).GetComponent<UnityEngine.UI.RawImage>().texture.name);
+
+            Transform camera = Camera.main.transform;
+            float z = camera.localPosition.z;
+            play.Do("pinch 640 200 0.5 0.5", "wait 0.2");
+            Assert.True(camera.localPosition.z > z);
+            play.Do("pinch 640 200 10 1", "wait 0.2");
+            Assert.Equal(9f, camera.localPosition.z);
+            Assert.Contains("pinchTip", play.Get<GameRecordStateModel>().GetFinishedPhotoGestureTips());
+        }
+    }
+}
