@@ -11,16 +11,18 @@ namespace Tests
         [Fact]
         public void TappedButtonsFillTheBarForTheCameraStepAndMissedOnesSendZero()
         {
-            // A visit to the Show has passed the catwalk's tutorial.
-            Play p = new Play().Do("wait 1", "load Show", "wait 2");
+            Play p = new Play().Do("wait 1");
             var sent = new List<int>();
             p.Get<TShowSendScoreSignal>().AddListener(sent.Add);
             int full = 0, flashes = 0;
             p.Get<ScoreBarFullSignal>().AddListener(() => full++);
             p.Get<TShowCameraEffectSignal>().AddListener(() => flashes++);
             Host.Exceptions.Clear();
-            p.Do("load TShow");
+            // The first visit's tutorial holds the show until its OK.
+            p.Do("load TShow", "wait 8");
             GameData data = p.Get<GameData>();
+            Assert.Empty(Object.FindObjectsOfType<DanceSceneButton>());
+            p.Do("click TShow_Turital_Prefab(Clone)/OK");
             Text score = GameObject.Find("GameTShowSceneManager/Canvas_TShow/Score").GetComponent<Text>();
             GameObject finish = GameObject.Find("GameTShowSceneManager/Finish");
             Assert.False(finish.activeSelf);

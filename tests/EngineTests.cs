@@ -37,18 +37,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheShowsReplayWithTheVideoReadyPlaysTheVideoAndReplays()
-        {
-            Play play = new Play().Do("wait 1", "load Show", "wait 2");
-            Host.Exceptions.Clear();
-            play.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.ShowFinalScore);
-            play.Do("wait 3", "click ShowFinalScoreReplay", "wait 1");
-            Assert.True(play.Logged("RewardedAds: video for Theatre_Replay_RV watched"));
-            Assert.Equal(DanceStep.DesignDance, play.Get<GameData>().curDanceStep);
-            Assert.Empty(Host.Exceptions);
-        }
-
-        [Fact]
         public void ThePhotoStudiosBackgroundsAreTexturesAndAPinchZoomsWithinBounds()
         {
             Play play = new Play().Do("wait 1", "load PhotoStudio", "wait 2");

@@ -76,20 +76,14 @@ namespace Tests
         [Fact]
         public void OnTheSecondDayAStarEarnedInDressFliesToTheBar()
         {
-            Play p = WithRecord(SecondDay + ",\"currentStar\":1").Do("add Gifts GameShowGift", "wait 5");
+            // Dress not yet entered: its first visit earns the star.
+            Play p = WithRecord(SecondDay.Replace(";Dress", "") + ",\"currentStar\":1").Do("wait 5");
             Assert.Equal("1 / 3", Map().starText.text);
-
-            // The gift that the dress-up asks for; the map closes it.
-            p.Get<GameRequestGiftSignal>().Dispatch(TabTale.Zenmenia.GameSceneId.Dress);
-            Assert.True(p.Logged("Modal opened: UIPrefabs/Gift"));
-            p.Do("load Map");
+            p.Do("click GameImageMapSceneManager/Buildings/Dress", "wait 8", "click GameDressupSceneManager/MapButton", "wait 4.5");
             GameObject star = Map().mapStar[5];
             Assert.False(star.activeSelf);
-
-            p.Do("wait 1.5");
-            Assert.True(p.Logged("Modal closed: UIPrefabs/Gift"));
             Assert.Equal("1 / 3", Map().starText.text);
-            p.Do("wait 1.5");
+            p.Do("wait 3");
             Assert.Equal("2 / 3", Map().starText.text);
             Assert.True(p.Logged("Theather_Progress_Bar Progress 2/3"));
             Assert.True(star == null);
