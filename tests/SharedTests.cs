@@ -153,8 +153,8 @@ namespace Tests
         public void ADragOnTheMapMovesItsDragTargetThroughTheGestureSignal()
         {
             Play play = new Play(firstScene: "Map").Do("wait 8",
-                "set GameContext/GameControllers TabTale.Zenmenia.GameMainController isCanDrag true",
-                "set GameImageMapSceneManager TabTale.Zenmenia.GameImageMapSceneManager dis 500");
+                // As on the second day, when the map lets itself be dragged.
+                "set GameContext/GameControllers TabTale.Zenmenia.GameMainController isCanDrag true");
             var phases = new List<ContinuousGesturePhase>();
             play.Get<DragGestureSignal>().AddListener(g => phases.Add(g.Phase));
             Transform target = Object.FindObjectOfType<GameImageMapSceneManager>().mFingerGestureTrans;
