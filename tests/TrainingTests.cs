@@ -84,6 +84,11 @@ namespace Tests
             p.Do("wait 2");
             Assert.Equal(count, Count());
             Assert.DoesNotContain(p.Lines.GetRange(sounds, p.Lines.Count - sounds), l => l.Contains("PlaySound [6.01]"));
+
+            // The popup's map button leaves the room, and the popup with it.
+            p.Do("click TrainingFinishedPrefab(Clone)/MapButton", "wait 5", "scene");
+            Assert.True(p.Logged("scene: Map"));
+            Assert.True(p.Logged("Modal closed: UIPrefabs/TrainingFinishedPrefab"));
             Assert.Empty(Host.Exceptions);
         }
 
