@@ -24,9 +24,9 @@ namespace Tests
     public class MapTests
     {
         // A saved record of the second day (after the first show): Dress and Home already entered.
-        const string SecondDay = "\"showTimes\":2,\"isFirstFlow\":false,\"firstEnterScenes\":\";Dress;Home\",\"appVersion\":\"0.2.1\"";
+        internal const string SecondDay = "\"showTimes\":2,\"isFirstFlow\":false,\"firstEnterScenes\":\";Dress;Home\",\"appVersion\":\"0.2.1\"";
 
-        static Play WithRecord(string fields)
+        internal static Play WithRecord(string fields)
         {
             string folder = Play.NewFolder();
             Directory.CreateDirectory(Path.Combine(folder, "persistent"));
@@ -195,7 +195,7 @@ namespace Tests
             Assert.Single(p.Lines, l => l == "Modal opened: UIPrefabs/RateUsPrefab");
             Assert.Empty(p.Get<GameData>().RateusSceneList);
 
-            p.Do("call RateUsPrefab(Clone) RateUsEventListener RateUsNow", "wait 1");
+            p.Do("click RateUsPrefab(Clone)/Now", "wait 1");
             Assert.True(p.Logged("Modal closed: UIPrefabs/RateUsPrefab"));
             NoExceptions();
 

@@ -24,12 +24,11 @@ namespace Tests
             return play.Runner.Get(typeof(T), name);
         }
 
-        static Play Enter(string scene)
+        // Through the map's building, on the second day (the first day's messages lead to the boutique alone).
+        internal static Play Enter(string scene)
         {
-            Play play = new Play().Do("wait 2", "load Map", "wait 2");
-            // From here on, no script may throw.
-            Host.Exceptions.Clear();
-            play.Do("add PlaceButton GameLoadLevelButtonView targetSceneId=" + scene, "click PlaceButton", "wait 5", "scene");
+            // From the map on, no script may throw.
+            Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 5", "click GameImageMapSceneManager/Buildings/" + scene, "wait 7", "scene");
             Assert.True(play.Logged("scene: " + scene));
             return play;
         }
@@ -56,7 +55,7 @@ namespace Tests
             Assert.Empty(Host.Exceptions);
 
             // Leaving before the style is done takes no picture.
-            play.Do("add HomeButton GameLoadLevelButtonView targetSceneId=Map", "click HomeButton", "wait 5");
+            play.Do("click GameHairSalonSceneManager/MapButton", "wait 5");
             Assert.False(File.Exists(Path.Combine(play.DataFolder, "persistent", "characterAvatarImage.png")));
         }
 
@@ -78,7 +77,7 @@ namespace Tests
 
             string avatar = Path.Combine(play.DataFolder, "persistent", "characterAvatarImage.png");
             Assert.False(File.Exists(avatar));
-            play.Do("add HomeButton GameLoadLevelButtonView targetSceneId=Map", "click HomeButton", "wait 5", "scene");
+            play.Do("click GameHairSalonSceneManager/MapButton", "wait 5", "scene");
             Assert.True(play.Logged("scene: Map"));
             Assert.True(File.Exists(avatar));
             GameRecordStateModel record = play.Get<GameRecordStateModel>();
@@ -166,7 +165,7 @@ namespace Tests
             Assert.True(GameObject.Find("Tools/CottonDone").activeSelf);
             Assert.Empty(Host.Exceptions);
 
-            play.Do("add HomeButton GameLoadLevelButtonView targetSceneId=Map", "click HomeButton", "wait 5");
+            play.Do("click GameClinicSceneManager/MapButton", "wait 5");
             Assert.False(data.GetClinicItemState(GameClinicItemId.Spray));
         }
 

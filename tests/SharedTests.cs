@@ -14,10 +14,10 @@ namespace Tests
         public void ALevelButtonSwitchesThroughEmptyAndDropsASecondClick()
         {
             // A second launch, so that the transition also shows an interstitial.
-            Play play = new Play(new Play().DataFolder).Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Map");
+            Play play = new Play(new Play().DataFolder).Do("wait 2");
             int finished = 0;
             play.Get<GameLoadLevelFinishedSignal>().AddListener(() => finished++);
-            play.Do("click Btn", "click Btn", "wait 6", "scene");
+            play.Do("click CoverUI/PlayButton", "click CoverUI/PlayButton", "wait 6", "scene");
             Assert.Equal(1, play.Lines.Count(l => l.Contains("New Scene Loaded! Empty")));
             Assert.True(play.Logged("Scene ID = Map"));
             Assert.True(play.Logged("LocationManager.Show SceneTransitions"));
@@ -35,10 +35,10 @@ namespace Tests
         [Fact]
         public void ALockedPlaceShowsTheLockMaskThenTheMiniStoreAndAStoreButtonOnlyOpensTheStore()
         {
-            Play play = new Play().Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Clinic", "click Btn");
+            Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 5", "click GameImageMapSceneManager/Buildings/Clinic");
             var miniStore = new List<bool>();
             play.Get<GameShowMiniStoreSignal>().AddListener(miniStore.Add);
-            play.Do("wait 4.2");
+            play.Do("wait 6.2");
             Assert.True(play.Logged("New Scene Loaded! Clinic"));
             Assert.NotNull(Object.FindObjectOfType<GameSceneLockMaskView>());
             Assert.Empty(miniStore);
@@ -94,7 +94,7 @@ namespace Tests
 
         static Play OpenStore()
         {
-            return new Play().Do("wait 2", "add Store TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Store", "click Store", "wait 1");
+            return MapTests.WithRecord(MapTests.SecondDay).Do("wait 5", "click GameImageMapSceneManager/Buildings/Store", "wait 1");
         }
 
         [Fact]
@@ -174,8 +174,7 @@ namespace Tests
         [Fact]
         public void CoinsRaiseTheSceneValueAndAFullBarOpensTheGift()
         {
-            Play play = new Play().Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Restaurant",
-                "click Btn", "wait 7");
+            Play play = SalonTests.Enter("Restaurant");
             GameData data = play.Get<GameData>();
             var gifts = new List<SceneId>();
             int giftGold = 0;
@@ -202,21 +201,22 @@ namespace Tests
 
             // The map shows the new star: it flies to the bar.
             play.Do("load Map", "wait 3");
-            Assert.True(play.Logged("Theather_Progress_Bar Progress 1/1"));
+            Assert.True(play.Logged("Theather_Progress_Bar Progress 1/3"));
             NoExceptionIn(new[] { "GameSceneStarView", "GameRestaurantGoldMoveView", "GameShowGift", "GameGiftGoldView" });
         }
 
         [Fact]
         public void ACommonIdButtonSendsItsIdAndTheBackKeyAsksTheNewestListenerFirst()
         {
-            Play play = new Play().Do("wait 2", "add Id TabTale.Zenmenia.GameCommonIdButtonView selfButtonId=RankPlayerClick");
+            // The rank panel's row: the player's icon.
+            Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 5", "click GameImageMapSceneManager/MyRank", "wait 1");
             var ids = new List<GameButtonID>();
             play.Get<GameCommonIdButtonSignal>().AddListener(ids.Add);
-            play.Do("click Id");
+            play.Do("click RankBackground(Clone)/MyRankItem/Icon");
             Assert.Equal(new[] { GameButtonID.RankPlayerClick }, ids);
 
             // A back-handling button on top takes the press; the cover page is not asked.
-            play.Do("add Back UnityEngine.UI.Button", "add Back TabTale.Zenmenia.GameBackButtonHandleView");
+            play.Do("load CoverPage", "wait 2", "add Back UnityEngine.UI.Button", "add Back TabTale.Zenmenia.GameBackButtonHandleView");
             int clicks = 0;
             UnityEngine.UI.Button back = GameObject.Find("Back").GetComponent<UnityEngine.UI.Button>();
             // Wired as a persistent call, as the inspector does: only such a button takes the press.
