@@ -28,9 +28,9 @@ namespace Tests
                 Assert.True(pimples.IsPainted);
                 // The screen point of the pimple's face UV (ModelPrefabs/head_mesh_face: a quad, uv over its corners).
                 Vector2 uv = data.listPimeplePos[0];
-                Vector3 p = Camera.main.WorldToScreenPoint(face.TransformPoint(new Vector3(-0.107f + 0.1f * uv.x, 0.995f + 0.1f * uv.y, 0.1f)));
-                play.Do(string.Format(CultureInfo.InvariantCulture, "set {0} UnityEngine.Transform position {1},{2},0", needle, p.x, p.y),
-                    "drag " + needle + " 0 0 0.2", "wait 0.5");
+                Vector3 d = Camera.main.WorldToScreenPoint(face.TransformPoint(new Vector3(-0.107f + 0.1f * uv.x, 0.995f + 0.1f * uv.y, 0.1f)))
+                    - GameObject.Find(needle).transform.position;
+                play.Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} 0.2", needle, d.x, d.y), "wait 0.5");
             }
             Assert.Empty(data.listPimeplePos);
             Assert.False(pimples.IsPainted);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TabTale.Zenmenia;
 using UnityEngine;
@@ -9,7 +10,7 @@ namespace Tests
     public class MakeupTests
     {
         const string Scene = "GameMakeupSceneManager";
-        const string Tool = Scene + "/DragTool";
+        const string Tool = Scene + "/RightAnchor/DragTool";
         const string Items = Scene + "/UIItemParent";
 
         // The MakeUp scene with its lipstick category open.
@@ -19,6 +20,13 @@ namespace Tests
                 "wait 3",
                 "click " + Scene + "/UICategoryParent/Makeup_Lipstick",
                 "wait 1");
+        }
+
+        // A stroke of the tool from where it rests to a screen point.
+        static string StrokeTo(float x, float y)
+        {
+            Vector3 rest = GameObject.Find(Tool).transform.position;
+            return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} 1", Tool, x - rest.x, y - rest.y);
         }
 
         static Material Skin(string model)
@@ -45,18 +53,18 @@ namespace Tests
             // A skin-coloured face, so that the (blank, white) lipstick shows.
             Skin("model_basic_001_head_001").mainTexture = SkinTexture();
 
-            play.Do("click " + Items + "/makeup_lipstick_item_001", "wait 1",
-                "set " + Tool + " UnityEngine.Transform position 1100,250,0", "drag " + Tool + " 100 0 1", "wait 1");
+            play.Do("click " + Items + "/makeup_lipstick_item_001", "wait 1");
+            play.Do(StrokeTo(1200, 480), "wait 1");
             Assert.All(FacePixels(), c => Assert.Equal(new Color32(230, 180, 160, 255), c));
             Assert.Empty(stars);
             Assert.Empty(play.Get<GameData>().MakeupToolsRecordList);
 
-            play.Do("set " + Tool + " UnityEngine.Transform position 700,250,0", "drag " + Tool + " 100 0 1", "wait 1");
+            play.Do(StrokeTo(800, 250), "wait 1");
             Assert.Contains(FacePixels(), c => c.r == 255 && c.g == 255);
             Assert.Equal(new[] { "5,35" }, stars);
             Assert.Equal(new[] { AssetCategoryType.Makeup_Lipstick }, play.Get<GameData>().MakeupToolsRecordList);
 
-            play.Do("set " + Tool + " UnityEngine.Transform position 700,250,0", "drag " + Tool + " 100 0 1", "wait 1");
+            play.Do(StrokeTo(800, 250), "wait 1");
             Assert.Single(stars);
             Assert.Single(play.Get<GameData>().MakeupToolsRecordList);
             Assert.Empty(Host.Exceptions.Skip(before));
@@ -78,9 +86,9 @@ namespace Tests
             Skin("model_basic_001_eyeshadow_001").mainTexture = SkinTexture();
             foreach (string category in new[] { "EyeShadow", "Lipgloss", "Cheek", "Eyeline" })
             {
-                play.Do("call " + Scene + "/UICategoryParent/Makeup_" + category + " TabTale.Zenmenia.GameMakeupCategoryView OnClick", "wait 1",
-                    "click " + Items + "/makeup_" + category.ToLower() + "_item_001", "wait 1",
-                    "set " + Tool + " UnityEngine.Transform position 700,250,0", "drag " + Tool + " 100 0 1", "wait 1");
+                play.Do("click " + Scene + "/UICategoryParent/Makeup_" + category, "wait 1",
+                    "click " + Items + "/makeup_" + category.ToLower() + "_item_001", "wait 1");
+                play.Do(StrokeTo(800, 250), "wait 1");
                 if (category == "EyeShadow")
                     Assert.Contains(FacePixels("model_basic_001_eyeshadow_001"), c => c.r == 255 && c.g == 255);
             }

@@ -31,16 +31,17 @@ namespace Tests
         }
 
         // The screen point of a face UV (ModelPrefabs/head_mesh_face: a quad, uv over its corners), lowered by dy.
-        static string ScreenOf(Play play, Vector2 uv, float dy = 0f)
+        static Vector3 ScreenOf(Play play, Vector2 uv, float dy = 0f)
         {
             Transform face = play.Get<GameMakeupController>().MakeupTargetTrans;
-            Vector3 p = Camera.main.WorldToScreenPoint(face.TransformPoint(new Vector3(-0.107f + 0.1f * uv.x, 0.995f + 0.1f * uv.y, 0.1f)));
-            return string.Format(CultureInfo.InvariantCulture, "{0},{1},0", p.x, p.y - dy);
+            return Camera.main.WorldToScreenPoint(face.TransformPoint(new Vector3(-0.107f + 0.1f * uv.x, 0.995f + 0.1f * uv.y, 0.1f))) - Vector3.up * dy;
         }
 
-        static void Place(Play play, string tool, Vector2 uv, float dy = 0f)
+        // A drag of the tool from where it rests on the plate to that point, over the given time.
+        static void DragTo(Play play, string tool, Vector2 uv, float dy = 0f, float seconds = 0.2f)
         {
-            play.Do("set " + tool + " UnityEngine.Transform position " + ScreenOf(play, uv, dy));
+            Vector3 d = ScreenOf(play, uv, dy) - GameObject.Find(tool).transform.position;
+            play.Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", tool, d.x, d.y, seconds), "wait 1");
         }
 
         [Fact]
@@ -81,13 +82,12 @@ namespace Tests
             string steam = Plate + "/Spa_Tool_Steam(Clone)/Steam";
             play.Do("click " + Scene + "/UICategoryParent/Spa_Steam", "wait 1");
             // The steam comes out 100 pixels above the hand.
-            Place(play, steam, new Vector2(0.5f, 0.5f), 100);
-            play.Do("drag " + steam + " 0 0 2", "wait 1");
+            DragTo(play, steam, new Vector2(0.1f, 0.9f), 100, 2);
             Assert.True(LayerPainted(play, 4));
             Assert.False(GameObject.Find(steam).transform.Find("Bar").gameObject.activeSelf);
 
-            Place(play, steam, new Vector2(0.5f, 0.5f), 100);
-            play.Do("drag " + steam + " 0 0 3.6", "wait 1");
+            // Over the face for about a seventh of a drag from the plate: the 3.4 seconds the steam needs.
+            DragTo(play, steam, new Vector2(0.1f, 0.9f), 100, 30);
             Assert.False(LayerPainted(play, 4));
             Assert.True(play.Logged("steam"));
             Assert.Contains(AssetCategoryType.Spa_Steam, play.Get<GameData>().listSpaOverCategory);
@@ -105,8 +105,7 @@ namespace Tests
             var points = new[] { new Vector2(0.3281f, 0.375f), new Vector2(0.4023f, 0.375f), new Vector2(0.7109f, 0.3789f), new Vector2(0.7871f, 0.375f) };
             for (int i = 0; i < points.Length; i++)
             {
-                Place(play, pouch, points[i]);
-                play.Do("drag " + pouch + " 0 0 0.2", "wait 0.5");
+                DragTo(play, pouch, points[i]);
                 Assert.True(play.Logged("Spa_Pouch num " + (3 - i)));
             }
             Assert.True(play.Logged("Concealer out"));
@@ -122,20 +121,17 @@ namespace Tests
             int before = Host.Exceptions.Count;
             string cleanser = Plate + "/Spa_Tool_Cleanser(Clone)/Cleanser";
             play.Do("click " + Scene + "/UICategoryParent/Spa_Cleanser", "wait 1");
-            Place(play, cleanser, new Vector2(0.3f, 0.5f));
-            play.Do("drag " + cleanser + " -40 0 0.5", "wait 1");
+            DragTo(play, cleanser, new Vector2(0.3f, 0.5f), 0, 0.5f);
             Assert.Empty(Host.Exceptions.Skip(before));
 
             GameData data = play.Get<GameData>();
             string needle = Plate + "/Spa_Tool_Pimple(Clone)/Needle";
             play.Do("click " + Scene + "/UICategoryParent/Spa_Pimple", "wait 1");
-            Place(play, needle, new Vector2(0.5f, 0.95f));
-            play.Do("drag " + needle + " 0 0 0.2", "wait 0.5");
+            DragTo(play, needle, new Vector2(0.5f, 0.95f));
             Assert.Equal(7, data.listPimeplePos.Count);
 
             Vector2 pimple = data.listPimeplePos[2];
-            Place(play, needle, pimple);
-            play.Do("drag " + needle + " 0 0 0.2", "wait 0.5");
+            DragTo(play, needle, pimple);
             Assert.Equal(6, data.listPimeplePos.Count);
             Assert.DoesNotContain(pimple, data.listPimeplePos);
             Assert.Equal(7, data.listPimepleSwabPos.Count);
