@@ -47,11 +47,11 @@ namespace Tests
         [Fact]
         public void NoseStripPlacedAndPulledOffErasesItsLayerScoresAndBringsTheSteam()
         {
-            // Spa is locked (unpaid): entered through a level button it shows the lock mask, then the mini store.
-            Play play = new Play().Do("wait 2", "add Btn TabTale.Zenmenia.GameLoadLevelButtonView targetSceneId=Spa", "click Btn");
+            // Spa is locked (unpaid): entered through the map's building it shows the lock mask, then the mini store.
+            Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 5", "click GameImageMapSceneManager/Buildings/Spa");
             var miniStore = new List<bool>();
             play.Get<GameShowMiniStoreSignal>().AddListener(miniStore.Add);
-            play.Do("wait 5");
+            play.Do("wait 6.2");
             Assert.NotNull(Object.FindObjectOfType<GameSceneLockMaskView>());
             play.Do("wait 1");
             Assert.Equal(new[] { true }, miniStore);
