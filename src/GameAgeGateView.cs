@@ -1,7 +1,7 @@
 /*
  * The age gate that CheckForAgeGate shows: hears the clicks of its age elements (GameAgeGateDragView,
  * among its children). An age of at least minAge is the right answer: it stores "AgeGateConfirmed" in
- * PlayerPrefs, so the gate is not shown again, hides the gate and opens the parents' page (GameForParentSignal).
+ * PlayerPrefs, so the gate is not shown again, and hides the gate.
  * A younger age keeps the gate.
  */
 using UnityEngine;
@@ -10,9 +10,6 @@ using TabTale;
 public class GameAgeGateView : GameView
 {
 	public int minAge = 18;
-
-	[Inject]
-	public TabTale.Zenmenia.GameForParentSignal forParentSignal { get; set; }
 
 	protected override void Start()
 	{
@@ -28,6 +25,5 @@ public class GameAgeGateView : GameView
 		PlayerPrefs.SetInt("AgeGateConfirmed", 1);
 		PlayerPrefs.Save();
 		gameObject.SetActive(false);
-		forParentSignal.Dispatch();
 	}
 }

@@ -53,7 +53,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AgeGateKeepsAWrongAnswerOrAClickAfterADragAndARightOneOpensTheParentsPage()
+        public void AgeGateKeepsAWrongAnswerOrAClickAfterADragAndARightOneClosesItForGood()
         {
             Play play = NewGame();
             GameObject gate = AgeGate(play);
@@ -67,7 +67,7 @@ namespace Tests
             play.Do("click AgeGate/Age30");
             Assert.False(gate.activeSelf);
             Assert.True(PlayerPrefs.HasKey("AgeGateConfirmed"));
-            Assert.True(play.Logged("{Cover_Page : <Clicks, Privacy_Policy>}"));
+            Assert.False(play.Logged("Privacy_Policy"));
 
             Assert.False(AgeGate(NewGame(play.DataFolder)).activeSelf);
             Assert.Empty(Host.Exceptions);
