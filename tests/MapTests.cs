@@ -155,6 +155,32 @@ namespace Tests
         }
 
         [Fact]
+        public void TheVideosPanelsCloseAndTheBackKeyEndTheFirstFlowAndTheMapsBackButtonGoesToTheCoverPage()
+        {
+            string afterFirstShow = SecondDay.Replace("\"isFirstFlow\":false", "\"isFirstFlow\":true");
+            // The back key: the open panel answers first and the map stays; then the map's back button answers it.
+            Play p = WithRecord(afterFirstShow).Do("wait 5", "click GameImageMapSceneManager/MyVideos", "wait 1", "key Escape", "wait 1", "scene");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/VideoBackground"));
+            Assert.True(p.Logged("scene: Map"));
+            Assert.False(p.Get<GameRecordStateModel>().isFirstFlow);
+            p.Do("key Escape", "wait 5", "scene");
+            Assert.True(p.Logged("scene: CoverPage"));
+            Assert.False(p.Logged("Andriod_BackButton"));
+            // The map's listeners are gone: the cover page's own answers the next press.
+            p.Do("key Escape");
+            Assert.True(p.Logged("Andriod_BackButton"));
+            NoExceptions();
+
+            // Clicks: the panel's Close, then the map's back button.
+            p = WithRecord(afterFirstShow).Do("wait 5", "click GameImageMapSceneManager/MyVideos", "wait 1", "click VideoBackground(Clone)/Close", "wait 1");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/VideoBackground"));
+            Assert.False(p.Get<GameRecordStateModel>().isFirstFlow);
+            p.Do("click GameImageMapSceneManager/MapBackButton", "wait 5", "scene");
+            Assert.True(p.Logged("scene: CoverPage"));
+            NoExceptions();
+        }
+
+        [Fact]
         public void ABuildingButtonSwitchesToItsPlaceAfterTwoSeconds()
         {
             Play p = WithRecord(SecondDay).Do("wait 5", "click GameImageMapSceneManager/Buildings/Dress", "wait 1.9");

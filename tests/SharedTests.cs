@@ -206,31 +206,14 @@ namespace Tests
         }
 
         [Fact]
-        public void ACommonIdButtonSendsItsIdAndTheBackKeyAsksTheNewestListenerFirst()
+        public void ACommonIdButtonSendsItsId()
         {
-            // The rank panel's row: the player's icon.
+            // The rank panel's row: the player's icon. (The back key's newest listener first: MapTests, the videos panel.)
             Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 5", "click GameImageMapSceneManager/MyRank", "wait 1");
             var ids = new List<GameButtonID>();
             play.Get<GameCommonIdButtonSignal>().AddListener(ids.Add);
             play.Do("click RankBackground(Clone)/MyRankItem/Icon");
             Assert.Equal(new[] { GameButtonID.RankPlayerClick }, ids);
-
-            // A back-handling button on top takes the press; the cover page is not asked.
-            play.Do("load CoverPage", "wait 2", "add Back UnityEngine.UI.Button", "add Back TabTale.Zenmenia.GameBackButtonHandleView");
-            int clicks = 0;
-            UnityEngine.UI.Button back = GameObject.Find("Back").GetComponent<UnityEngine.UI.Button>();
-            // Wired as a persistent call, as the inspector does: only such a button takes the press.
-            back.onClick.persistent.Add(new UnityEngine.Events.PersistentCall { target = back.gameObject, method = "IsInteractable" });
-            back.onClick.AddListener(() => clicks++);
-            play.Do("key Escape");
-            Assert.Equal(1, clicks);
-            Assert.False(play.Logged("Andriod_BackButton"));
-
-            // Without it, the cover page's own handler runs.
-            Object.Destroy(GameObject.Find("Back"));
-            play.Do("wait 0.1", "key Escape");
-            Assert.Equal(1, clicks);
-            Assert.True(play.Logged("Andriod_BackButton"));
         }
 
         static void NoExceptionIn(string[] types)
