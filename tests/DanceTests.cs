@@ -129,5 +129,23 @@ namespace Tests
             Assert.Equal(new[] { "dance_002", "dance_007", "dance_010", "dance_011", "dance_012" }, played);
             Assert.Empty(Host.Exceptions);
         }
+
+        [Fact]
+        public void ASkillDroppedShortOfTheSlotsFillsNoneAndASlotDraggedAwayEmpties()
+        {
+            Play p = ShowTests.InTheShow().Do("click GameShowSceneManager/UICamera/Canvas/DesignStage/Next", "wait 1", "click " + Design + "Skills/Scroll/Grid/Skill0", "wait 0.5");
+            GameData data = p.Get<GameData>();
+            // The slots are 650 px above the skills.
+            p.Do("drag " + Design + "Skills/Scroll/Grid/Skill1 0 350 1", "wait 0.5");
+            Assert.Equal(new[] { 1, -1 }, data.designDanceDataArray[0..2]);
+            p.Do("drag " + Design + "Skills/Scroll/Grid/Skill1 0 650 1", "wait 0.5");
+            Assert.Equal(new[] { 1, 2 }, data.designDanceDataArray[0..2]);
+
+            // A slot dropped on its neighbour swaps with it; dropped 300 px away it empties.
+            p.Do("drag " + Design + "DanceList/Slot0 100 0 1", "wait 0.5");
+            Assert.Equal(new[] { 2, 1 }, data.designDanceDataArray[0..2]);
+            p.Do("drag " + Design + "DanceList/Slot1 0 -300 1", "wait 0.5");
+            Assert.Equal(new[] { 2, -1 }, data.designDanceDataArray[0..2]);
+        }
     }
 }

@@ -163,5 +163,52 @@ namespace Tests
             Assert.True(LitJson.JsonMapper.ToObject<RecordVideoData>(record.ShowRecordList[1]).isNew);
             Assert.Empty(Host.Exceptions);
         }
+
+        [Fact]
+        public void TheRoutinesBackButtonReturnsToTheStageWhoseHomeButtonGoesToTheMap()
+        {
+            Play p = InTheShow().Do("click " + UI + "DesignStage/Next", "wait 1");
+            GameData data = p.Get<GameData>();
+            Assert.Equal(DanceStep.DesignDance, data.curDanceStep);
+            p.Do("click " + UI + "DesignDance/Buttons/SwitchToDesignStage", "wait 1");
+            Assert.Equal(DanceStep.DesignStage, data.curDanceStep);
+            p.Do("click " + UI + "DesignStage/Home", "wait 5", "scene");
+            Assert.True(p.Logged("scene: Map"));
+        }
+
+        [Fact]
+        public void ThePauseButtonPausesTheDanceInItsPopup()
+        {
+            Play p = Perform().Do("wait 20", "click " + UI + "PlayDance/Pause");
+            Assert.True(p.Logged("Modal opened: UIPrefabs/ShowPauseUIPrefab"));
+            Assert.Equal(0f, Time.timeScale);
+            p.Do("click ShowPauseClose");
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void ASavedVideosPreviewPlaysItAndItsDeleteRemovesIt()
+        {
+            string Video(int i) => LitJson.JsonMapper.ToJson(new RecordVideoData { showName = i + "_0", showTimesIndex = i, fansNum = (i * 100).ToString(),
+                allCloths = "model_basic_001_body_001;", animOrderIndex = "1;2;3;", animController = "ShowAnimController" });
+            Play p = MapTests.WithRecord(MapTests.SecondDay + ",\"showRecordList\":" + LitJson.JsonMapper.ToJson(new[] { Video(1), Video(2) }))
+                .Do("wait 5", "click GameImageMapSceneManager/MyVideos", "wait 1");
+            GameRecordStateModel record = p.Get<GameRecordStateModel>();
+            GameData data = p.Get<GameData>();
+            const string item = "VideoBackground(Clone)/Scroll/Grid/ShowRecordVideoItemPrefab(Clone)/";
+            Assert.Equal(2, Object.FindObjectsOfType<ShowRecordVideoItemView>().Length);
+
+            // The newest, first in the list, plays to its end and is no longer new.
+            p.Do("click " + item + "Preview", "wait 1");
+            Assert.True(data.isPlayingRecord);
+            p.Do("wait 40");
+            Assert.False(data.isPlayingRecord);
+            Assert.False(LitJson.JsonMapper.ToObject<RecordVideoData>(record.ShowRecordList[1]).isNew);
+
+            p.Do("click " + item + "Delete", "wait 1");
+            Assert.Equal("1_0", LitJson.JsonMapper.ToObject<RecordVideoData>(Assert.Single(record.ShowRecordList)).showName);
+            Assert.Single(Object.FindObjectsOfType<ShowRecordVideoItemView>());
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }
