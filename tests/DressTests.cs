@@ -88,6 +88,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TheRingsAdPopupClosesByItsButtonAndTakesTheMaskDown()
+        {
+            Play play = new Play().Do("wait 2", "load Dressup", "wait 3", Open("Dressup_Ring"), "wait 1");
+            Assert.True(GameObject.Find(Scene + "Mask").activeSelf);
+            Assert.NotNull(GameObject.Find("AdsBannerPopupPrefab(Clone)"));
+            play.Do("click AdsBannerPopupPrefab(Clone)/Close", "wait 1");
+            Assert.Null(GameObject.Find("AdsBannerPopupPrefab(Clone)"));
+            Assert.False(GameObject.Find(Scene + "Mask").activeSelf);
+            Assert.True(play.Logged("Modal closed: UIPrefabs/AdsBannerPopupPrefab"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void LeavingSavesTheOutfitAndTheAvatarAndTheNextRunWearsIt()
         {
             Play play = new Play().Do("wait 2", "load Dressup", "wait 3",
