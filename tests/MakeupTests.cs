@@ -3,7 +3,9 @@ using System.Globalization;
 using System.Linq;
 using TabTale.Zenmenia;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -146,6 +148,24 @@ namespace Tests
             play.Do("click " + brow, "wait 2");
             Assert.Null(GameObject.Find(worn));
             Assert.Empty(Host.Exceptions.Skip(before));
+        }
+
+        [Fact]
+        public void FromTheSecondVisitTheSpaButtonLeadsToTheLockedSpa()
+        {
+            // The first visit hides it.
+            new Play().Do("load MakeUp", "wait 3");
+            Assert.False(Object.FindObjectOfType<GameMakeupSceneManager>().transform.Find("Button_Next_Spa").gameObject.activeSelf);
+
+            Play play = MapTests.WithRecord(MapTests.SecondDay.Replace(";Home", ";Home;MakeUp"))
+                .Do("wait 5", "click GameImageMapSceneManager/Buildings/MakeUp", "wait 8");
+            Assert.True(GameObject.Find(Scene + "/Button_Next_Spa").activeSelf);
+            // Spa is locked (unpaid): the switch shows its lock mask, then the mini store.
+            play.Do("click " + Scene + "/Button_Next_Spa", "wait 7");
+            Assert.Equal("Spa", SceneManager.GetActiveScene().name);
+            Assert.True(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
+            Assert.NotNull(Object.FindObjectOfType<GameMiniStoreManager>());
+            Assert.Empty(Host.Exceptions);
         }
     }
 }
