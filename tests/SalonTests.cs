@@ -86,6 +86,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ASecondVisitLeftUnchangedKeepsTheSavedChaplet()
+        {
+            string look = "\"characterRecordData\":\"{\\\"characterType\\\":\\\"Ada\\\",\\\"clothesContentString\\\":\\\";"
+                + "model_basic_001_body_001;model_basic_001_head_001;dressup_leotards_item_001_1;hairsalon_hair_item_010_8\\\"}\"";
+            Play play = MapTests.WithRecord(MapTests.SecondDay.Replace(";Home", ";Home;HairSalon") + "," + look)
+                .Do("wait 5", "click GameImageMapSceneManager/Buildings/HairSalon", "wait 7", "click GameHairSalonSceneManager/MapButton", "wait 5");
+            string saved = play.Get<GameRecordStateModel>().GetCharacterRecordData.ToJsonString();
+            Assert.Contains("hairsalon_hair_item_010_8", saved);
+            Assert.DoesNotContain("hairsalon_hair_item_001_8", saved);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void EarlyClosedBugPanelAndOwnColourDye()
         {
             Play play = Enter("HairSalon");

@@ -250,6 +250,16 @@ namespace TabTale.Zenmenia
 			{
 				hairType = HairType.Hair_08;
 			}
+			
+			else if(hairId.Contains("009"))
+			{
+				hairType = HairType.Horsetail;
+			}
+			
+			else if(hairId.Contains("010"))
+			{
+				hairType = HairType.Chaplet;
+			}
 		}
 		
 		private void InitData()
