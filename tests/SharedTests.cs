@@ -206,6 +206,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ASwipeAcrossTheCoinsCollectsThemAll()
+        {
+            Play play = SalonTests.Enter("Restaurant");
+            play.Do("drag Foods/Hamburg/Handle 0 360 1", "wait 1");
+            var gold = new List<int>();
+            play.Get<GoldMoveFinishSignal>().AddListener(gold.Add);
+            // From a coin across the point where the UI camera shows the five, long before their own timers.
+            Transform coin = GameObject.Find("Anchor_Middle/Gold(Clone)/Gold").transform;
+            Vector3 seen = GameObject.Find("Camera_UI").GetComponent<Camera>().WorldToScreenPoint(coin.position);
+            Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(seen));
+            Vector3 d = 2 * (seen - coin.position);
+            play.Do(System.FormattableString.Invariant($"drag Anchor_Middle/Gold(Clone)/Gold {d.x} {d.y} 0.5"), "wait 1");
+            Assert.Equal(new[] { 7, 7, 7, 7, 7 }, gold);
+            Assert.Empty(Object.FindObjectsOfType<GameRestaurantGoldMoveView>());
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void ACommonIdButtonSendsItsIdAndTheBackKeyAsksTheNewestListenerFirst()
         {
             // The rank panel's row: the player's icon.
