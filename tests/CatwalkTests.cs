@@ -43,6 +43,45 @@ namespace Tests
             p.Do("wait 90");
             Assert.Contains(0, sent);
             Assert.True(finish.activeSelf);
+
+            // The finish's map button leads out.
+            p.Do("click GameTShowSceneManager/Finish/MapButton", "wait 5", "scene");
+            Assert.True(p.Logged("scene: Map"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void PauseHoldsTheShowUntilContinueItsMapLeavesAndHomeAndTheBackKeyLeaveBeforeTheShow()
+        {
+            Play p = new Play().Do("wait 1");
+            Host.Exceptions.Clear();
+            p.Do("load TShow", "wait 8", "click TShow_Turital_Prefab(Clone)/OK", "wait 2");
+            Transform doll = GameObject.Find("MainCharacter_Parent/MainCharacter").transform;
+            Assert.Equal(65f, GameObject.Find("GameTShowSceneManager/Canvas_TShow/Pause").transform.localPosition.x);
+
+            // Paused, the show stands still; Continue takes it on.
+            p.Do("click GameTShowSceneManager/Canvas_TShow/Pause");
+            Assert.True(p.Logged("Modal opened: UIPrefabs/TShow_Pause_Prefab"));
+            Vector3 at = doll.localPosition;
+            p.Do("wait 2");
+            Assert.Equal(at, doll.localPosition);
+            p.Do("click TShow_Pause_Prefab(Clone)/Continue", "wait 1");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.NotEqual(at, doll.localPosition);
+
+            // The popup's map leaves the show, and the popup with it.
+            p.Do("click GameTShowSceneManager/Canvas_TShow/Pause", "click TShow_Pause_Prefab(Clone)/Map", "wait 5", "scene");
+            Assert.True(p.Logged("scene: Map"));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(GameObject.Find("TShow_Pause_Prefab(Clone)"));
+
+            // Before the show (no tutorial the second time) the home button leads to the map, and so does the back key.
+            p.Lines.Clear();
+            p.Do("load TShow", "wait 3", "click GameTShowSceneManager/Canvas_TShow/Home", "wait 5", "scene");
+            Assert.True(p.Logged("scene: Map"));
+            p.Lines.Clear();
+            p.Do("load TShow", "wait 3", "key Escape", "wait 5", "scene");
+            Assert.True(p.Logged("scene: Map"));
             Assert.Empty(Host.Exceptions);
         }
     }

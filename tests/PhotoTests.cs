@@ -148,7 +148,9 @@ namespace Tests
             play.Do("click Photo_0", "click Button_PhotoOK", "wait 2", "click Button_CoverSave", "wait 1");
             Assert.True(File.Exists(Path.Combine(Host.AlbumFolder, "ZenmeNia_SuperModel_CoverShoot_0.png")));
             Assert.Same(data.getPhotoSprite(PhotoIndex.Photo0_ID), GameObject.Find("ShowPhoto").GetComponent<Image>().sprite);
-            play.Do("click Button_ClosePhoto", "wait 1");
+            // Done leaves for the map, and the popup with it.
+            play.Do("click Button_CoverDone", "wait 5", "scene");
+            Assert.True(play.Logged("scene: Map"));
             Assert.Null(GameObject.Find("CoverShoot_SelectPhoto_Prefab(Clone)"));
             NoPhotoExceptions();
         }
