@@ -38,6 +38,8 @@ namespace Player
         const string StartType = "TabTale.GameContextView";
         // Sent by the game's transition when a switch ends; the host's load ends the same way.
         const string LoadFinishedSignal = "TabTale.Zenmenia.GameLoadLevelFinishedSignal";
+        // Holds the current and last scene ids, which the game's transition sets before a switch.
+        const string GameDataType = "TabTale.Zenmenia.GameData";
 
         readonly TextWriter output;
         // The runner whose game is on: one game at a time in a process, as in the Unity player.
@@ -129,6 +131,16 @@ namespace Player
                     Host.Run(Float(args[0]));
                     break;
                 case "load":
+                    // The scene ids set as the game's transition (GameLoadLevelButtonCommand) sets them, where GameData
+                    // names the scene.
+                    dynamic data = Bound(FindType(GameDataType));
+                    foreach (dynamic id in data == null ? new object[0] : Enum.GetValues(data.currentSceneId.GetType()))
+                        if (data.GetSceneName(id) == args[0])
+                        {
+                            data.lastSceneId = data.currentSceneId;
+                            data.currentSceneId = id;
+                            break;
+                        }
                     SceneManager.LoadScene(args[0]);
                     Host.Step(Host.FrameStep);
                     object finished = Bound(FindType(LoadFinishedSignal));
@@ -172,7 +184,13 @@ namespace Player
                     break;
                 case "tree":
                     if (args.Length > 0)
-                        Tree(Object(args[0]).transform, "");
+                    {
+                        GameObject top = Host.FindExisting(args[0]);
+                        if (top != null)
+                            Tree(top.transform, "");
+                        else
+                            output.WriteLine("no object at " + args[0]);
+                    }
                     else
                         foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
                             Tree(root.transform, "");

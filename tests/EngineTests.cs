@@ -2,7 +2,9 @@ using System.Collections;
 using System.Globalization;
 using System.Reflection;
 using RenreRia.MakeupSalon;
+using TabTale;
 using TabTale.Zenmenia;
+using SceneId = TabTale.Zenmenia.GameSceneId;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +52,47 @@ namespace Tests
             play.Do("pinch 640 200 10 1", "wait 0.2");
             Assert.Equal(9f, camera.localPosition.z);
             Assert.Contains("pinchTip", play.Get<GameRecordStateModel>().GetFinishedPhotoGestureTips());
+        }
+
+        [Fact]
+        public void AClickTheRaycastWouldMissDoesNothingAndTreeMakesNoMissingPath()
+        {
+            const string dance = "GameShowSceneManager/UICamera/Canvas/DesignDance/";
+            Play play = ShowTests.InTheShow().Do("tree DialogCanvas", "click GameShowSceneManager/UICamera/Canvas/DesignStage/Next",
+                "wait 1", "click " + dance + "Skills/Scroll/Grid/Skill0", "wait 0.5", "click " + dance + "Skills/Scroll/Grid/Skill2",
+                "wait 1", "click " + dance + "Buttons/SwitchToPlayDance", "wait 1");
+            Assert.True(play.Logged("no object at DialogCanvas"));
+            Assert.Null(Host.FindExisting("DialogCanvas"));
+            // Two of three slots: the OK button's image takes no raycast yet.
+            Assert.Equal(DanceStep.DesignDance, play.Get<GameData>().curDanceStep);
+        }
+
+        [Fact]
+        public void ALoadedPlaceIsTheCurrentSceneAndItsCoinsGoToIt()
+        {
+            Play play = new Play().Do("wait 1", "load TrainingRoom", "wait 2", "click Training_Jumping", "wait 4.9", "tap 640 360", "wait 3");
+            GameData data = play.Get<GameData>();
+            Assert.Equal(SceneId.TrainingRoom, data.currentSceneId);
+            Assert.Equal(SceneId.CoverPage, data.lastSceneId);
+            Assert.Equal(20f, data.GetSceneValue(SceneId.TrainingRoom));
+            Assert.Equal(0f, data.GetSceneValue(SceneId.CoverPage));
+        }
+
+        [Fact]
+        public void OfflineNoRewardedVideoIsReadySoALockedDressOpensTheMiniStore()
+        {
+            NetworkCheck.Connected = false;
+            try
+            {
+                Play play = new Play().Do("wait 2", "load Dressup", "wait 3", "click GameDressupSceneManager/UICategoryParent/Dressup_Tutus",
+                    "wait 1", "click GameDressupSceneManager/UIItemParent/dressup_tutus_item_002_1", "wait 1");
+                Assert.True(play.Logged("Modal opened: UIPrefabs/MiniStorePopup"));
+                Assert.False(play.Logged("RewardedAds"));
+            }
+            finally
+            {
+                NetworkCheck.Connected = true;
+            }
         }
     }
 }

@@ -152,9 +152,8 @@ namespace Tests
         [Fact]
         public void ADragOnTheMapMovesItsDragTargetThroughTheGestureSignal()
         {
-            Play play = new Play(firstScene: "Map").Do("wait 8",
-                // As on the second day, when the map lets itself be dragged.
-                "set GameContext/GameControllers TabTale.Zenmenia.GameMainController isCanDrag true");
+            // A second day's record: the map lets itself be dragged.
+            Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 8");
             var phases = new List<ContinuousGesturePhase>();
             play.Get<DragGestureSignal>().AddListener(g => phases.Add(g.Phase));
             Transform target = Object.FindObjectOfType<GameImageMapSceneManager>().mFingerGestureTrans;

@@ -12,13 +12,10 @@ namespace Tests
             return new Play().Do("wait 1", "load Show", "wait 2");
         }
 
-        // A new game with the stars the show asks for, in the Show.
+        // A saved record with the star the first show asks for, in the Show.
         internal static Play InTheShow()
         {
-            Play p = new Play().Do("wait 1");
-            GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            record.currentStar = record.maxStar;
-            return p.Do("load Show", "wait 2");
+            return MapTests.WithRecord("\"currentStar\":1").Do("wait 1", "load Show", "wait 2");
         }
 
         [Fact]

@@ -8,10 +8,9 @@ namespace Tests
     public class TrainingTests
     {
         // The TrainingRoom scene with the rope game chosen.
-        static Play StartJumping(float totalTime)
+        static Play StartJumping()
         {
-            Play p = new Play().Do("wait 1", "load TrainingRoom",
-                "set GameTrainingSceneManager/Training GameTrainingTimerView totalTime " + totalTime, "wait 2");
+            Play p = new Play().Do("wait 1", "load TrainingRoom", "wait 2");
             Host.Exceptions.Clear();
             p.Do("click Training_Jumping");
             return p;
@@ -35,7 +34,7 @@ namespace Tests
         [Fact]
         public void ATapInTimeCountsAJumpAndNoTapFalls()
         {
-            Play p = StartJumping(30);
+            Play p = StartJumping();
             int gold = 0;
             p.Get<GoldMoveFinishSignal>().AddListener(v => gold = v);
             p.Do("wait 3.2");
@@ -68,13 +67,13 @@ namespace Tests
         [Fact]
         public void TheTimeOutOpensTheFinishedPopupAndTapsDoNothingMore()
         {
-            Play p = StartJumping(4);
+            Play p = StartJumping();
             p.Do("wait 5");
             p.Do("tap 640 360");
-            // The tip's pause held the clock: 4 s of play are still to run.
-            p.Do("wait 3");
+            // The tip's pause held the clock: the 30 s of play are still to run.
+            p.Do("wait 28");
             Assert.False(p.Logged("Modal opened: UIPrefabs/TrainingFinishedPrefab"));
-            p.Do("wait 3.5");
+            p.Do("wait 4");
             Assert.True(p.Logged("Modal opened: UIPrefabs/TrainingFinishedPrefab"));
             Assert.False(At("Training/Rope").activeSelf);
 

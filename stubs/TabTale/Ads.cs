@@ -1,6 +1,7 @@
 // Stand-in for the publisher SDK's ads (TabTale.Publishing.ILocationManager and interstitial
 // locations, TabTale.Publishing.IRewardedAds and the rewarded-video signals). No ad is shown:
-// an interstitial closes at once, a rewarded video is always ready and ends at once as watched.
+// an interstitial closes at once, a rewarded video is ready while the network check is connected and ends at once as
+// watched.
 using strange.extensions.signal.impl;
 using UnityEngine;
 
@@ -84,7 +85,7 @@ namespace TabTale.Publishing
 
         public bool IsAdReady()
         {
-            return true;
+            return NetworkCheck.Connected;
         }
 
         public void Play(GameElementData data)

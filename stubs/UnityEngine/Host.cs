@@ -78,6 +78,16 @@ namespace UnityEngine
         // Scene objects the host makes: find, GetChild and GetComponent make up what is missing under them.
         public static void MarkPlaceholder(GameObject go) { go.isPlaceholder = true; }
 
+        // The object at a path as it stands (as GameObject.Find reads it, inactive ones too), or null: nothing is made up.
+        public static GameObject FindExisting(string path)
+        {
+            string first = path.Split('/')[0];
+            foreach (GameObject go in Engine.LiveObjects())
+                if (go.name == first && go.transform.FindNoMakeUp(path.Substring(first.Length)) is Transform t)
+                    return t.gameObject;
+            return null;
+        }
+
         // Adds a component the way a scene holds it: its fields set first (setFields), null serialized fields of a
         // placeholder filled, then Awake and OnEnable.
         public static Component AddComponent(GameObject go, Type type, Action<Component> setFields = null)

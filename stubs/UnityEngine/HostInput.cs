@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: the input half of the host's entry (Host.SetMouse, PressKey, Touches, PointerDown/Up,
 // Click, Drag, Tap, Pinch, DragScreen). Pointer events go to the handler components of the object (or the nearest
-// parent that has one), as the EventSystem sends them; Input shows the same pointer.
+// parent that has one), as the EventSystem sends them, unless its raycast would pass the object by; Input shows the
+// same pointer.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -133,10 +134,20 @@ namespace UnityEngine
             press = null;
         }
 
+        // What the EventSystem's raycast passes by: a Graphic with raycastTarget off, or one under a CanvasGroup that
+        // blocks no raycasts.
+        static bool RaycastOff(GameObject go)
+        {
+            // GetComponents, as GetComponent would make a missing Graphic up on a placeholder.
+            return Array.Exists(go.GetComponents<UI.Graphic>(), g => !g.raycastTarget)
+                || Array.Exists(go.GetComponentsInParent<CanvasGroup>(), c => !c.blocksRaycasts);
+        }
+
         // Pointer down, up and click on the object (Button.onClick runs through the button's click handler).
         public static void Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) { Debug.LogWarning("Host: no active object to click"); return; }
+            if (RaycastOff(go)) { Debug.LogWarning("Host: the raycast does not hit " + go.name); return; }
             PointerDown(go);
             PointerEventData data = press;
             PointerUp(go);
@@ -149,6 +160,7 @@ namespace UnityEngine
         public static void Drag(GameObject go, Vector2 delta, float seconds)
         {
             if (go == null || !go.activeInHierarchy) { Debug.LogWarning("Host: no active object to drag"); return; }
+            if (RaycastOff(go)) { Debug.LogWarning("Host: the raycast does not hit " + go.name); return; }
             PointerDown(go);
             PointerEventData data = press;
             Step(FrameStep);
