@@ -171,7 +171,7 @@ namespace Tests
         [Fact]
         public void ADragMovesTheMapWithinItsBoundsOnlyWhenTheMapAllowsIt()
         {
-            // On the first day the map stays put.
+            // On the first day the map stays put while its first messages are open.
             new Play().Map().Do("wait 5", "drag GameImageMapSceneManager 3000 0 0.5", "wait 0.5");
             Assert.Equal(0f, Map().mFingerGestureTrans.position.x);
 
