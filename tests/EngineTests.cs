@@ -57,10 +57,10 @@ namespace Tests
         [Fact]
         public void AClickTheRaycastWouldMissDoesNothingAndTreeMakesNoMissingPath()
         {
-            const string dance = "GameShowSceneManager/UICamera/Canvas/DesignDance/";
-            Play play = ShowTests.InTheShow().Do("tree DialogCanvas", "click GameShowSceneManager/UICamera/Canvas/DesignStage/Next",
-                "wait 1", "click " + dance + "Skills/Scroll/Grid/Skill0", "wait 0.5", "click " + dance + "Skills/Scroll/Grid/Skill2",
-                "wait 1", "click " + dance + "Buttons/SwitchToPlayDance", "wait 1");
+            const string ui = "GameShowSceneManager/UICamera/Canvas/", grid = ui + "DesignDance/Skills/Scroll/Grid/";
+            Play play = ShowTests.InTheShow().Do("tree DialogCanvas", "click " + ui + "DesignStage/Next", "wait 1",
+                "click " + grid + "Skill0", "wait 0.5", "click " + grid + "Skill2", "wait 1",
+                "click " + ui + "DesignDance/Buttons/SwitchToPlayDance", "wait 1");
             Assert.True(play.Logged("no object at DialogCanvas"));
             Assert.Null(Host.FindExisting("DialogCanvas"));
             // Two of three slots: the OK button's image takes no raycast yet.
@@ -70,7 +70,8 @@ namespace Tests
         [Fact]
         public void ALoadedPlaceIsTheCurrentSceneAndItsCoinsGoToIt()
         {
-            Play play = new Play().Do("wait 1", "load TrainingRoom", "wait 2", "click Training_Jumping", "wait 4.9", "tap 640 360", "wait 3");
+            Play play = new Play().Do("wait 1", "load TrainingRoom", "wait 2", "click Training_Jumping", "wait 4.9", "tap 640 360",
+                "wait 3");
             GameData data = play.Get<GameData>();
             Assert.Equal(SceneId.TrainingRoom, data.currentSceneId);
             Assert.Equal(SceneId.CoverPage, data.lastSceneId);
@@ -84,8 +85,9 @@ namespace Tests
             NetworkCheck.Connected = false;
             try
             {
-                Play play = new Play().Do("wait 2", "load Dressup", "wait 3", "click GameDressupSceneManager/UICategoryParent/Dressup_Tutus",
-                    "wait 1", "click GameDressupSceneManager/UIItemParent/dressup_tutus_item_002_1", "wait 1");
+                Play play = new Play().Do("wait 2", "load Dressup", "wait 3",
+                    "click GameDressupSceneManager/UICategoryParent/Dressup_Tutus", "wait 1",
+                    "click GameDressupSceneManager/UIItemParent/dressup_tutus_item_002_1", "wait 1");
                 Assert.True(play.Logged("Modal opened: UIPrefabs/MiniStorePopup"));
                 Assert.False(play.Logged("RewardedAds"));
             }

@@ -78,7 +78,8 @@ namespace UnityEngine
         // Scene objects the host makes: find, GetChild and GetComponent make up what is missing under them.
         public static void MarkPlaceholder(GameObject go) { go.isPlaceholder = true; }
 
-        // The object at a path as it stands (as GameObject.Find reads it, inactive ones too), or null: nothing is made up.
+        // The object at a path as it stands (read as GameObject.Find reads it, inactive ones too), or null: nothing is
+        // made up.
         public static GameObject FindExisting(string path)
         {
             string first = path.Split('/')[0];
