@@ -1,3 +1,4 @@
+using System.Linq;
 using TabTale.Zenmenia;
 using UnityEngine;
 using UnityEngine.UI;
@@ -130,38 +131,6 @@ namespace Tests
         }
     
         [Fact]
-        public void TheSavedVideosPanelListsTheRecordsNewestFirstAndPlaysOne()
-        {
-            Play p = ShowTests.InTheShow();
-            GameRecordStateModel record = p.Get<GameRecordStateModel>();
-            GameData data = p.Get<GameData>();
-            data.designDanceDataArray[0] = 3;
-            data.designDanceDataArray[1] = 5;
-            p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.PlayDance);
-            p.Do("wait 60", "load Map", "wait 3");
-            // Two newer records beside the one the show saved.
-            for (int i = 2; i <= 3; i++)
-                record.AddShowRecordData(LitJson.JsonMapper.ToJson(new RecordVideoData { showName = i + "_0", showTimesIndex = i, fansNum = (i * 1000).ToString() }));
-            Host.Exceptions.Clear();
-            p.Get<GameLoadMyStatusSignal>().Dispatch(MyStatusType.Video);
-            p.Do("wait 1");
-            ShowRecordVideoUIPopupView panel = Object.FindObjectOfType<ShowRecordVideoUIPopupView>();
-            ShowRecordVideoItemView[] items = panel.targetGride.GetComponentsInChildren<ShowRecordVideoItemView>();
-            Assert.Equal(new[] { "3000", "2000" }, new[] { items[0].fansNumText.text, items[1].fansNumText.text });
-            Assert.Equal("Show 1", items[2].titleContentText.text);
-            Assert.Equal(5, panel.targetGride.transform.childCount);
-
-            // Playing the show's own record (its button's wired call) marks it seen and plays it to its end.
-            items[2].PlayTargetVideo();
-            Assert.True(data.isPlayingRecord);
-            p.Do("wait 40");
-            Assert.False(data.isPlayingRecord);
-            Assert.False(LitJson.JsonMapper.ToObject<RecordVideoData>(record.ShowRecordList[0]).isNew);
-            Assert.True(LitJson.JsonMapper.ToObject<RecordVideoData>(record.ShowRecordList[1]).isNew);
-            Assert.Empty(Host.Exceptions);
-        }
-
-        [Fact]
         public void TheRoutinesBackButtonReturnsToTheStageWhoseHomeButtonGoesToTheMap()
         {
             Play p = InTheShow().Do("click " + UI + "DesignStage/Next", "wait 1");
@@ -184,7 +153,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ASavedVideosPreviewPlaysItAndItsDeleteRemovesIt()
+        public void TheSavedVideosListTheNewestFirstWhosePreviewPlaysItAndItsDeleteRemovesIt()
         {
             string Video(int i) => LitJson.JsonMapper.ToJson(new RecordVideoData { showName = i + "_0", showTimesIndex = i, fansNum = (i * 100).ToString(),
                 allCloths = "model_basic_001_body_001;", animOrderIndex = "1;2;3;", animController = "ShowAnimController" });
@@ -193,7 +162,8 @@ namespace Tests
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
             GameData data = p.Get<GameData>();
             const string item = "VideoBackground(Clone)/Scroll/Grid/ShowRecordVideoItemPrefab(Clone)/";
-            Assert.Equal(2, Object.FindObjectsOfType<ShowRecordVideoItemView>().Length);
+            Transform grid = GameObject.Find("VideoBackground(Clone)/Scroll/Grid").transform;
+            Assert.Equal(new[] { "200", "100" }, new[] { 0, 1 }.Select(i => grid.GetChild(i).GetComponent<ShowRecordVideoItemView>().fansNumText.text));
 
             // The newest, first in the list, plays to its end and is no longer new.
             p.Do("click " + item + "Preview", "wait 1");
