@@ -36,8 +36,9 @@ namespace Player
         };
 
         const string StartType = "TabTale.GameContextView";
-        // Sent by the game's transition when a switch ends; the host's load ends the same way.
+        // Sent by the game's transition when a switch ends, then the locked place's mask; the host's load ends the same way.
         const string LoadFinishedSignal = "TabTale.Zenmenia.GameLoadLevelFinishedSignal";
+        const string LockMaskSignal = "TabTale.Zenmenia.GameSceneLockMaskSignal";
         // Holds the current and last scene ids, which the game's transition sets before a switch.
         const string GameDataType = "TabTale.Zenmenia.GameData";
 
@@ -145,6 +146,8 @@ namespace Player
                     Host.Step(Host.FrameStep);
                     object finished = Bound(FindType(LoadFinishedSignal));
                     finished.GetType().GetMethod("Dispatch", Type.EmptyTypes).Invoke(finished, null);
+                    object lockMask = Bound(FindType(LockMaskSignal));
+                    lockMask.GetType().GetMethod("Dispatch").Invoke(lockMask, new object[] { true });
                     break;
                 case "add":
                     Add(args);

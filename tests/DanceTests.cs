@@ -16,8 +16,7 @@ namespace Tests
             GameRecordStateModel record = p.Get<GameRecordStateModel>();
             GameData data = p.Get<GameData>();
             Host.Exceptions.Clear();
-            p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.DesignDance);
-            p.Do("wait 1");
+            p.Do("click GameShowSceneManager/UICamera/Canvas/DesignStage/Next", "wait 1");
             Image ok = GameObject.Find(Design + "Buttons/SwitchToPlayDance").GetComponent<Image>();
             string Skill(int i) => "click " + Design + "Skills/Scroll/Grid/Skill" + i;
 
@@ -38,7 +37,7 @@ namespace Tests
             Assert.Equal(-1, data.designDanceDataArray[2]);
             Assert.False(ok.raycastTarget);
 
-            p.Do(Skill(2), "wait 0.5");
+            p.Do("click MiniStorePopup(Clone)/ScaleParent/Close", "wait 1", Skill(2), "wait 0.5");
             Assert.Equal(new[] { 1, 2, 3, -1, -1, -1, -1, -1 }, data.designDanceDataArray);
             Assert.True(ok.raycastTarget);
 

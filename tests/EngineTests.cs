@@ -16,7 +16,7 @@ namespace Tests
         [Fact]
         public void EachNeedleTouchErasesOnlyItsOwnPimple()
         {
-            Play play = new Play().Do("load Spa", "wait 3");
+            Play play = SalonTests.Enter("Spa", "Spa");
             GameData data = play.Get<GameData>();
             TallenorMakeupPaintKit kit = play.Get<GameMakeupController>().mMainMakeupKit;
             var pimples = (TallenorMakeupPaintInfo)((IDictionary)typeof(TallenorMakeupPaintKit)
@@ -41,7 +41,7 @@ namespace Tests
         [Fact]
         public void ThePhotoStudiosBackgroundsAreTexturesAndAPinchZoomsWithinBounds()
         {
-            Play play = new Play().Do("wait 1", "load PhotoStudio", "wait 2");
+            Play play = SalonTests.Enter("PhotoStudio", "Photo");
             for (int i = 0; i < 3; i++)
                 Assert.Equal("photo_bg_00" + (i + 1), play.Runner.Object("Bg" + i).GetComponent<UnityEngine.UI.RawImage>().texture.name);
 
@@ -77,6 +77,16 @@ namespace Tests
             Assert.Equal(SceneId.CoverPage, data.lastSceneId);
             Assert.Equal(20f, data.GetSceneValue(SceneId.TrainingRoom));
             Assert.Equal(0f, data.GetSceneValue(SceneId.CoverPage));
+        }
+
+        [Fact]
+        public void ALoadedLockedPlaceOpensItsLockMaskWhichTakesTheClicksMeantForThePlace()
+        {
+            Play play = new Play().Do("wait 1", "load PhotoStudio", "wait 2");
+            Assert.True(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
+            play.Do("drag Backdrop -500 0 1.5", "wait 1");
+            Assert.True(play.Logged("Host: the raycast does not hit Backdrop"));
+            Assert.Equal(1, play.Get<GameData>().PhotoStudioCenterImageIndex);
         }
 
         [Fact]

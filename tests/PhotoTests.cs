@@ -16,14 +16,10 @@ namespace Tests
                 && (e.StackTrace.Contains("Photo") || e.StackTrace.Contains("CoverShoot") || e.StackTrace.Contains("CoverView")));
         }
 
-        // Entered as the map and the other places send the player there.
+        // Bought, and entered through the map's building.
         static Play Studio()
         {
-            Play play = new Play().Do("wait 1");
-            play.Get<GameLoadLevelSignal>().Dispatch(TabTale.Zenmenia.GameSceneId.PhotoStudio);
-            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != "PhotoStudio"; i++)
-                Host.Step(Host.FrameStep);
-            return play.Do("wait 2");
+            return SalonTests.Enter("PhotoStudio", "Photo");
         }
 
         [Fact]
@@ -35,10 +31,9 @@ namespace Tests
             Assert.Equal(1, data.PhotoStudioCenterImageIndex);
             Assert.True(play.Get<GameMainController>().SceneTranstionFinished);
             Assert.Null(GameObject.Find("UI Scene Transition(Clone)"));
-            // Unpaid, the studio is locked: the lock mask and the mini store open, and it runs behind them.
+            // Bought, the studio opens no lock mask.
             play.Do("wait 3");
-            Assert.True(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
-            Assert.True(play.Logged("Modal opened: UIPrefabs/MiniStorePopup"));
+            Assert.False(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
 
             // A short drag on the background snaps back.
             play.Do("drag Backdrop -300 0 1", "wait 1");

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using TabTale;
 using TabTale.Zenmenia;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -24,11 +25,20 @@ namespace Tests
             return play.Runner.Get(typeof(T), name);
         }
 
-        // Through the map's building, on the second day (the first day's messages lead to the boutique alone).
-        internal static Play Enter(string scene)
+        // Through the map's building, on the second day (the first day's messages lead to the boutique alone). A locked
+        // place's product is bought first in the map's store, billing answering paid for that purchase alone.
+        internal static Play Enter(string scene, string product = null)
         {
             // From the map on, no script may throw.
-            Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 5", "click GameImageMapSceneManager/Buildings/" + scene, "wait 7", "scene");
+            Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 5");
+            if (product != null)
+            {
+                play.Do("click GameImageMapSceneManager/Buildings/Store", "wait 1");
+                BillingService.Paid = true;
+                try { play.Do("click StorePopup(Clone)/ScaleParent/" + product, "wait 1"); }
+                finally { BillingService.Paid = false; }
+            }
+            play.Do("click GameImageMapSceneManager/Buildings/" + scene, "wait 7", "scene");
             Assert.True(play.Logged("scene: " + scene));
             return play;
         }
@@ -132,6 +142,9 @@ namespace Tests
             void Wear(params string[] steps)
             {
                 play.Do(steps);
+                // The gift that the full bar opens covers the salon until its gold has flown.
+                while (GameObject.Find("Gift(Clone)") != null)
+                    play.Do("wait 0.5");
                 worn.Add(play.Get<GamePlayerDressController>().mCharacterController.GetDressupStatusRef(AssetCategoryType.HairSalon_Hair).targetAssetId);
             }
             foreach (string colour in new[] { "Red", "Yellow", "Mauve", "Cyan", "Blue", "Purple", "Lime", "LightBrown" })
@@ -146,11 +159,11 @@ namespace Tests
         }
 
         [Fact]
-        public void SprayTreatsItsThreeSpotsBehindTheLockMask()
+        public void SprayTreatsItsThreeSpotsOnceTheClinicIsBought()
         {
-            Play play = Enter("Clinic");
-            Assert.True(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
-            Assert.True(play.Logged("Clinic_duration_locked"));
+            Play play = Enter("Clinic", "Clinic");
+            Assert.False(play.Logged("Modal opened: UIPrefabs/SceneLockMaskPerfab"));
+            Assert.True(play.Logged("Clinic_duration_unlocked"));
             var stars = Stars(play);
             var treated = new List<GameClinicItemId>();
             play.Get<ClinicPlayAniSignal>().AddListener(treated.Add);
@@ -224,8 +237,10 @@ namespace Tests
             play.Do("click NextButton", "wait 4", "scene");
             Assert.True(play.Logged("scene: PhotoStudio"));
 
-            // Next also called ChangeNextSceneId: on the next visit the bubble leads to the map.
-            play.Do("load Restaurant", "wait 3", "click Bubble", "wait 5", "scene");
+            // Next also called ChangeNextSceneId: on the next visit the bubble leads to the map. The locked studio's mini
+            // store and lock mask lead back to the map first.
+            play.Do("wait 1", "click MiniStorePopup(Clone)/ScaleParent/Close", "wait 1", "click SceneLockMaskPerfab(Clone)/ScaleParent/MapButton",
+                "wait 6", "click GameImageMapSceneManager/Buildings/Restaurant", "wait 7", "click Bubble", "wait 5", "scene");
             Assert.True(play.Logged("scene: Map"));
         }
     }

@@ -16,11 +16,10 @@ namespace Tests
         const string Scene = "GameSpaSceneManager";
         const string Plate = Scene + "/ToolsPlate";
 
-        // The Spa scene, entered directly.
+        // The Spa, bought and entered through the map's building.
         static Play EnterSpa()
         {
-            return new Play().Do("load Spa",
-                "wait 3");
+            return SalonTests.Enter("Spa", "Spa");
         }
 
         static bool LayerPainted(Play play, int id)
@@ -47,15 +46,7 @@ namespace Tests
         [Fact]
         public void NoseStripPlacedAndPulledOffErasesItsLayerScoresAndBringsTheSteam()
         {
-            // Spa is locked (unpaid): entered through the map's building it shows the lock mask, then the mini store.
-            Play play = MapTests.WithRecord(MapTests.SecondDay).Do("wait 5", "click GameImageMapSceneManager/Buildings/Spa");
-            var miniStore = new List<bool>();
-            play.Get<GameShowMiniStoreSignal>().AddListener(miniStore.Add);
-            play.Do("wait 6.2");
-            Assert.NotNull(Object.FindObjectOfType<GameSceneLockMaskView>());
-            play.Do("wait 1");
-            Assert.Equal(new[] { true }, miniStore);
-            Assert.NotNull(Object.FindObjectOfType<GameMiniStoreManager>());
+            Play play = EnterSpa();
             int before = Host.Exceptions.Count;
             var stars = new List<string>();
             play.Get<GenerateStarSingal>().AddListener((a, b) => stars.Add(a + "," + b));
@@ -115,7 +106,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CleanserStrokeRunsOnAFreshGameAndTheNeedleErasesOnlyAPimpleInReach()
+        public void CleanserStrokeRunsOnAFirstVisitAndTheNeedleErasesOnlyAPimpleInReach()
         {
             Play play = EnterSpa();
             int before = Host.Exceptions.Count;

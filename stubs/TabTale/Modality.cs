@@ -1,6 +1,7 @@
 // Stand-in for the publisher SDK's modality (TabTale.IModalityManager, IModalHandle,
 // IModalMaskType, AppModalHandle, AppModalView): a popup prefab loaded from Resources is put,
-// inside a holder object (the handle's Parent), under the kept "DialogCanvas", and closed again.
+// inside a holder object (the handle's Parent), under the kept "DialogCanvas", and closed again. While one is open, the
+// host's clicks reach no scene object beneath it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -99,6 +100,17 @@ namespace TabTale
         internal void Closed(AppModalHandle handle)
         {
             _open.Remove(handle);
+        }
+
+        // An open popup covers the screen with its mask or ground: the raycast hits it, not the object beneath.
+        public static bool Covers(GameObject go)
+        {
+            if (canvas == null || go.transform.root == canvas.transform)
+                return false;
+            for (int i = 0; i < canvas.transform.childCount; i++)
+                if (canvas.transform.GetChild(i).gameObject.activeSelf)
+                    return true;
+            return false;
         }
 
         // Kept across scenes; not looked up by name, since a lookup under a scene's placeholders would make one up there.

@@ -134,13 +134,14 @@ namespace UnityEngine
             press = null;
         }
 
-        // What the EventSystem's raycast passes by: a Graphic with raycastTarget off, or one under a CanvasGroup that
-        // blocks no raycasts.
+        // What the EventSystem's raycast passes by: a Graphic with raycastTarget off, one under a CanvasGroup that
+        // blocks no raycasts, or a scene object under an open popup.
         static bool RaycastOff(GameObject go)
         {
             // GetComponents, as GetComponent would make a missing Graphic up on a placeholder.
             return Array.Exists(go.GetComponents<UI.Graphic>(), g => !g.raycastTarget)
-                || Array.Exists(go.GetComponentsInParent<CanvasGroup>(), c => !c.blocksRaycasts);
+                || Array.Exists(go.GetComponentsInParent<CanvasGroup>(), c => !c.blocksRaycasts)
+                || TabTale.ModalityManager.Covers(go);
         }
 
         // Pointer down, up and click on the object (Button.onClick runs through the button's click handler).
