@@ -53,7 +53,6 @@ namespace Tests
         {
             Play p = ShowTests.InTheShow();
             GameData data = p.Get<GameData>();
-            data.designDanceDataArray[0] = 3;
             // The effect's sound waits for the effect.
             AudioSource effectSound = GameObject.Find("GameShowSceneManager/Effects/Particle_01/Particles").GetComponent<AudioSource>();
             Assert.False(effectSound.isPlaying);
@@ -67,7 +66,7 @@ namespace Tests
             // Before the play step's curtain opens the effect does nothing.
             p.Do(button);
             Assert.Equal("", data.curRecordVideoData.danceEffectData);
-            p.Get<ProcessDanceStepSignal>().Dispatch(DanceStep.PlayDance);
+            ShowTests.Perform(p);
             p.Do("wait 1");
             Assert.True(data.canPlayDanceEffect);
             p.Do(button, "wait 0.5", button);

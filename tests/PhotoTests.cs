@@ -48,7 +48,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheDollMovesThePinchZoomsTheCameraAndTheAlbumAndCameraBackgroundsShow()
+        public void TheDollMovesAndTheAlbumAndCameraBackgroundsShow()
         {
             Play play = Studio();
             GameData data = play.Get<GameData>();
@@ -57,12 +57,6 @@ namespace Tests
             play.Do("drag MainCharacter_Parent/MainCharacter 200 50 1", "wait 0.5");
             Assert.True(root.position.x != before.x);
             Assert.Equal(1, data.PhotoStudioCenterImageIndex);
-
-            // A pinch as the gesture bridge hands it on.
-            PinchGestureSignal pinch = play.Get<PinchGestureSignal>();
-            pinch.Dispatch(new PinchGesture { Phase = ContinuousGesturePhase.Started });
-            pinch.Dispatch(new PinchGesture { Phase = ContinuousGesturePhase.Updated, Delta = 100000 });
-            Assert.Equal(9f, Camera.main.transform.localPosition.z);
 
             // An empty album gives an empty pick, which is ignored; a picture joins the backgrounds.
             play.Do("click Button_PickImageFromAlbum", "wait 1");

@@ -33,9 +33,9 @@ namespace Tests
         const string Skills = UI + "DesignDance/Skills/Scroll/Grid/";
 
         // In the Show: the stage designed, three moves chosen (the second one dragged onto its slot) and played.
-        static Play Perform()
+        internal static Play Perform(Play show = null)
         {
-            return InTheShow().Do("click " + UI + "DesignStage/Next", "wait 1", "click " + Skills + "Skill0", "wait 0.5",
+            return (show ?? InTheShow()).Do("click " + UI + "DesignStage/Next", "wait 1", "click " + Skills + "Skill0", "wait 0.5",
                 "drag " + Skills + "Skill1 0 650 1", "wait 0.5", "click " + Skills + "Skill2", "wait 1",
                 "click " + UI + "DesignDance/Buttons/SwitchToPlayDance");
         }
