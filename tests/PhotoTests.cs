@@ -1,7 +1,6 @@
 using System.IO;
 using TabTale.Zenmenia;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
