@@ -87,6 +87,12 @@ namespace Tests
             play.Do("drag Backdrop -500 0 1.5", "wait 1");
             Assert.True(play.Logged("Host: the raycast does not hit Backdrop"));
             Assert.Equal(1, play.Get<GameData>().PhotoStudioCenterImageIndex);
+            // The back key closes the mini store (the mask comes back), then leaves through the mask's map button with it.
+            play.Do("key Escape", "wait 1");
+            Assert.True(play.Logged("Modal closed: UIPrefabs/MiniStorePopup"));
+            play.Do("key Escape", "wait 5", "scene");
+            Assert.True(play.Logged("scene: Map"));
+            Assert.Empty(GameObject.Find("DialogCanvas").GetComponentsInChildren<TabTale.AppModalView>());
         }
 
         [Fact]

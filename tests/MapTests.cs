@@ -145,12 +145,16 @@ namespace Tests
             Assert.Equal(GameButtonID.RankPlayerClickName, row.mPlayerNameBG.GetComponent<GameCommonIdButtonView>().selfButtonId);
             Assert.Equal(GameButtonID.RankPlayerClick, row.mPlayerIcon.GetComponent<GameCommonIdButtonView>().selfButtonId);
 
-            p.Do("click RankBackground(Clone)/Close", "wait 1", "click GameImageMapSceneManager/MyVideos", "wait 1");
+            // The newest popup takes the back key, not the map beneath.
+            p.Do("key Escape", "wait 1", "click GameImageMapSceneManager/MyVideos", "wait 1");
             Assert.True(p.Logged("Modal closed: UIPrefabs/RankBackground"));
             Assert.True(p.Logged("Modal opened: UIPrefabs/VideoBackground"));
 
             p.Do("click VideoBackground(Clone)/Close", "wait 1", "click GameImageMapSceneManager/Buildings/Store", "wait 1");
             Assert.NotNull(Object.FindObjectOfType<GameStorePopupView>());
+            p.Do("key Escape", "wait 1", "scene");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/StorePopup"));
+            Assert.Equal("scene: Map", p.Lines.Last());
             NoExceptions();
         }
 

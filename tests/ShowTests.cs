@@ -27,6 +27,14 @@ namespace Tests
             Assert.Equal(DanceStep.Start, p.Get<GameData>().curDanceStep);
             p.Do("click ShowLimitClose", "wait 3", "scene");
             Assert.True(p.Logged("scene: Map"));
+            Assert.True(p.Logged("Modal closed: UIPrefabs/ShowEnterLimitUIPrefab"));
+            p.Do("wait 5", "click MobileMessagePopup(Clone)/Message/Message/CloseButton", "wait 1", "click GameImageMapSceneManager/Buildings/Dress", "wait 8", "scene");
+            Assert.True(p.Logged("scene: Dressup"));
+
+            // The back key: the gate answers it as its close.
+            p = StartShow().Do("key Escape", "wait 3", "scene");
+            Assert.True(p.Logged("Modal closed: UIPrefabs/ShowEnterLimitUIPrefab"));
+            Assert.True(p.Logged("scene: Map"));
         }
 
         const string UI = "GameShowSceneManager/UICamera/Canvas/";
