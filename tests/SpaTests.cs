@@ -63,6 +63,10 @@ namespace Tests
             Assert.Equal(new[] { "5,13" }, stars);
             Assert.NotNull(GameObject.Find(Plate + "/Spa_Tool_Steam(Clone)/Steam"));
             Assert.Empty(Host.Exceptions.Skip(before));
+
+            // The back key leaves for the map.
+            play.Do("key Escape", "wait 5", "scene");
+            Assert.True(play.Logged("scene: Map"));
         }
 
         [Fact]
@@ -103,10 +107,13 @@ namespace Tests
             Assert.False(LayerPainted(play, 5));
             Assert.NotNull(GameObject.Find(Plate + "/Spa_Tool_Concealer(Clone)/Concealer"));
             Assert.Empty(Host.Exceptions.Skip(before));
+
+            play.Do("click " + Scene + "/MapButton", "wait 5", "scene");
+            Assert.True(play.Logged("scene: Map"));
         }
 
         [Fact]
-        public void CleanserStrokeRunsOnAFirstVisitAndTheNeedleErasesOnlyAPimpleInReach()
+        public void CleanserStrokeRunsOnAFirstVisitAndTheNeedleErasesOnlyAPimpleInReachWhoseTipTheNextStrokeHides()
         {
             Play play = EnterSpa();
             int before = Host.Exceptions.Count;
@@ -126,6 +133,12 @@ namespace Tests
             Assert.Equal(6, data.listPimeplePos.Count);
             Assert.DoesNotContain(pimple, data.listPimeplePos);
             Assert.Equal(7, data.listPimepleSwabPos.Count);
+
+            // Tip_Pimples holds a tip over each pimple, in the pimples' order.
+            DragTo(play, needle, data.listPimeplePos[0]);
+            Assert.Equal(5, data.listPimeplePos.Count);
+            Transform tips = GameObject.Find(Scene + "/Tip_Pimples").transform;
+            Assert.Equal(new[] { true, true, false, true, true, true, true }, Enumerable.Range(0, 7).Select(i => tips.GetChild(i).gameObject.activeSelf));
             Assert.Empty(Host.Exceptions.Skip(before));
         }
     }
