@@ -22,7 +22,7 @@ namespace Tests
         [Fact]
         public void CoverShowsItsDollPlaysMusicTogglesSoundAndOpensTheParentsPage()
         {
-            Play play = NewGame().Do("wait 3");
+            Play play = NewGame().Do("wait 3", "click AgeGate/Age30");
             GameCharacterController doll = Doll("Stooge_0");
             Assert.Equal(Vector3.zero, doll.transform.parent.localPosition);
             Assert.NotNull(doll.GetDressupStatusRef(AssetCategoryType.Dressup_Tutus));
@@ -53,11 +53,16 @@ namespace Tests
         }
 
         [Fact]
-        public void AgeGateKeepsAWrongAnswerOrAClickAfterADragAndARightOneClosesItForGood()
+        public void AgeGateHoldsTheCoverKeepsAWrongAnswerOrAClickAfterADragAndARightOneClosesItForGood()
         {
             Play play = NewGame();
             GameObject gate = AgeGate(play);
             Assert.True(gate.activeSelf);
+
+            // Its ground, drawn over the cover, takes the clicks meant for Play, sound and the parents' button.
+            play.Do("click CoverUI/PlayButton", "click CoverUI/SoundButton", "click CoverUI/ForParents", "wait 5", "scene");
+            Assert.True(play.Logged("scene: CoverPage"));
+            Assert.False(play.Logged("Sound_Off"));
 
             play.Do("click AgeGate/Age5", "drag AgeGate/Age30 0 -40", "click AgeGate/Age30");
             Assert.True(gate.activeSelf);
@@ -68,6 +73,8 @@ namespace Tests
             Assert.False(gate.activeSelf);
             Assert.True(PlayerPrefs.HasKey("AgeGateConfirmed"));
             Assert.False(play.Logged("Privacy_Policy"));
+            play.Do("click CoverUI/PlayButton", "wait 6", "scene");
+            Assert.True(play.Logged("scene: Map"));
 
             Assert.False(AgeGate(NewGame(play.DataFolder)).activeSelf);
             Assert.Empty(Host.Exceptions);

@@ -14,7 +14,7 @@ namespace Tests
         public void ALevelButtonSwitchesThroughEmptyAndDropsASecondClick()
         {
             // A second launch, so that the transition also shows an interstitial.
-            Play play = new Play(new Play().DataFolder).Do("wait 2");
+            Play play = new Play(new Play().DataFolder).Do("wait 2", "click AgeGate/Age30");
             int finished = 0;
             play.Get<GameLoadLevelFinishedSignal>().AddListener(() => finished++);
             play.Do("click CoverUI/PlayButton", "click CoverUI/PlayButton", "wait 6", "scene");
@@ -211,12 +211,8 @@ namespace Tests
             play.Do("drag Foods/Hamburg/Handle 0 360 1", "wait 1");
             var gold = new List<int>();
             play.Get<GoldMoveFinishSignal>().AddListener(gold.Add);
-            // From a coin across the point where the UI camera shows the five, long before their own timers.
-            Transform coin = GameObject.Find("Anchor_Middle/Gold(Clone)/Gold").transform;
-            Vector3 seen = GameObject.Find("Camera_UI").GetComponent<Camera>().WorldToScreenPoint(coin.position);
-            Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(seen));
-            Vector3 d = 2 * (seen - coin.position);
-            play.Do(System.FormattableString.Invariant($"drag Anchor_Middle/Gold(Clone)/Gold {d.x} {d.y} 0.5"), "wait 1");
+            // From a coin, where the UI camera shows the five, long before their own timers.
+            play.Do("drag Anchor_Middle/Gold(Clone)/Gold 60 0 0.5", "wait 1");
             Assert.Equal(new[] { 7, 7, 7, 7, 7 }, gold);
             Assert.Empty(Object.FindObjectsOfType<GameRestaurantGoldMoveView>());
             Assert.Empty(Host.Exceptions);

@@ -21,8 +21,11 @@ namespace UnityEngine
         public static float FrameStep { get; set; } = 1f / 30f;
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
         public static SystemLanguage Language { get; set; } = SystemLanguage.English;
-        // What Application.internetReachability answers (downloads come from DownloadFolder, never the network).
-        public static NetworkReachability Reachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // What Application.internetReachability answers (downloads come from DownloadFolder, never the network); env
+        // GAME_NETWORK=offline: NotReachable.
+        public static NetworkReachability Reachability { get; set; } =
+            string.Equals(Environment.GetEnvironmentVariable("GAME_NETWORK"), "offline", StringComparison.OrdinalIgnoreCase)
+            ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         // Scene names in build order (SceneManager.LoadScene(int), Scene.buildIndex).
         public static List<string> SceneNames { get; } = new List<string>();
 

@@ -64,10 +64,19 @@ namespace UnityEngine
 
         static PointerEventData press;
 
+        // A UI object's world x,y, or its point through the camera of a screen-space-camera canvas (the root one, whose
+        // mode nested canvases take); a scene object's point through the main camera.
         static Vector2 ScreenPointOf(GameObject go)
         {
-            if (go.transform is RectTransform) return new Vector2(go.transform.position.x, go.transform.position.y);
             Camera cam = Camera.main;
+            if (go.transform is RectTransform)
+            {
+                Canvas[] canvases = go.GetComponentsInParent<Canvas>();
+                Canvas root = canvases.Length > 0 ? canvases[canvases.Length - 1] : null;
+                if (root == null || root.renderMode != RenderMode.ScreenSpaceCamera || root.worldCamera == null)
+                    return new Vector2(go.transform.position.x, go.transform.position.y);
+                cam = root.worldCamera;
+            }
             Vector3 p = cam.WorldToScreenPoint(go.transform.position);
             return new Vector2(p.x, p.y);
         }
@@ -135,13 +144,55 @@ namespace UnityEngine
         }
 
         // What the EventSystem's raycast passes by: a Graphic with raycastTarget off, one under a CanvasGroup that
-        // blocks no raycasts, or a scene object under an open popup.
+        // blocks no raycasts, a scene object under an open popup, or one under a full-screen ground drawn above it.
         static bool RaycastOff(GameObject go)
         {
             // GetComponents, as GetComponent would make a missing Graphic up on a placeholder.
             return Array.Exists(go.GetComponents<UI.Graphic>(), g => !g.raycastTarget)
                 || Array.Exists(go.GetComponentsInParent<CanvasGroup>(), c => !c.blocksRaycasts)
-                || TabTale.ModalityManager.Covers(go);
+                || TabTale.ModalityManager.Covers(go)
+                || Covered(go);
+        }
+
+        // An active raycast-target Graphic stretched over the screen and drawn above the object: the raycast answers with
+        // that one, the topmost. Drawn above: in a canvas of a higher sorting order, or of the same and later in the
+        // hierarchy (roots as made, each depth-first).
+        static bool Covered(GameObject go)
+        {
+            var order = new List<Transform>();
+            foreach (GameObject root in Engine.LiveObjects())
+                if (root.transform.parent == null) Walk(root.transform, order);
+            int sorting = SortingOrder(go), at = order.IndexOf(go.transform);
+            foreach (UI.Graphic g in Object.FindObjectsOfType<UI.Graphic>())
+                if (g.raycastTarget && FullScreen(g.rectTransform) && (SortingOrder(g.gameObject) > sorting
+                    || SortingOrder(g.gameObject) == sorting && order.IndexOf(g.transform) > at))
+                    return true;
+            return false;
+        }
+
+        static void Walk(Transform t, List<Transform> order)
+        {
+            order.Add(t);
+            foreach (Transform child in t) Walk(child, order);
+        }
+
+        // The sorting order of the canvas that draws the object: the nearest that sorts itself, else the root one.
+        static int SortingOrder(GameObject go)
+        {
+            Canvas[] canvases = go.GetComponentsInParent<Canvas>();
+            Canvas c = Array.Find(canvases, x => x.overrideSorting) ?? (canvases.Length > 0 ? canvases[canvases.Length - 1] : null);
+            return c != null ? c.sortingOrder : 0;
+        }
+
+        // Stretched over the screen: each RectTransform from the graphic up to its canvas (or to a plain Transform)
+        // anchored to its parent's corners and reaching them.
+        static bool FullScreen(RectTransform r)
+        {
+            for (Transform t = r; t is RectTransform rt && rt.GetComponents<Canvas>().Length == 0; t = t.parent)
+                if (rt.anchorMin != Vector2.zero || rt.anchorMax != Vector2.one || rt.offsetMin.x > 0f || rt.offsetMin.y > 0f
+                    || rt.offsetMax.x < 0f || rt.offsetMax.y < 0f)
+                    return false;
+            return true;
         }
 
         // Pointer down, up and click on the object (Button.onClick runs through the button's click handler).

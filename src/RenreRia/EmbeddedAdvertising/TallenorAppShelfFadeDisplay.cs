@@ -37,6 +37,11 @@ namespace RenreRia.EmbeddedAdvertising {
 			TallenorAppShelfIconController.DisplayAdCoroutneFunc = null;
 		}
 
+		// Wired to the shelf's Button: a touch opens the store page of the app shown.
+		public void TouchAd () {
+			TallenorAppShelfIconController.TouchAd();
+		}
+
 		private IEnumerator DisplayImage (Texture2D pNewTexture) {
 			if (mIconRawTexture == null) {
 				yield break;
