@@ -71,8 +71,7 @@ namespace UnityEngine
             Camera cam = Camera.main;
             if (go.transform is RectTransform)
             {
-                Canvas[] canvases = go.GetComponentsInParent<Canvas>();
-                Canvas root = canvases.Length > 0 ? canvases[canvases.Length - 1] : null;
+                Canvas root = RootCanvas(go);
                 if (root == null || root.renderMode != RenderMode.ScreenSpaceCamera || root.worldCamera == null)
                     return new Vector2(go.transform.position.x, go.transform.position.y);
                 cam = root.worldCamera;
@@ -159,15 +158,17 @@ namespace UnityEngine
         // hierarchy (roots as made, each depth-first).
         static bool Covered(GameObject go)
         {
+            UI.Graphic[] grounds = Array.FindAll(Object.FindObjectsOfType<UI.Graphic>(), g => g.raycastTarget && FullScreen(g.rectTransform));
+            if (grounds.Length == 0) return false;
             var order = new List<Transform>();
             foreach (GameObject root in Engine.LiveObjects())
                 if (root.transform.parent == null) Walk(root.transform, order);
             int sorting = SortingOrder(go), at = order.IndexOf(go.transform);
-            foreach (UI.Graphic g in Object.FindObjectsOfType<UI.Graphic>())
-                if (g.raycastTarget && FullScreen(g.rectTransform) && (SortingOrder(g.gameObject) > sorting
-                    || SortingOrder(g.gameObject) == sorting && order.IndexOf(g.transform) > at))
-                    return true;
-            return false;
+            return Array.Exists(grounds, g =>
+            {
+                int above = SortingOrder(g.gameObject);
+                return above > sorting || above == sorting && order.IndexOf(g.transform) > at;
+            });
         }
 
         static void Walk(Transform t, List<Transform> order)
@@ -179,9 +180,15 @@ namespace UnityEngine
         // The sorting order of the canvas that draws the object: the nearest that sorts itself, else the root one.
         static int SortingOrder(GameObject go)
         {
-            Canvas[] canvases = go.GetComponentsInParent<Canvas>();
-            Canvas c = Array.Find(canvases, x => x.overrideSorting) ?? (canvases.Length > 0 ? canvases[canvases.Length - 1] : null);
+            Canvas c = Array.Find(go.GetComponentsInParent<Canvas>(), x => x.overrideSorting) ?? RootCanvas(go);
             return c != null ? c.sortingOrder : 0;
+        }
+
+        // The outermost canvas above the object, or null.
+        static Canvas RootCanvas(GameObject go)
+        {
+            Canvas[] canvases = go.GetComponentsInParent<Canvas>();
+            return canvases.Length > 0 ? canvases[canvases.Length - 1] : null;
         }
 
         // Stretched over the screen: each RectTransform from the graphic up to its canvas (or to a plain Transform)
