@@ -113,7 +113,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CleanserStrokeRunsOnAFirstVisitAndTheNeedleErasesOnlyAPimpleInReachWhoseTipTheNextStrokeHides()
+        public void CleanserStrokeRunsOnAFirstVisitAndEachNeedleAndSwabStrokeShowsTheTipsOfThePimplesLeft()
         {
             Play play = EnterSpa();
             int before = Host.Exceptions.Count;
@@ -123,22 +123,37 @@ namespace Tests
             Assert.Empty(Host.Exceptions.Skip(before));
 
             GameData data = play.Get<GameData>();
-            string needle = Plate + "/Spa_Tool_Pimple(Clone)/Needle";
+            string tool = Plate + "/Spa_Tool_Pimple(Clone)/";
             play.Do("click " + Scene + "/UICategoryParent/Spa_Pimple", "wait 1");
-            DragTo(play, needle, new Vector2(0.5f, 0.95f));
+            // Tip_Pimples holds a tip over each pimple, in the pimples' order; while a stroke moves, the tips shown
+            // are read once, at its first move.
+            Transform tips = GameObject.Find(Scene).transform.Find("Tip_Pimples");
+            var pimples = new List<Vector2>(data.listPimeplePos);
+            string shown = null;
+            play.Get<DragGestureSignal>().AddListener(g =>
+            {
+                if (shown == null && g.Phase == ContinuousGesturePhase.Updated && tips.gameObject.activeSelf)
+                    shown = string.Concat(Enumerable.Range(0, 7).Select(i => tips.GetChild(i).gameObject.activeSelf ? i.ToString() : ""));
+            });
+            DragTo(play, tool + "Needle", new Vector2(0.5f, 0.95f));
             Assert.Equal(7, data.listPimeplePos.Count);
 
-            Vector2 pimple = data.listPimeplePos[2];
-            DragTo(play, needle, pimple);
-            Assert.Equal(6, data.listPimeplePos.Count);
-            Assert.DoesNotContain(pimple, data.listPimeplePos);
-            Assert.Equal(7, data.listPimepleSwabPos.Count);
-
-            // Tip_Pimples holds a tip over each pimple, in the pimples' order.
-            DragTo(play, needle, data.listPimeplePos[0]);
-            Assert.Equal(5, data.listPimeplePos.Count);
-            Transform tips = GameObject.Find(Scene + "/Tip_Pimples").transform;
-            Assert.Equal(new[] { true, true, false, true, true, true, true }, Enumerable.Range(0, 7).Select(i => tips.GetChild(i).gameObject.activeSelf));
+            foreach (string stick in new[] { "Needle", "Swab" })
+            {
+                List<Vector2> left = stick == "Needle" ? data.listPimeplePos : data.listPimepleSwabPos;
+                Assert.Equal(7, left.Count);
+                // The middle pimple first, then from the last one back.
+                foreach (int next in new[] { 3, 5, 4, 3, 2, 1, 0 })
+                {
+                    string expected = string.Concat(Enumerable.Range(0, 7).Where(i => left.Contains(pimples[i])));
+                    Vector2 pimple = left[next];
+                    shown = null;
+                    DragTo(play, tool + stick, pimple);
+                    Assert.Equal(expected, shown);
+                    Assert.DoesNotContain(pimple, left);
+                    Assert.False(tips.gameObject.activeSelf);
+                }
+            }
             Assert.Empty(Host.Exceptions.Skip(before));
         }
     }

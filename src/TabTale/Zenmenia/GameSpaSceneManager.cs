@@ -100,6 +100,7 @@ namespace TabTale.Zenmenia
 		public GameObject categoryOverEffectPrefab;
 		public GameObject targetCategoryGridObj;
 		public GameObject nozzle;
+		public GameObject pimpleTipObj;
 
 		private int spaStarCount = 5;
 		private int spaStarScore = 13;
@@ -152,6 +153,8 @@ namespace TabTale.Zenmenia
 
 			buttonSelectSignal.AddListener (GetCurrentCategory);
 
+			showToolTipSignal.AddListener (ShowOrHideToolTipEvent);
+
 			// change next button active status
 			nextButton.SetActive(false);
 		}
@@ -159,6 +162,23 @@ namespace TabTale.Zenmenia
 		private void GetCurrentCategory (TallenorUICategoryData getCategory)
 		{
 			targetCategoryType = getCategory.assetCategoryTypes[0];
+		}
+
+		// the pimple tips show, all of them, while a needle or swab stroke starts, and hide when a stroke ends
+		private void ShowOrHideToolTipEvent (AssetCategoryType pCategoryType, bool pShow)
+		{
+			if (pShow)
+			{
+				if (pCategoryType != AssetCategoryType.Spa_Pimple && pCategoryType != AssetCategoryType.Spa_PimpleSwab)
+				{
+					return;
+				}
+				foreach (Transform eachTip in pimpleTipObj.transform)
+				{
+					eachTip.gameObject.SetActive(true);
+				}
+			}
+			pimpleTipObj.SetActive(pShow);
 		}
 
 		IEnumerator waitSceneUnlock()
@@ -204,6 +224,7 @@ namespace TabTale.Zenmenia
 
 			gameData.SetSceneValue(GameSceneId.Spa,0);
 			buttonSelectSignal.RemoveListener(GetCurrentCategory);
+			showToolTipSignal.RemoveListener(ShowOrHideToolTipEvent);
 			base.OnUnRegister ();
 		}
 		#endregion
