@@ -1,8 +1,7 @@
 /*
  * The age gate that CheckForAgeGate shows: hears the clicks of its age elements (GameAgeGateDragView,
  * among its children). An age of at least minAge is the right answer: it stores "AgeGateConfirmed" in
- * PlayerPrefs, so the gate is not shown again, and hides the gate.
- * A younger age keeps the gate.
+ * PlayerPrefs, so the gate is not shown again, and hides the gate. A younger age keeps the gate.
  */
 using UnityEngine;
 using TabTale;

@@ -162,19 +162,13 @@ namespace UnityEngine
             if (grounds.Length == 0) return false;
             var order = new List<Transform>();
             foreach (GameObject root in Engine.LiveObjects())
-                if (root.transform.parent == null) Walk(root.transform, order);
+                if (root.transform.parent == null) order.AddRange(root.GetComponentsInChildren<Transform>(true));
             int sorting = SortingOrder(go), at = order.IndexOf(go.transform);
             return Array.Exists(grounds, g =>
             {
                 int above = SortingOrder(g.gameObject);
                 return above > sorting || above == sorting && order.IndexOf(g.transform) > at;
             });
-        }
-
-        static void Walk(Transform t, List<Transform> order)
-        {
-            order.Add(t);
-            foreach (Transform child in t) Walk(child, order);
         }
 
         // The sorting order of the canvas that draws the object: the nearest that sorts itself, else the root one.
