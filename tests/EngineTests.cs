@@ -1,7 +1,3 @@
-using System.Collections;
-using System.Globalization;
-using System.Reflection;
-using RenreRia.MakeupSalon;
 using TabTale;
 using TabTale.Zenmenia;
 using SceneId = TabTale.Zenmenia.GameSceneId;
@@ -13,31 +9,6 @@ namespace Tests
     // Jobs that rest on the engine stand-in and the host behaving as the Unity player does.
     public class EngineTests
     {
-        [Fact]
-        public void EachNeedleTouchErasesOnlyItsOwnPimple()
-        {
-            Play play = SalonTests.Enter("Spa", "Spa");
-            GameData data = play.Get<GameData>();
-            TallenorMakeupPaintKit kit = play.Get<GameMakeupController>().mMainMakeupKit;
-            var pimples = (TallenorMakeupPaintInfo)((IDictionary)typeof(TallenorMakeupPaintKit)
-                .GetField("mLayers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kit))[1];
-            string needle = "GameSpaSceneManager/ToolsPlate/Spa_Tool_Pimple(Clone)/Needle";
-            play.Do("click GameSpaSceneManager/UICategoryParent/Spa_Pimple", "wait 1");
-            Transform face = play.Get<GameMakeupController>().MakeupTargetTrans;
-            for (int left = 7; left > 0; left--)
-            {
-                Assert.Equal(left, data.listPimeplePos.Count);
-                Assert.True(pimples.IsPainted);
-                // The screen point of the pimple's face UV (ModelPrefabs/head_mesh_face: a quad, uv over its corners).
-                Vector2 uv = data.listPimeplePos[0];
-                Vector3 d = Camera.main.WorldToScreenPoint(face.TransformPoint(new Vector3(-0.107f + 0.1f * uv.x, 0.995f + 0.1f * uv.y, 0.1f)))
-                    - GameObject.Find(needle).transform.position;
-                play.Do(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} 0.2", needle, d.x, d.y), "wait 0.5");
-            }
-            Assert.Empty(data.listPimeplePos);
-            Assert.False(pimples.IsPainted);
-        }
-
         [Fact]
         public void ThePhotoStudiosBackgroundsAreTexturesAndAPinchZoomsWithinBounds()
         {

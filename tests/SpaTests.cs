@@ -147,12 +147,18 @@ namespace Tests
                 {
                     string expected = string.Concat(Enumerable.Range(0, 7).Where(i => left.Contains(pimples[i])));
                     Vector2 pimple = left[next];
+                    int count = left.Count;
+                    // The needle's layer stays painted until its last pimple goes.
+                    Assert.True(stick == "Swab" || LayerPainted(play, 1));
                     shown = null;
                     DragTo(play, tool + stick, pimple);
                     Assert.Equal(expected, shown);
+                    // Each touch erases only its own pimple.
+                    Assert.Equal(count - 1, left.Count);
                     Assert.DoesNotContain(pimple, left);
                     Assert.False(tips.gameObject.activeSelf);
                 }
+                Assert.False(stick == "Needle" && LayerPainted(play, 1));
             }
             Assert.Empty(Host.Exceptions.Skip(before));
         }
