@@ -40,6 +40,8 @@ public class CoverShootCameraAni : GameView
 			this.mCanShowCameraAni = value;
 			if (this.mCanShowCameraAni)
 			{
+				base.StopCoroutine("showCameraAni");
+				LeanTween.cancel(base.gameObject);
 				base.StartCoroutine("showCameraAni");
 			}
 			else
