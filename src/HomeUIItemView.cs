@@ -59,6 +59,7 @@ public class HomeUIItemView : GameView, IPointerClickHandler, IPointerDownHandle
 	protected override void OnRegister()
 	{
 		base.OnRegister ();
+		recordScale = this.transform.localScale;
 		gameData.curDesignFaceItemSelectSignal.AddListener(OnButtonSelectedEvent);
 
 		refreshRvSignal.AddListener (InitLoackStatus);
