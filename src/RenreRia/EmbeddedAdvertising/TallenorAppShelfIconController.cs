@@ -152,6 +152,7 @@ namespace RenreRia.EmbeddedAdvertising
 		double mCurrLoopDelay;
 		TallenorAdIndexAppData mCurrAppData;
 		Texture2D mCurrImage;
+		TallenorAdIndexAppData mShownAppData;
 
 		int mUpdateVersion;
 
@@ -321,6 +322,7 @@ namespace RenreRia.EmbeddedAdvertising
 				Destroy(mCurrImage);
 			
 			mCurrImage = pTexture;
+			mShownAppData = mCurrAppData;
 			StartLoopDelay();
 		}
 
@@ -332,10 +334,10 @@ namespace RenreRia.EmbeddedAdvertising
 
 		private void ShowApp()
 		{
-			if (mCurrAppData == null)
+			if (mShownAppData == null)
 				return;
 
-			TallenorPlatformSpecialSettings.ShowAppInStore(mCurrAppData.PromotionUrl, mCurrAppData.PromotionUrlDeep, mCurrAppData.Id);
+			TallenorPlatformSpecialSettings.ShowAppInStore(mShownAppData.PromotionUrl, mShownAppData.PromotionUrlDeep, mShownAppData.Id);
 		}
 
 		#endregion // Process control
