@@ -38,6 +38,8 @@ public class Spring2D
 	{
 		Vector2 Lo = mod.masses[p1].pos - mod.masses[p2].pos; // difference between points
 		float Ll = Lo.magnitude; // Actual length of spring
+		if ( Ll == 0.0f )
+			return;
 
 		// Calculate and apply magnitude of spring to vertices
 		float Ms = (Ll - restLen) * ks;
@@ -78,10 +80,13 @@ public class Spring2D
 		Vector2 diff = mod.masses[p1].pos - mod.masses[p2].pos;
 
 		float cd = diff.magnitude;
+		if ( cd == 0.0f )
+			return;
 		float s1 = (cd - restLen) * ks;
 
 		float vdif = cd - len;
 		float dampTerm = (vdif * kd) / cd;
+		len = cd;
 
 		Vector2 dir = diff * (1.0f / cd);
 		dir *= -(s1 + dampTerm);
