@@ -89,7 +89,7 @@ namespace TabTale
 
         public static List<string> GetAssetDataPaths(this ItemConfigModel _this, string itemId, DressAssetType assetType)
         {
-            return _this.GetAssetDatas(itemId, assetType).Select(item => item.value).ToList();
+            return (_this.GetAssetDatas(itemId, assetType) ?? new List<AssetData>()).Select(item => item.value).ToList();
         }
 
         /// <summary>
