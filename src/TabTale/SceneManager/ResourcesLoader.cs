@@ -41,9 +41,11 @@ namespace TabTale.SceneManager
             var resourceCacher = GameApplication.Instance.AssetManager.GetResourceCacher(resourceLists.SelectMany(r => r.strings));
             var bundleCacher = GameApplication.Instance.AssetManager.GetBundleCacher(bundleLists.SelectMany(r => r.strings));
 
-            _progress = 1.0f;
+            var cacher = EnumerableAction.Concat(bundleCacher, resourceCacher)();
+            while (cacher.MoveNext())
+                yield return cacher.Current;
 
-            return EnumerableAction.Concat(bundleCacher, resourceCacher)();
+            _progress = 1.0f;
         }
     }
 }
