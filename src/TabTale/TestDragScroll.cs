@@ -53,7 +53,8 @@ namespace TabTale
 
 		public void OnDrag(PointerEventData eventData)
 		{
-			parentScrollRect.horizontalNormalizedPosition -= 	(float)eventData.delta.x/Screen.width * uiWithScale / (gridWithScale - uiWithScale);
+			if (gridWithScale != uiWithScale)
+				parentScrollRect.horizontalNormalizedPosition -= 	(float)eventData.delta.x/Screen.width * uiWithScale / (gridWithScale - uiWithScale);
 
 			switch (curDragDir) 
 			{
@@ -86,7 +87,8 @@ namespace TabTale
 		{
 			Debug.LogWarning( eventData.delta + " " + Screen.width + " " + gridWithScale);
 
-			parentScrollRect.horizontalNormalizedPosition -= 	(float)eventData.delta.x/Screen.width * uiWithScale /(gridWithScale - uiWithScale);
+			if (gridWithScale != uiWithScale)
+				parentScrollRect.horizontalNormalizedPosition -= 	(float)eventData.delta.x/Screen.width * uiWithScale /(gridWithScale - uiWithScale);
 
 			curDragDir = DragDir.None;
 			parentScrollRect.movementType = ScrollRect.MovementType.Elastic;
