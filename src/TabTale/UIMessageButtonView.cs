@@ -224,13 +224,15 @@ namespace TabTale
 				{
 					if(canClick)
 					{
-						tipTrans.gameObject.SetActive(true);
+						if(tipTrans != null)
+							tipTrans.gameObject.SetActive(true);
 						PlayAnim(true);
 					}
 				}
 				else
 				{
-					tipTrans.gameObject.SetActive(false);
+					if(tipTrans != null)
+						tipTrans.gameObject.SetActive(false);
 					PlayAnim(false);
 				}
 
