@@ -103,7 +103,7 @@ namespace TabTale.Zenmenia {
 
                 AssetBundle pAssetBundle = dressController.GetAssetBundle(pMaterialPath, clothAssetData.targetVersion);
 
-                Material[] pAllMats = pAssetBundle.LoadAllAssets<Material>();
+                Material[] pAllMats = pAssetBundle != null ? pAssetBundle.LoadAllAssets<Material>() : new Material[0];
                 for(int i = 0; i < pAllMats.Length; i++) {
 
                     Material pMaterial = GameObject.Instantiate(pAllMats[i]) as Material;
@@ -262,6 +262,7 @@ namespace TabTale.Zenmenia {
                         else {
                             tallenorAssetData.targetIcons[i] = www.texture;
                         }
+                        www.Dispose();
                         
                     }
                     else {
@@ -380,7 +381,7 @@ namespace TabTale.Zenmenia {
 
                 AssetBundle pAssetBundle = dressController.GetAssetBundle(pMaterialPath, tallenorAssetData.targetVersion);
 
-                Material[] pAllMats = pAssetBundle.LoadAllAssets<Material>();
+                Material[] pAllMats = pAssetBundle != null ? pAssetBundle.LoadAllAssets<Material>() : new Material[0];
                 for (int i = 0; i < pAllMats.Length; i++) {
                     tallenorAssetData.targetMats[i] = pAllMats[i];
                 }
