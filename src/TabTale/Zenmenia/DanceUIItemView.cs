@@ -96,6 +96,7 @@ namespace TabTale.Zenmenia {
 		protected override void OnRegister()
 		{
 			base.OnRegister ();
+			recordScale = transform.localScale;
 
 			gameData.curDanceItemSelectSignal.AddListener (OnButtonSelectedEvent);
 
