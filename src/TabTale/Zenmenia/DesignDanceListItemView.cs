@@ -27,6 +27,7 @@ namespace TabTale.Zenmenia
         private Camera uiCamera;
         private int targetAnimIndex = -1;
         private bool isInit;
+        private Sprite runtimeSprite;
 
         public GameObject imageShield;
 
@@ -183,7 +184,8 @@ namespace TabTale.Zenmenia
         private void Init()
         {
             gameData.designDanceDataArray[targetIndex] = isLocked || !isInit ? -1 : targetAnimIndex;
-            gameData.designDanceAdvancedArray[targetIndex] = false;
+            if (isLocked || !isInit)
+                gameData.designDanceAdvancedArray[targetIndex] = false;
             gameData.danceListItemPosArray[targetIndex] = transform;
 
             if (!isLocked)
@@ -204,7 +206,7 @@ namespace TabTale.Zenmenia
                 return;
             }
 
-            GetComponent<Image>().sprite = Sprite.Create(pTexture, new Rect(-0, -0, pTexture.width, pTexture.height), Vector2.one * 0.5f);
+            SetRuntimeSprite(pTexture);
             GetComponent<Image>().color = Color.white;
             GetComponent<Image>().SetNativeSize();
 
@@ -252,6 +254,7 @@ namespace TabTale.Zenmenia
             if (targetAnimIndex < 0 || pTexture == null)
             {
                 gameData.designDanceDataArray[pTargetIndex] = -1;
+                targetAnimIndex = -1;
                 GetComponent<Image>().sprite = null;
                 GetComponent<Image>().color = Color.clear;
                 selectEffectObj.SetActive(false);
@@ -261,12 +264,20 @@ namespace TabTale.Zenmenia
                 return;
             }
 
-            GetComponent<Image>().sprite = Sprite.Create(pTexture, new Rect(-0, -0, pTexture.width, pTexture.height), Vector2.one * 0.5f);
+            SetRuntimeSprite(pTexture);
             GetComponent<Image>().color = Color.white;
             GetComponent<Image>().SetNativeSize();
             selectEffectObj.SetActive(true);
             deleteButton.SetActive(true);
             tipEffectObj.SetActive(gameData.curDanceListIndex == targetIndex);
+        }
+
+        private void SetRuntimeSprite(Texture2D pTexture)
+        {
+            if (runtimeSprite != null)
+                Destroy(runtimeSprite);
+            runtimeSprite = Sprite.Create(pTexture, new Rect(-0, -0, pTexture.width, pTexture.height), Vector2.one * 0.5f);
+            GetComponent<Image>().sprite = runtimeSprite;
         }
 
         private void InitLoackStatus()
