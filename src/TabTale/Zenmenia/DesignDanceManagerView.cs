@@ -144,6 +144,7 @@ namespace TabTale.Zenmenia
                 return;
             }
 
+            LeanTween.cancel(designDanceOkButton);
             designDanceOkButton.GetComponent<Image>().raycastTarget = true;
             designDanceOkButton.transform.GetChild(0).localScale = Vector3.zero;
 
