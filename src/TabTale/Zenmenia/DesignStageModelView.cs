@@ -66,6 +66,7 @@ namespace TabTale.Zenmenia
                     if (soundManager.IsLayerMuted(SoundLayer.Music))
                     {
                         targetAS.playOnAwake = false;
+                        targetAS.Stop();
                     }
                 }
 
