@@ -101,7 +101,7 @@ namespace TabTale.Zenmenia
             {
                 mCharacterTrans.rotation = Quaternion.Lerp(mCharacterTrans.rotation, targetRotation, Time.deltaTime * 10f);
 
-                if (Mathf.Abs(mCharacterTrans.localEulerAngles.y - targetRotation.eulerAngles.y) < 0.1f)
+                if (Quaternion.Angle(mCharacterTrans.rotation, targetRotation) < 0.1f)
                 {
                     isFaceToCamera = false;
                 }
@@ -540,6 +540,7 @@ namespace TabTale.Zenmenia
                     //add bonss
                     foreach (var item in pTargetData.targetSMRs[i].bones)
                     {
+                        int before = controlBones.Count;
                         foreach (var target in boneTrans)
                         {
                             if (target.name == item.name)
@@ -549,6 +550,8 @@ namespace TabTale.Zenmenia
                                 break;
                             }
                         }
+                        if (controlBones.Count == before)
+                            controlBones.Add(null);
                     }
 
                     //update
@@ -565,6 +568,8 @@ namespace TabTale.Zenmenia
                 {
                     foreach (var item in pTargetData.targetMats)
                     {
+                        if (item == null)
+                            continue;
                         if (item.HasProperty("_Discolor"))
                         {
                             item.SetColor("_Discolor", targetColor);
@@ -579,13 +584,15 @@ namespace TabTale.Zenmenia
                 //update 
                 pTargetData.targetSMRs[i].sharedMaterials = pTargetData.targetMats;
 
+                Quaternion originRotation = pTargetData.targetSMRs[i].transform.localRotation;
+
                 	//update position
                 pTargetData.targetSMRs[i].transform.parent = transform; //look like transform.parent
                 //localposition
                 pTargetData.targetSMRs[i].transform.localPosition = Vector3.zero;
 
                 	//same with the rotation , the s haptr of Y clothe need get back origin rotation
-                pTargetData.targetSMRs[i].transform.localRotation = pTargetData.targetSMRs[i].transform.localRotation;
+                pTargetData.targetSMRs[i].transform.localRotation = originRotation;
 
                 	//reset scale , change parent will make scale change
                 pTargetData.targetSMRs[i].transform.localScale = Vector3.one;
