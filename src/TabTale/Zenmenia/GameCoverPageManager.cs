@@ -208,6 +208,7 @@ namespace TabTale.Zenmenia
 
             int random = UnityEngine.Random.Range(1, 4);
             charaterAnimator.SetFloat("Blend", random);
+            yield return new WaitForEndOfFrame();
 
             StartCoroutine("PlayAnimation");
         }
