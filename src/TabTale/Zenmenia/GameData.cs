@@ -1939,6 +1939,7 @@ namespace TabTale.Zenmenia
             {
                 tmpIndex = UnityEngine.Random.Range(0, mDanceOneButtonDatas.Length);
             }
+            mDanceFontIndex = tmpIndex;
             return (mDanceOneButtonDatas[tmpIndex]);
         }
 
@@ -1949,6 +1950,7 @@ namespace TabTale.Zenmenia
             {
                 tmpIndex = UnityEngine.Random.Range(0, mDanceTwoButtonDatas.Length);
             }
+            mDanceTwoFontIndex = tmpIndex;
             return (mDanceTwoButtonDatas[tmpIndex]);
         }
         #endregion
