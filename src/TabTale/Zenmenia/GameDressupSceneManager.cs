@@ -328,6 +328,7 @@ namespace TabTale.Zenmenia {
 			}
 
 			foreach (MeshCollider meshCollider in tMeshColliderList) {
+				Destroy(meshCollider.sharedMesh);
 				Destroy(meshCollider);
 			}
 			if (tTappedGameObj != null) {
@@ -574,6 +575,7 @@ namespace TabTale.Zenmenia {
 			
 			Texture2D tex = pluginManager.TakeCameraScreenCapture(avatarCamera,80, 80);
 			Color[] colors = tex.GetPixels();
+			Destroy(tex);
 
 			Texture2D mMaskTex = Resources.Load ("brush/AvatarMask", typeof(Texture)) as Texture2D;
 			Color[] maskClors = mMaskTex.GetPixels();
@@ -589,6 +591,7 @@ namespace TabTale.Zenmenia {
 			newTex.SetPixels( colors);
 			newTex.Apply();
 			pluginManager.SaveTextureToPersistentDataPath(newTex, pluginManager.characterAvatarImagePath);
+			Destroy(newTex);
 			recordStateModel.SetString(gameData.characterNameKey, gameData.curCharacterName);
 			dressController.SaveMainCharacterClothRecord();
 			yield return new WaitForEndOfFrame();
