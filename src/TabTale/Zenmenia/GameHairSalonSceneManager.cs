@@ -455,6 +455,7 @@ namespace TabTale.Zenmenia
 		
 		private void StartNext()
 		{
+			if(IsMoving) return;
 			StartCoroutine("NextItem",1);
 		}
 		
@@ -568,6 +569,7 @@ namespace TabTale.Zenmenia
 			if(value)
 			{
 				isPlaingIdle = true;
+				StopCoroutine("PlayIdleAnima");
 				StartCoroutine("PlayIdleAnima");
 			}
 			
@@ -694,6 +696,7 @@ namespace TabTale.Zenmenia
 				characterAnimator.SetBool(WinStateName, false);
 			}
 			
+			StopCoroutine("PlayIdleAnima");
 			StartCoroutine("PlayIdleAnima");
 			
 			if(isChangeItem)
@@ -734,6 +737,7 @@ namespace TabTale.Zenmenia
 			Texture2D pTex = pluginManager.TakeCameraScreenCapture(avatarCamera, 80, 80);
 			
 			Color[] pColors = pTex.GetPixels();
+			Destroy(pTex);
 			
 			Texture2D pMaskTex = Resources.Load("brush/AvatarMask", typeof(Texture)) as Texture2D;
 			
@@ -753,6 +757,7 @@ namespace TabTale.Zenmenia
 			pNewTex.Apply();
 			
 			pluginManager.SaveTextureToPersistentDataPath(pNewTex, pluginManager.characterAvatarImagePath);
+			Destroy(pNewTex);
 			
 			recordStateModel.SetString(gameData.characterNameKey, gameData.curCharacterName);
 			
