@@ -291,6 +291,9 @@ namespace TabTale.Zenmenia
 				LeanTween.moveLocal(Camera.main.gameObject, new Vector3(0f, 1.05f, 3.3f), 0.8f);
 
 				isTimeUp = true;
+				StopAllCoroutines();
+				isFall = false;
+				isJump = false;
 				StartCoroutine("StartNewGame");
 
 				audioSource = (GetComponent<AudioSource>() == null) ? 
