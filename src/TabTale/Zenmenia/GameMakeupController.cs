@@ -71,6 +71,10 @@ namespace TabTale.Zenmenia
 			mMainMakeupKit.CurrentPaintMask = null;
 			mMainMakeupKit.CurrentPattern = null;
 
+			mMakeupKit.CurrentBrush = null;
+			mMakeupKit.CurrentPaintMask = null;
+			mMakeupKit.CurrentPattern = null;
+
 			mMakeupEyeShadowKit.CurrentBrush = null;
 			mMakeupEyeShadowKit.CurrentPaintMask = null;
 			mMakeupEyeShadowKit.CurrentPattern = null;
@@ -150,6 +154,7 @@ namespace TabTale.Zenmenia
 
 			GameObject obj = GameObject.Instantiate (Resources.Load ("ModelPrefabs/head_mesh", typeof(GameObject))) as GameObject;
 			mMeshCollider.sharedMesh = obj.GetComponent<SkinnedMeshRenderer>().sharedMesh;
+			GameObject.Destroy (obj);
 
 			mMakeupTarget.localScale = scale;
 
@@ -185,6 +190,20 @@ namespace TabTale.Zenmenia
 
 			mCurrEyeShadowMakeupStepData = new MakeupStepData();
 
+		}
+
+		private void UnloadStepData (MakeupStepData pData)
+		{
+			if (pData == null)
+				return;
+			Resources.UnloadAsset (pData.brushMask);
+			pData.brushMask = null;
+			Resources.UnloadAsset (pData.eraseMask);
+			pData.eraseMask = null;
+			Resources.UnloadAsset (pData.canvasMask);
+			pData.canvasMask = null;
+			Resources.UnloadAsset (pData.patternMask);
+			pData.patternMask = null;
 		}
 
 		public void ClearMakeupData ()
@@ -224,7 +243,7 @@ namespace TabTale.Zenmenia
 		/// <param name="pData">P data.</param>
 		public void SetMakeupData (MakeupStepData pData)
 		{
-			ClearMakeupData (); // 清除載具上的顏料
+			UnloadStepData (mCurrMakeupStepData); // 清除載具上的顏料
 
 			mCurrMakeupStepData = pData;
 
@@ -243,7 +262,7 @@ namespace TabTale.Zenmenia
 		/// <param name="pData">P data.</param>
 		public void SetMakeupEyeShadowData (MakeupStepData pData)
 		{
-			ClearMakeupData (); // 清除載具上的顏料
+			UnloadStepData (mCurrEyeShadowMakeupStepData); // 清除載具上的顏料
 
 			mCurrEyeShadowMakeupStepData = pData;
 
