@@ -16,6 +16,7 @@ namespace TabTale.Zenmenia {
 
 	public class GameMakeupDragToolView : GameView, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDragHandler, IEndDragHandler{
 		Texture2D targetTexture;
+		Sprite createdToolSprite;
 		bool initMakeupTargetCharacter;
 		CapsuleCollider capsuleCollider;
 
@@ -121,6 +122,10 @@ namespace TabTale.Zenmenia {
 		}
 
 		protected override void OnUnRegister() {
+			if (createdToolSprite != null) {
+				Destroy (createdToolSprite);
+				createdToolSprite = null;
+			}
 			targetToolImage = null;
 			targetTexture = null;
 			capsuleCollider = null;
@@ -205,10 +210,13 @@ namespace TabTale.Zenmenia {
 			if (tallenorAssetData.targetIcons.Length < 2 || tallenorAssetData.targetIcons [1] == null)
 				return;
 
-			Sprite s = new Sprite ();
+			Sprite s = null;
 			Texture2D tex = tallenorAssetData.targetIcons [1];
 			s = Sprite.Create (tex, new Rect (0,0,tex.width, tex.height), Vector2.zero);
 			targetToolImage.sprite = s;
+			if (createdToolSprite != null)
+				Destroy (createdToolSprite);
+			createdToolSprite = s;
 			targetToolImage.SetNativeSize ();
 
 			transform.localPosition = hideTargetPos;
