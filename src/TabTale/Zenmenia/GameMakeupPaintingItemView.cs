@@ -104,7 +104,7 @@ namespace TabTale.Zenmenia
             SkinnedMeshRenderer[] meshRenders = dressController.mCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>();
             for (int i = 0; i < meshRenders.Length; i++)
             {
-                if (meshRenders[i].material.HasProperty("_DetailTex3"))
+                if (meshRenders[i].sharedMaterial.HasProperty("_DetailTex3"))
                 {
                     targetMeshRender = meshRenders[i];
                     break;
