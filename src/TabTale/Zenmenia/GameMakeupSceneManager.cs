@@ -270,7 +270,8 @@ namespace TabTale.Zenmenia
                     {
                         showToolTipSignal.Dispatch(curCategoryType, true);
                         gameData.isTipShow = true;
-                        requestAnimSignal.Dispatch(characterController.selfCharacterName, -2);
+                        if (characterController != null)
+                            requestAnimSignal.Dispatch(characterController.selfCharacterName, -2);
                     }
                     break;
                 default: 
