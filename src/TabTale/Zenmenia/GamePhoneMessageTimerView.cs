@@ -48,6 +48,11 @@ namespace TabTale.Zenmenia
 
 				remainingTime = mainControlle.dailyRemaining;
 			}
+
+			if(text != null)
+			{
+				text.text = string.Format("{0:D2}:{1:D2}:{2:D2}", 0, 0, 0);
+			}
 		}
 	}
 }
