@@ -111,7 +111,7 @@ namespace TabTale.Zenmenia
 
             if(isSelfType == false)
             {
-                if(pType == PhotoBgType.RealBg_FrontCamera)
+                if(pType != PhotoBgType.RealBg_FrontCamera && pType != PhotoBgType.RealBg_BackCamera)
                 {
                     if(webCamTexture != null)
                     {
