@@ -213,7 +213,7 @@ namespace TabTale.Zenmenia
 					if(photoParticleEffects[i] != null){
 						photoParticleEffects[i].Stop();
 						photoParticleEffects[i].transform.SetParent(null);
-						GameObject.Destroy(photoParticleEffects[i]);
+						GameObject.Destroy(photoParticleEffects[i].gameObject);
                         photoParticleEffects[i] = null;
 					}
 				}
