@@ -26,7 +26,7 @@ namespace Tests
         {
             Play play = Studio();
             GameData data = play.Get<GameData>();
-            Assert.True(play.Logged("photo/photo_bg_003"));
+            Assert.Equal("photo_bg_003", play.Runner.Object("Bg2").GetComponent<RawImage>().texture.name);
             Assert.Equal(1, data.PhotoStudioCenterImageIndex);
             Assert.True(play.Get<GameMainController>().SceneTranstionFinished);
             Assert.Null(GameObject.Find("UI Scene Transition(Clone)"));

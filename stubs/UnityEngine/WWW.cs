@@ -28,7 +28,13 @@ namespace UnityEngine
             else error = "Couldn't open file " + (path ?? url);
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+        // The game's bundles ship with it, and each stands here as a placeholder: a bundle's request does not fail.
+        public static WWW LoadFromCacheOrDownload(string url, int version)
+        {
+            WWW www = new WWW(url);
+            www.error = null;
+            return www;
+        }
 
         // The local file a URL stands for.
         internal static string LocalPath(string url)

@@ -452,6 +452,8 @@ namespace TabTale.Zenmenia
 				}
 
 			} else {
+				if (dicAssetBundleRefs.ContainsKey (keyName))
+					yield break;
 				listDownloadTask.Add (keyName);
 				listDownloadId.Add (pId);
 			}
@@ -465,8 +467,12 @@ namespace TabTale.Zenmenia
 
 				yield return www;
 
-				if (www.error != null)
+				if (www.error != null) {
 					Debug.LogError ("WWW download : " + www.error + "[" + www.url + "]");
+					listDownloadTask.Remove (keyName);
+					listDownloadId.Remove (pId);
+					yield break;
+				}
 
 				AssetBundleRef abRef = new AssetBundleRef (pUrl, pVersion);
 				abRef.assetBundle = www.assetBundle;
