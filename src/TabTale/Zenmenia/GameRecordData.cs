@@ -150,9 +150,9 @@ namespace TabTale.Zenmenia
                 characterRecordData = characterRecordData,
                 isGodOrReset = isGodOrReset,
 
-                stringKeyValueDic = stringKeyValueDic,
-                intKeyValueDic = intKeyValueDic,
-                boolKeyValueDic = boolKeyValueDic,
+                stringKeyValueDic = stringKeyValueDic == null ? null : new Dictionary<string, string>(stringKeyValueDic),
+                intKeyValueDic = intKeyValueDic == null ? null : new Dictionary<string, int>(intKeyValueDic),
+                boolKeyValueDic = boolKeyValueDic == null ? null : new Dictionary<string, bool>(boolKeyValueDic),
             };
         }
     }
