@@ -24,7 +24,7 @@ namespace TabTale.Zenmenia
         {
             get
             {
-                bool isNewInstalled = string.Compare(this._data.appVersion, TallenorCurrentBundleVersion.version) < 0;
+                bool isNewInstalled = CompareVersion(this._data.appVersion, TallenorCurrentBundleVersion.version) < 0;
                 if (isNewInstalled)
                 {
                     this._data.appVersion = TallenorCurrentBundleVersion.version;
@@ -32,6 +32,22 @@ namespace TabTale.Zenmenia
                 }
                 return (isNewInstalled);
             }
+        }
+
+        private static int CompareVersion(string pLeft, string pRight)
+        {
+            string[] left = (pLeft ?? string.Empty).Split('.');
+            string[] right = (pRight ?? string.Empty).Split('.');
+            for (int i = 0; i < Math.Max(left.Length, right.Length); i++)
+            {
+                string a = i < left.Length ? left[i] : "0";
+                string b = i < right.Length ? right[i] : "0";
+                int na, nb;
+                int result = (int.TryParse(a, out na) && int.TryParse(b, out nb)) ? na.CompareTo(nb) : string.Compare(a, b);
+                if (result != 0)
+                    return result;
+            }
+            return 0;
         }
 
         public string AppVersion
