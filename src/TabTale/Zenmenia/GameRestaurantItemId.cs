@@ -96,6 +96,7 @@ namespace TabTale.Zenmenia
             UICamera = null;
 
             refreshRvSignal.RemoveListener(InitLoackStatus);
+            rewardAdResultSignal.RemoveListener(RewardResultEvent);
 
             base.OnUnRegister();
         }
