@@ -152,7 +152,7 @@ namespace TabTale.Zenmenia
             {
                 return;
             }
-            if (soundManager.IsLayerMuted(SoundLayer.Main) && audioSource.isPlaying)
+            if (soundManager.IsLayerMuted(SoundLayer.Main))
             {
                 audioSource.Stop();
                 return;
