@@ -134,10 +134,13 @@ namespace TabTale.Zenmenia
         }
         void Delate3DSelectEffect()
         {
-            Transform roleSelectEff = characterAnimator.transform.parent.FindChild("CharacterEffect");
-            if (roleSelectEff != null)
+            foreach (Transform roleSelectEff in characterAnimator.transform.parent)
             {
-                roleSelectEff.gameObject.SetActive(false);
+                if (roleSelectEff != null && roleSelectEff.name == "CharacterEffect")
+                {
+                    roleSelectEff.gameObject.SetActive(false);
+                    UnityEngine.Object.Destroy(roleSelectEff.gameObject);
+                }
             }
         }
 
