@@ -153,7 +153,12 @@ namespace TabTale.Zenmenia
 			if(Physics.Raycast(tRayCast , out tRayCastHit))
 			{
 				Transform tTargetTrans = tRayCastHit.collider.transform;
-				GameCharacterTypes tTypes = tTargetTrans.gameObject.GetComponent<GameRoleAnimControllerView>().gameCharacterTypes;
+				GameRoleAnimControllerView tRoleView = tTargetTrans.gameObject.GetComponent<GameRoleAnimControllerView>();
+				if(tRoleView == null)
+				{
+					return;
+				}
+				GameCharacterTypes tTypes = tRoleView.gameCharacterTypes;
 				if(tTypes != gameData.curRole)
 				{
 					gameData.curRole = tTypes;
