@@ -80,7 +80,7 @@ namespace TabTale.Zenmenia
         }
         IEnumerator BugChangeSprite()
         {
-            if (sptires == null)
+            if (sptires == null || sptires.Length == 0)
             {
                 yield break;
             }
