@@ -104,6 +104,7 @@ namespace TabTale.Zenmenia
             if (waterDropColor.a <= 0.02f)
             {
                 waterDropColor.a = 0f;
+                waterDrop.GetComponent<Image>().color = waterDropColor;
                 water.GetComponent<BoxCollider>().enabled = false;
                 count++;
             }
