@@ -142,7 +142,6 @@ namespace TabTale.Zenmenia
         {
             if(shadowController != null)
             {
-                shadowPosRecord = shadowController.offsetPos;
                 shadowController.offsetPos = shadowPosRecord;
             }
             if(characterAnimator != null) {
