@@ -38,6 +38,7 @@ namespace TabTale.Zenmenia
 
 		protected override void OnUnRegister ()
 		{
+			initUICategoryButtonSignal.RemoveListener (InitCategoryButton);
 			buttonSelectSignal.RemoveListener (CategoryButtonSelectEvent);
 			buttonSelectByNameSignal.RemoveListener (CategoryButtonSelectByNameEvent);
 			base.OnUnRegister ();
