@@ -37,7 +37,7 @@ namespace TabTale.Zenmenia
             // search stops there, so child order decides between several matches.
             foreach (var renderer in meshRenders)
             {
-                if (renderer.material.HasProperty("_DetailTex3"))
+                if (renderer.sharedMaterial.HasProperty("_DetailTex3"))
                 {
                     targetObj = renderer.gameObject;
                     break;
