@@ -52,8 +52,16 @@ namespace TabTale.Zenmenia
             if ((UnityEngine.Object)this.mSprite == (UnityEngine.Object)null)
                 this.mSprite = this.GetComponent<Image>().sprite;
             this.mIndex = 0;
+            var current = this.GetComponent<Image>().sprite;
+            if ((UnityEngine.Object)current != (UnityEngine.Object)null && current != this.mSprite && !this.mList.Contains(current))
+                UnityEngine.Object.Destroy(current);
+            foreach (var obj in this.mList)
+            {
+                if ((obj as UnityEngine.Object) != (UnityEngine.Object)null)
+                    UnityEngine.Object.Destroy(obj as UnityEngine.Object);
+            }
             this.mList.Clear();
-            this.GetComponent<Image>().sprite = UnityEngine.Object.Instantiate(Resources.Load(this.mPrefix + (this.mIndex + 1).ToString(), typeof(Sprite))) as Sprite;
+            this.GetComponent<Image>().sprite = UnityEngine.Object.Instantiate(Resources.Load(this.mPrefix + this.initIndex.ToString(), typeof(Sprite))) as Sprite;
             for (var initIndex = this.initIndex; initIndex <= this.maxIndex; ++initIndex)
                 this.mList.Add((object)(UnityEngine.Object.Instantiate(Resources.Load(this.mPrefix + initIndex.ToString(), typeof(Sprite))) as Sprite));
         }
