@@ -253,8 +253,8 @@ namespace TabTale.Zenmenia
 			// Bonuses are added to the displayed dress-up text rather than to gameData directly.
 			Text tScoreText = mDressUpScore;
 
-			string tCurMasterProperty = string.Empty;
-			string tCurDeputyProperty = string.Empty;
+			string tCurMasterProperty = gameData.CurMasterProperty;
+			string tCurDeputyProperty = gameData.CurDeputyProperty;
 
 			List<string> tCurLiseProperty = playCon.mCharacterController.GetDressTagsByCategory (pType);
 			int tCount = 0;
