@@ -62,6 +62,7 @@ namespace TabTale.Zenmenia {
 		private bool mIsShowTpos;
 		private bool storePopupShowing;
 		private bool isCameraEnd;
+		private GameObject mTPosCameraParent;
 
 		[Inject]
 		public GamePlayerDressController dressController { get; set; }
@@ -265,6 +266,7 @@ namespace TabTale.Zenmenia {
 			gameData.TShowScore = 0;
 			
 			StopAllCoroutines();
+			releaseTPosCameraParent();
 			LeanTween.cancel(mCharacterTrans.gameObject);
 			mCharacterTrans.localPosition = Vector3.zero;
 			mCharacterTrans.localEulerAngles = Vector3.zero;
@@ -431,11 +433,23 @@ namespace TabTale.Zenmenia {
 			yield return new WaitForSeconds(animatorInfo.length);
 			
 			StopCoroutine("setTPosCamera");
+			releaseTPosCameraParent();
 			mAnimator.SetInteger("TPose", 0);
+		}
+
+		private void releaseTPosCameraParent() {
+			if (mTPosCameraParent != null) {
+				if (mMainCamera != null && mMainCamera.transform.parent == mTPosCameraParent.transform) {
+					mMainCamera.transform.parent = null;
+				}
+				Destroy(mTPosCameraParent);
+				mTPosCameraParent = null;
+			}
 		}
 		
 		IEnumerator setTPosCamera(int pIndex) {
 			GameObject tObj = new GameObject("Temp_CameraParent");
+			mTPosCameraParent = tObj;
 			tObj.transform.localEulerAngles = Vector3.zero;
 			tObj.transform.localPosition = Vector3.zero;
 			mMainCamera.transform.parent = tObj.transform;
