@@ -13,7 +13,7 @@ namespace TabTale.Zenmenia
 
 		private void Update ()
 		{
-			if(Input.GetKey(KeyCode.A))
+			if(Input.GetKeyDown(KeyCode.A))
 			{
 				//開発用すべて再生処理
 				StartCoroutine(PlayCharaterAnimation());
@@ -22,7 +22,7 @@ namespace TabTale.Zenmenia
 
 		private IEnumerator PlayCharaterAnimation()
 		{
-			for (int i = 0; i < charaterAnimation.GetClipCount(); i++) 
+			for (int i = 0; i < charaterAnimation.GetClipCount() && i < sequence.Length; i++) 
 			{
 				charaterAnimation.clip = charaterAnimation.GetClip ("dance_0" + sequence [i]);
 				charaterAnimation.Play ();
