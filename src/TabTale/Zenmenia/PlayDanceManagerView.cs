@@ -22,6 +22,7 @@ namespace TabTale.Zenmenia
 
         private bool isSelfStep = false;
         private GameObject targetItemsParent = null;
+        private Coroutine createItemsCoroutine = null;
 
         public GameObject pauseButtonObj;
         public GameObject secondTipObj;
@@ -104,7 +105,11 @@ namespace TabTale.Zenmenia
                 return;
             }
 
-            StartCoroutine(CreateItemsPrefab(pName));
+            if (createItemsCoroutine != null)
+            {
+                StopCoroutine(createItemsCoroutine);
+            }
+            createItemsCoroutine = StartCoroutine(CreateItemsPrefab(pName));
         }
 
         IEnumerator CreateItemsPrefab(string pName)
