@@ -118,6 +118,8 @@ namespace TabTale.Zenmenia
 
 			if (followParent != null) {
 				transform.localScale = Vector3.one;
+				CancelInvoke ("StopEffect");
+				Invoke ("StopEffect", workTime);
 			}
 		}
 
