@@ -21,6 +21,7 @@ namespace TabTale.Zenmenia
             Retain();
             gameData.RandromPropertys();
             dressCodesChangeSignal.Dispatch();
+            Release();
         }              
     }
     
