@@ -15,6 +15,7 @@ namespace TabTale.Zenmenia
             CleanLocalNotifications();
             RegisterNotification();
             InitLocalNotifications(true);
+            Release();
         }
         public void RegisterNotification() {
 
