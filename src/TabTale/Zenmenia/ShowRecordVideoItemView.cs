@@ -26,6 +26,7 @@ namespace TabTale.Zenmenia
         #region Private Attributes
         private String previewTexturePath = String.Empty;
         private String targetShowName = String.Empty;
+        private Texture2D loadedPreviewTexture = null;
         #endregion Private Attributes
 
         #region Side Effects
@@ -37,6 +38,10 @@ namespace TabTale.Zenmenia
 
         protected override void OnUnRegister()
         {
+            if (loadedPreviewTexture != null) {
+                Destroy (loadedPreviewTexture);
+                loadedPreviewTexture = null;
+            }
             targetPreviwImage = null;
             titleContentText = null;
             fansNumText = null;
@@ -82,6 +87,7 @@ namespace TabTale.Zenmenia
                     yield break;
                 }
                 pPreViewTexture = www.texture;
+                loadedPreviewTexture = pPreViewTexture;
             }
             RawImage pTargetImage = targetPreviwImage.GetComponent<RawImage> ();
             if(pTargetImage == null)
