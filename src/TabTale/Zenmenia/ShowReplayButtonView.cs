@@ -83,6 +83,7 @@ namespace TabTale.Zenmenia
         protected override void OnUnRegister()
         {
             refreshRvSignal.RemoveListener(InitLoackStatus);
+            rewardAdResultSignal.RemoveListener(RewardResultEvent);
             base.OnUnRegister();
         }
 
