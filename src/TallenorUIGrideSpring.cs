@@ -1,7 +1,7 @@
 /*
  * Eases the parent ScrollRect's horizontal position toward a target. Each frame the position moves
  * by a Lerp factor of twice the frame time. It stops within 0.01 of the target, or when StopSpring
- * is called. A component that finds another of its kind on the same object removes itself.
+ * is called. A component that finds an earlier one of its kind on the same object removes itself.
  */
 using strange.extensions.signal.impl;
 using UnityEngine;
@@ -16,7 +16,7 @@ public class TallenorUIGrideSpring : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if (transform.GetComponents<TallenorUIGrideSpring>().Length > 1) {
+		if (transform.GetComponents<TallenorUIGrideSpring>()[0] != this) {
 			Destroy(this);
 			return;
 		}
