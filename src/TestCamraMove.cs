@@ -27,7 +27,7 @@ public class TestCamraMove : MonoBehaviour {
 
 	IEnumerator play()
 	{
-		if(temp.isPlaying)
+		while(temp.isPlaying)
 		{
 			transform.localPosition = pos.transform.localPosition;
 
