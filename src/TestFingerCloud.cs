@@ -36,9 +36,16 @@ public class TestFingerCloud : MonoBehaviour {
 		}
 	}
 	
+	void OnEnable()
+	{
+		if(targetPointCloudRezr != null) targetPointCloudRezr.OnGesture += OnPointGesture;
+		if(dragReczer != null) dragReczer.OnGesture += OnDragGesture;
+	}
+	
 	void OnDisable()
 	{
 		targetPointCloudRezr.OnGesture -= OnPointGesture;
+		dragReczer.OnGesture -= OnDragGesture;
 	}
 	
 	void OnPointGesture(PointCloudGesture pointGesture)
