@@ -30,6 +30,7 @@ public class TestMove1 : MonoBehaviour {
 			
 			foreach(Transform tempTran in oldBones)
 			{
+				int before = temp.Count;
 				foreach(Transform tempp in pBones)
 				{
 					if(tempTran!= null && tempp != null)
@@ -41,8 +42,13 @@ public class TestMove1 : MonoBehaviour {
 						else
 						{
 							temp.Add(tempp);
+							break;
 						}
 					}
+				}
+				if(temp.Count == before)
+				{
+					temp.Add(null);
 				}
 			}
 			
