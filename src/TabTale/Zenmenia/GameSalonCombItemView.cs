@@ -122,6 +122,7 @@ namespace TabTale.Zenmenia
         protected override void OnUnRegister()
         {
             UICamera = null;
+            rewardAdResultSignal.RemoveListener(RewardResultEvent);
             base.OnUnRegister();
         }
 
