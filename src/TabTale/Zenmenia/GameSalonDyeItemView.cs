@@ -131,6 +131,7 @@ namespace TabTale.Zenmenia
         protected override void OnUnRegister()
         {
             UICamera = null;
+            rewardAdResultSignal.RemoveListener(RewardResultEvent);
             base.OnUnRegister();
         }
 
