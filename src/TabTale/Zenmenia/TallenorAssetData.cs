@@ -50,7 +50,7 @@ namespace TabTale.Zenmenia
 				for(int i = 0; i < this.targetMats.Length; i++) {
 					// Unity adds a (Clone) suffix to the names of instantiated objects, so shared
 					// materials loaded as assets are only dereferenced here.
-					if(this.targetMats[i].name.Contains("Clone")) {
+					if(this.targetMats[i] != null && this.targetMats[i].name.Contains("Clone")) {
 						GameObject.Destroy(this.targetMats[i]);
 					}
 					this.targetMats[i] = null;
