@@ -58,6 +58,7 @@ namespace TabTale.Zenmenia {
 	
 		protected override void OnUnRegister() {
 
+			initUICategoryButtonSignal.RemoveListener (InitCategoryButton);
 			buttonSelectSignal.RemoveListener (CategoryButtonSelectEvent);
 
 			base.OnUnRegister ();
