@@ -71,11 +71,19 @@ namespace TabTale.Zenmenia
 				mSprite = GetComponent<Image>().sprite;
 			
 			mIndex = 0;
+			Sprite current = GetComponent<Image>().sprite;
+			if (current != null && current != mSprite && !mList.Contains(current))
+				Destroy(current);
+			foreach (object obj in mList)
+			{
+				if ((obj as Object) != null)
+					Destroy(obj as Object);
+			}
 			mList.Clear();
 
 
 
-			GetComponent<Image>().sprite = (Instantiate(Resources.Load(mPrefix +((int)(mIndex + 1)).ToString(), typeof(Sprite))) as Sprite);
+			GetComponent<Image>().sprite = (Instantiate(Resources.Load(mPrefix + initIndex.ToString(), typeof(Sprite))) as Sprite);
 			for (int j = initIndex; j <= maxIndex; j++)
 			{
 				mList.Add(Instantiate(Resources.Load(mPrefix +((int)j).ToString(), typeof(Sprite))) as Sprite);
