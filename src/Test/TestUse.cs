@@ -121,6 +121,7 @@ namespace Test
 
 				foreach(Transform oldBone in oldBones)
 				{
+					int before = newBones.Count;
 					foreach(Transform playerBone in pBones)
 					{
 						if(playerBone.name == oldBone.name)
@@ -129,6 +130,10 @@ namespace Test
 							newBones.Add(playerBone);
 							break;
 						}
+					}
+					if(newBones.Count == before)
+					{
+						newBones.Add(null);
 					}
 				}
 
