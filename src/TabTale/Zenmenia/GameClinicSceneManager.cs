@@ -364,6 +364,7 @@ namespace TabTale.Zenmenia {
 					yield return new WaitForSeconds(animatorInfo.length);
 					charaterAnimator.SetBool("IsPlayAin",true);
 				}
+				StopCoroutine("PlayIdleAnima");
 				StartCoroutine("PlayIdleAnima");
 				yield break;
 			}else{
@@ -427,6 +428,7 @@ namespace TabTale.Zenmenia {
 				if(charaterAnimator.GetBool("IsPlayAin") != true){
 					charaterAnimator.SetBool("IsPlayAin",true);
 				}
+				StopCoroutine("PlayIdleAnima");
 				StartCoroutine("PlayIdleAnima");
 				yield break;
 			}
@@ -482,6 +484,7 @@ namespace TabTale.Zenmenia {
 		private void StopPlayStandLoop()
 		{
 			isPlaingIdle = false;
+			StopCoroutine("PlayIdleAnima");
 			StartCoroutine("PlayIdleAnima");
 		}
 		#endregion
