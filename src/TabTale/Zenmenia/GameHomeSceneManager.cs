@@ -456,6 +456,7 @@ namespace TabTale.Zenmenia
             yield return new WaitForEndOfFrame();
             Texture2D tTex = pluginManager.TakeCameraScreenCapture(avatarCamera, 80, 80);
             Color[] tColors = tTex.GetPixels();
+            Destroy(tTex);
             Texture2D tMaskTex = Resources.Load("brush/AvatarMask", typeof(Texture)) as Texture2D;
             Color[] tMaskColors = tMaskTex.GetPixels();
             Texture2D tNewTex = new Texture2D(80, 80, TextureFormat.ARGB32, false);
@@ -469,6 +470,7 @@ namespace TabTale.Zenmenia
             tNewTex.SetPixels(tColors);
             tNewTex.Apply();
             pluginManager.SaveTextureToPersistentDataPath(tNewTex, pluginManager.characterAvatarImagePath);
+            Destroy(tNewTex);
             recordStateModel.SetString(gameData.characterNameKey, gameData.curCharacterName);
             dressController.SaveMainCharacterClothRecord();
             yield return new WaitForEndOfFrame();
