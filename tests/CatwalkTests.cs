@@ -43,6 +43,7 @@ namespace Tests
             p.Do("wait 90");
             Assert.Contains(0, sent);
             Assert.True(finish.activeSelf);
+            Assert.DoesNotContain(Object.FindObjectsOfType<GameObject>(), g => g.name == "Temp_CameraParent");
 
             // The finish's map button leads out.
             p.Do("click GameTShowSceneManager/Finish/MapButton", "wait 5", "scene");

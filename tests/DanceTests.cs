@@ -90,6 +90,9 @@ namespace Tests
             p.Do("wait 5", button);
             Assert.Equal(120, data.EffectsScore);
             Assert.Equal(4, Entries());
+            // The light's shadow goes after its 8 s.
+            p.Do("wait 3.1");
+            Assert.Equal(Vector3.zero, shadow.localScale);
             Assert.Empty(Host.Exceptions);
         }
 

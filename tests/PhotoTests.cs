@@ -71,8 +71,12 @@ namespace Tests
             play.Do("click Button_SwitchToCameraImageBg", "wait 1");
             GameObject back = play.Runner.Object("BackCamera");
             Assert.Equal(0f, back.transform.localPosition.y);
-            Assert.True(((WebCamTexture)back.GetComponent<RawImage>().texture).isPlaying);
+            WebCamTexture webCam = (WebCamTexture)back.GetComponent<RawImage>().texture;
+            Assert.True(webCam.isPlaying);
             Assert.Equal(1000f, play.Runner.Object("Bg1").transform.localPosition.y);
+            // Back on the pictures, the camera stops.
+            play.Do("click Button_SwitchToImageBg", "wait 1");
+            Assert.False(webCam.isPlaying);
             NoPhotoExceptions();
         }
 
@@ -139,6 +143,16 @@ namespace Tests
             // Done leaves for the map, and the popup with it.
             play.Do("click Button_CoverDone", "wait 5", "scene");
             Assert.True(play.Logged("scene: Map"));
+        }
+
+        [Fact]
+        public void EachShotMovesTheCameraToTheNextViewpointWhereItSways()
+        {
+            Play play = new Play().Do("load CoverShoot", "wait 2", "click Cover_Ella", "click Button_SelectCover", "wait 2",
+                "click Button_TakePhoto", "wait 12", "click Button_TakePhoto", "wait 2");
+            Vector3 at = Object.FindObjectOfType<CoverShootCameraAni>().transform.localPosition;
+            Assert.InRange(at.y, 11.99f, 12.01f);
+            Assert.InRange(at.x, -2.01f, -1.99f);
             Assert.Null(GameObject.Find("CoverShoot_SelectPhoto_Prefab(Clone)"));
             NoPhotoExceptions();
         }

@@ -148,6 +148,8 @@ namespace Tests
             Assert.Equal(DanceStep.DesignStage, data.curDanceStep);
             p.Do("click " + UI + "DesignStage/Home", "wait 5", "scene");
             Assert.True(p.Logged("scene: Map"));
+            // The doll's shadow is back at its own offset.
+            Assert.Equal(-Vector3.up * 0.003f, Object.FindObjectOfType<GamePlayerShadowController>().offsetPos);
         }
 
         [Fact]
