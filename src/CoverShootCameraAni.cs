@@ -84,12 +84,12 @@ public class CoverShootCameraAni : GameView
 	protected override void OnRegister()
 	{
 		base.OnRegister();
-		this.cameraResetSignal.AddListener(new Action<int>(this.cameraReset));
+		this.cameraResetSignal.AddListener(this.cameraReset);
 	}
 
 	protected override void OnUnRegister()
 	{
-		this.cameraResetSignal.RemoveListener(new Action<int>(this.cameraReset));
+		this.cameraResetSignal.RemoveListener(this.cameraReset);
 		base.StopCoroutine("showCameraAni");
 		base.OnUnRegister();
 	}

@@ -63,12 +63,12 @@ public class CoverView : GameView
 	protected override void OnRegister()
 	{
 		base.OnRegister();
-		this.mSelectCoverChangeSingnal.AddListener(new Action<CoverIndex>(this.selectCoverChange));
+		this.mSelectCoverChangeSingnal.AddListener(this.selectCoverChange);
 	}
 
 	protected override void OnUnRegister()
 	{
-		this.mSelectCoverChangeSingnal.RemoveListener(new Action<CoverIndex>(this.selectCoverChange));
+		this.mSelectCoverChangeSingnal.RemoveListener(this.selectCoverChange);
 		base.OnUnRegister();
 	}
 

@@ -88,12 +88,12 @@ public class GameCoverShootPhotoPopupView : GameView
 	protected override void OnRegister()
 	{
 		base.OnRegister();
-		this.commonIdButtonSignal.AddListener(new Action<GameButtonID>(this.ProcessButtonClicks));
+		this.commonIdButtonSignal.AddListener(this.ProcessButtonClicks);
 	}
 
 	protected override void OnUnRegister()
 	{
-		this.commonIdButtonSignal.RemoveListener(new Action<GameButtonID>(this.ProcessButtonClicks));
+		this.commonIdButtonSignal.RemoveListener(this.ProcessButtonClicks);
 		base.OnUnRegister();
 	}
 

@@ -97,14 +97,14 @@ public class PhotoView : GameView
 	protected override void OnRegister()
 	{
 		base.OnRegister();
-		this.mSelectPhotoChangeSingnal.AddListener(new Action<PhotoIndex>(this.selectPhotoChange));
-		this.mPhotoSpriteChangeSingnal.AddListener(new Action<PhotoIndex, Sprite>(this.photoSpriteChange));
+		this.mSelectPhotoChangeSingnal.AddListener(this.selectPhotoChange);
+		this.mPhotoSpriteChangeSingnal.AddListener(this.photoSpriteChange);
 	}
 
 	protected override void OnUnRegister()
 	{
-		this.mSelectPhotoChangeSingnal.RemoveListener(new Action<PhotoIndex>(this.selectPhotoChange));
-		this.mPhotoSpriteChangeSingnal.RemoveListener(new Action<PhotoIndex, Sprite>(this.photoSpriteChange));
+		this.mSelectPhotoChangeSingnal.RemoveListener(this.selectPhotoChange);
+		this.mPhotoSpriteChangeSingnal.RemoveListener(this.photoSpriteChange);
 		base.OnUnRegister();
 	}
 

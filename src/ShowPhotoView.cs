@@ -37,12 +37,12 @@ public class ShowPhotoView : GameView
 	protected override void OnRegister()
 	{
 		base.OnRegister();
-		this.mSelectPhotoChangeSingnal.AddListener(new Action<PhotoIndex>(this.selectPhotoChange));
+		this.mSelectPhotoChangeSingnal.AddListener(this.selectPhotoChange);
 	}
 
 	protected override void OnUnRegister()
 	{
-		this.mSelectPhotoChangeSingnal.RemoveListener(new Action<PhotoIndex>(this.selectPhotoChange));
+		this.mSelectPhotoChangeSingnal.RemoveListener(this.selectPhotoChange);
 		base.OnUnRegister();
 	}
 

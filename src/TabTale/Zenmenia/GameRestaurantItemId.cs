@@ -263,7 +263,7 @@ namespace TabTale.Zenmenia
 
             refreshRvSignal.Dispatch();
 
-            rewardAdResultSignal.RemoveListener(new System.Action<bool, GameElementData>(RewardResultEvent));
+            rewardAdResultSignal.RemoveListener(RewardResultEvent);
         }
     }
 }

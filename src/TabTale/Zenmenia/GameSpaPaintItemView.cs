@@ -72,14 +72,14 @@ namespace TabTale.Zenmenia
             this.capsuleCollider = dressController.mCurCharacterController.GetComponent<CapsuleCollider>();
             this.dragParentImage = GameObject.Find("Spa_ToolsDragParent").GetComponent<UnityEngine.UI.Image>();
             this.uiCamera = GameObject.FindWithTag("UICamera").GetComponent<Camera>();
-            showOrHideSpaPlateSignal.AddListener(new Action<bool, AssetCategoryType>(this.ShowOrHideSpaPlateEvent));
+            showOrHideSpaPlateSignal.AddListener(this.ShowOrHideSpaPlateEvent);
             this.InitPaintOverPosData();
             this.InitTipData();
         }
 
         protected override void OnUnRegister()
         {
-            showOrHideSpaPlateSignal.RemoveListener(new Action<bool, AssetCategoryType>(this.ShowOrHideSpaPlateEvent));
+            showOrHideSpaPlateSignal.RemoveListener(this.ShowOrHideSpaPlateEvent);
             this.HideTipData();
             this.CleanPaintData();
             this.capsuleCollider = (CapsuleCollider)null;
@@ -197,7 +197,7 @@ namespace TabTale.Zenmenia
                 this.requestAnimSignal.Dispatch(dressController.mCurCharacterController.selfCharacterName, 8);
                 for (var index = 0; index < this.gameData.listPimeplePos.Count; ++index)
                 {
-                    if ((double)Vector2.SqrMagnitude(this.gameData.listPimeplePos[index] - textureCoord) < 0.000199999994947575)
+                    if (Vector2.SqrMagnitude(this.gameData.listPimeplePos[index] - textureCoord) < 0.000199999994947575)
                     {
                         this.makeupPaintKit.Paint(this.gameData.listPimeplePos[index]);
                         this.makeupPaintKit.PaintEnd();
@@ -218,7 +218,7 @@ namespace TabTale.Zenmenia
             {
                 for (var i = 0; i < this.gameData.listPimepleSwabPos.Count; ++i)
                 {
-                    if ((double)Vector2.SqrMagnitude(this.gameData.listPimepleSwabPos[i] - textureCoord) < 0.000199999994947575)
+                    if (Vector2.SqrMagnitude(this.gameData.listPimepleSwabPos[i] - textureCoord) < 0.000199999994947575)
                     {
                         this.makeupPaintKit.Paint(this.gameData.listPimepleSwabPos[i]);
                         this.makeupPaintKit.PaintEnd();
@@ -298,7 +298,7 @@ namespace TabTale.Zenmenia
                 case AssetCategoryType.Spa_Mask:
                     for (var index = 0; index < this.gameData.listSpaPaintPos.Count; ++index)
                     {
-                        if ((double)Vector2.SqrMagnitude(this.gameData.listSpaPaintPos[index] - pTargetPos) < 0.00359999993997812)
+                        if (Vector2.SqrMagnitude(this.gameData.listSpaPaintPos[index] - pTargetPos) < 0.00359999993997812)
                         {
                             this.gameData.listSpaPaintPos.RemoveAt(index);
                             if (this.gameData.listSpaPaintPos.Count == 0)
@@ -306,7 +306,7 @@ namespace TabTale.Zenmenia
                                 this.cleanMainPaintSignal.Dispatch(this.targetCategoryType, true);
                                 this.spaCategoryOverSignal.Dispatch(AssetCategoryType.None);
                             }
-                            Debug.LogWarning((object)(this.targetCategoryType + " num " + this.gameData.listSpaPaintPos.Count));
+                            Debug.LogWarning(this.targetCategoryType + " num " + this.gameData.listSpaPaintPos.Count);
                             break;
                         }
                     }
@@ -315,10 +315,10 @@ namespace TabTale.Zenmenia
                 case AssetCategoryType.Spa_Concealer:
                     for (var index = 0; index < this.gameData.listSpaPaintPos.Count; ++index)
                     {
-                        if ((double)Vector2.SqrMagnitude(this.gameData.listSpaPaintPos[index] - pTargetPos) < 0.00400000018998981)
+                        if (Vector2.SqrMagnitude(this.gameData.listSpaPaintPos[index] - pTargetPos) < 0.00400000018998981)
                         {
                             this.gameData.listSpaPaintPos.RemoveAt(index);
-                            Debug.LogWarning((object)(this.targetCategoryType + " num " + this.gameData.listSpaPaintPos.Count));
+                            Debug.LogWarning(this.targetCategoryType + " num " + this.gameData.listSpaPaintPos.Count);
                             if (this.gameData.listSpaPaintPos.Count == 0)
                             {
                                 if (!this.isCategoryFinished)
@@ -471,9 +471,9 @@ namespace TabTale.Zenmenia
                         break;
                     this.showToolTipSignal.Dispatch(this.targetCategoryType, true);
                     var gameObject = GameObject.Find("Tip_Pimples");
-                    if (!((UnityEngine.Object)gameObject != (UnityEngine.Object)null))
+                    if (gameObject == null)
                         break;
-                    var list = gameObject.GetComponentsInChildren<UnityEngine.UI.Image>().Select<UnityEngine.UI.Image, GameObject>((Func<UnityEngine.UI.Image, GameObject>)(item => item.gameObject)).ToList<GameObject>();
+                    var list = gameObject.GetComponentsInChildren<UnityEngine.UI.Image>().Select(item => item.gameObject).ToList();
                     foreach (var pTipRemoveNum in this.listRemovePimple)
                     {
                         list[pTipRemoveNum].SetActive(false);

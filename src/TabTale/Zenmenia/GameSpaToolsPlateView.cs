@@ -22,7 +22,7 @@ namespace TabTale.Zenmenia
         {
             base.OnRegister();
             base.transform.localPosition = this.hidePos;
-            this.showOrHidePlateSignal.AddListener(new Action<bool, AssetCategoryType>(this.ShowOrHidePlateEvent));
+            this.showOrHidePlateSignal.AddListener(this.ShowOrHidePlateEvent);
             this.dicSpaToolPrefabs = new Dictionary<AssetCategoryType, string>();
             this.dicSpaToolPrefabs.Add(AssetCategoryType.Spa_Cleanser, "UIPrefabs/Spa_Tool_Cleanser");
             this.dicSpaToolPrefabs.Add(AssetCategoryType.Spa_Mask, "UIPrefabs/Spa_Tool_Mask");
@@ -36,7 +36,7 @@ namespace TabTale.Zenmenia
 
         protected override void OnUnRegister()
         {
-            this.showOrHidePlateSignal.RemoveListener(new Action<bool, AssetCategoryType>(this.ShowOrHidePlateEvent));
+            this.showOrHidePlateSignal.RemoveListener(this.ShowOrHidePlateEvent);
             base.OnUnRegister();
         }
 
@@ -59,7 +59,7 @@ namespace TabTale.Zenmenia
             if (base.transform.childCount > 0)
             {
                 foreach (var child in base.transform.GetChildren().ToArray())
-                    UnityEngine.Object.Destroy((UnityEngine.Object)child.gameObject);
+                    UnityEngine.Object.Destroy(child.gameObject);
             }
             this.StartCoroutine((IEnumerator)this.ShowPlate());
         }

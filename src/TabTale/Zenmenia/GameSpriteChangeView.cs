@@ -31,9 +31,9 @@ namespace TabTale.Zenmenia
                 return;
             this.mDelta += Time.deltaTime;
             var num = 1f / this.framesPerSecond;
-            if ((double)num >= (double)this.mDelta)
+            if (num >= this.mDelta)
                 return;
-            this.mDelta = (double)num > 0.0 ? this.mDelta - num : 0.0f;
+            this.mDelta = num > 0f ? this.mDelta - num : 0.0f;
             if (++this.mIndex >= this.mList.Count)
                 this.mIndex = 0;
             this.GetComponent<Image>().sprite = this.mList[this.mIndex] as Sprite;
@@ -49,21 +49,21 @@ namespace TabTale.Zenmenia
 
         private void ResetList()
         {
-            if ((UnityEngine.Object)this.mSprite == (UnityEngine.Object)null)
+            if (this.mSprite == null)
                 this.mSprite = this.GetComponent<Image>().sprite;
             this.mIndex = 0;
             var current = this.GetComponent<Image>().sprite;
-            if ((UnityEngine.Object)current != (UnityEngine.Object)null && current != this.mSprite && !this.mList.Contains(current))
+            if (current != null && current != this.mSprite && !this.mList.Contains(current))
                 UnityEngine.Object.Destroy(current);
             foreach (var obj in this.mList)
             {
-                if ((obj as UnityEngine.Object) != (UnityEngine.Object)null)
+                if ((obj as UnityEngine.Object) != null)
                     UnityEngine.Object.Destroy(obj as UnityEngine.Object);
             }
             this.mList.Clear();
             this.GetComponent<Image>().sprite = UnityEngine.Object.Instantiate(Resources.Load(this.mPrefix + this.initIndex.ToString(), typeof(Sprite))) as Sprite;
             for (var initIndex = this.initIndex; initIndex <= this.maxIndex; ++initIndex)
-                this.mList.Add((object)(UnityEngine.Object.Instantiate(Resources.Load(this.mPrefix + initIndex.ToString(), typeof(Sprite))) as Sprite));
+                this.mList.Add(UnityEngine.Object.Instantiate(Resources.Load(this.mPrefix + initIndex.ToString(), typeof(Sprite))) as Sprite);
         }
     }
 }
