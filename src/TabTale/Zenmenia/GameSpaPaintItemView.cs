@@ -386,7 +386,7 @@ namespace TabTale.Zenmenia
         {
             if (makeupController.MakeupTargetTrans == null)
                 return;
-            var flag = true;
+            var hasLayer = true;
             this.makeupPaintKit = this.makeupController.mMainMakeupKit;
             this.makeupPaintKit.IsEraseMode = true;
             var pBrushSize = 32f;
@@ -411,48 +411,48 @@ namespace TabTale.Zenmenia
                 case AssetCategoryType.Spa_Cleanser:
                     this.makeupPaintKit.SetCurrentCanvasLayer(7);
                     pRule = TallenorMakeupPattern.FillMode.CanvasArea;
-                    pBrushSize = (float)(Screen.width * 2);
+                    pBrushSize = Screen.width * 2;
                     break;
                 case AssetCategoryType.Spa_Mask:
                     this.makeupPaintKit.SetCurrentCanvasLayer(3);
                     pRule = TallenorMakeupPattern.FillMode.CanvasArea;
-                    pBrushSize = (float)(Screen.width * 2);
+                    pBrushSize = Screen.width * 2;
                     break;
                 default:
-                    flag = false;
+                    hasLayer = false;
                     break;
             }
-            if (!flag)
+            if (!hasLayer)
                 return;
-            this.makeupPaintKit.CurrentBrush = new TallenorMakeupBrush(this.brushMask, new int?());
-            this.makeupPaintKit.CurrentPaintMask = new TallenorMakeupMask(this.canvasMask, new int?());
-            this.makeupPaintKit.CurrentPattern = new TallenorMakeupPattern(this.canvasMask, pRule, new int?());
+            this.makeupPaintKit.CurrentBrush = new TallenorMakeupBrush(this.brushMask, null);
+            this.makeupPaintKit.CurrentPaintMask = new TallenorMakeupMask(this.canvasMask, null);
+            this.makeupPaintKit.CurrentPattern = new TallenorMakeupPattern(this.canvasMask, pRule, null);
             this.makeupPaintKit.CurrentBrush.Size = pBrushSize;
         }
 
         private void InitPaintData()
         {
-            var flag = false;
+            var paints = false;
             switch (this.targetCategoryType)
             {
                 case AssetCategoryType.Spa_Cleanser:
                     this.makeupController.MakeupKit.CurrentStepType = MakeupStepType.FacePainting;
                     this.makeupController.MakeupKit.SetCurrentCanvasLayer(7);
-                    flag = true;
+                    paints = true;
                     break;
                 case AssetCategoryType.Spa_Mask:
                     this.makeupController.MakeupKit.CurrentStepType = MakeupStepType.EyeShadow;
                     this.makeupController.MakeupKit.SetCurrentCanvasLayer(3);
-                    flag = true;
+                    paints = true;
                     break;
             }
-            if (!flag)
+            if (!paints)
                 return;
             this.makeupController.MakeupKit.IsEraseMode = false;
-            this.makeupController.MakeupKit.CurrentBrush = new TallenorMakeupBrush(this.brushMask, new int?());
-            this.makeupController.MakeupKit.CurrentBrush.Size = (float)((this.brushMask.width + 1) / 2);
-            this.makeupController.MakeupKit.CurrentPaintMask = new TallenorMakeupMask(this.canvasMask, new int?());
-            this.makeupController.MakeupKit.CurrentPattern = new TallenorMakeupPattern(this.canvasMask, TallenorMakeupPattern.FillMode.CanvasArea, new int?());
+            this.makeupController.MakeupKit.CurrentBrush = new TallenorMakeupBrush(this.brushMask, null);
+            this.makeupController.MakeupKit.CurrentBrush.Size = (this.brushMask.width + 1) / 2;
+            this.makeupController.MakeupKit.CurrentPaintMask = new TallenorMakeupMask(this.canvasMask, null);
+            this.makeupController.MakeupKit.CurrentPattern = new TallenorMakeupPattern(this.canvasMask, TallenorMakeupPattern.FillMode.CanvasArea, null);
         }
 
         private void CleanPaintData()

@@ -88,16 +88,16 @@ namespace TabTale.Zenmenia
         {
             var pAllCategoryType = new AssetCategoryType[this.dicSpaToolPrefabs.Keys.Count];
             this.dicSpaToolPrefabs.Keys.CopyTo(pAllCategoryType, 0);
-            var num = 0;
+            var nextIndex = 0;
             for (var index = 0; index < pAllCategoryType.Length; ++index)
             {
                 if (pAllCategoryType[index] == pCurCategoryType)
                 {
-                    num = index + 1;
+                    nextIndex = index + 1;
                     break;
                 }
             }
-            pCurCategoryType = num >= pAllCategoryType.Length ? AssetCategoryType.None : pAllCategoryType[num];
+            pCurCategoryType = nextIndex >= pAllCategoryType.Length ? AssetCategoryType.None : pAllCategoryType[nextIndex];
             return pCurCategoryType;
         }
     }

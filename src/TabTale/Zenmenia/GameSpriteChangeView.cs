@@ -30,10 +30,10 @@ namespace TabTale.Zenmenia
             if (this.mList.Count <= 1 || !Application.isPlaying || this.framesPerSecond <= 0)
                 return;
             this.mDelta += Time.deltaTime;
-            var num = 1f / this.framesPerSecond;
-            if (num >= this.mDelta)
+            var frameTime = 1f / this.framesPerSecond;
+            if (frameTime >= this.mDelta)
                 return;
-            this.mDelta = num > 0f ? this.mDelta - num : 0.0f;
+            this.mDelta = frameTime > 0f ? this.mDelta - frameTime : 0.0f;
             if (++this.mIndex >= this.mList.Count)
                 this.mIndex = 0;
             this.GetComponent<Image>().sprite = this.mList[this.mIndex] as Sprite;
