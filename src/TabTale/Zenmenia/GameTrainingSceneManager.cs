@@ -65,7 +65,7 @@ namespace TabTale.Zenmenia
         {
             base.OnRegister();
 
-            gameData.SetSceneValue(GameSceneId.TrainingRoom, (float) 0);
+            gameData.SetSceneValue(GameSceneId.TrainingRoom, 0f);
 
             soundManager.StopSoundLayer(SoundLayer.Music);
             soundManager.PlaySound(CustomSoundMapping.Map.RoomBgMusic, SoundLayer.Music, true);
@@ -77,8 +77,8 @@ namespace TabTale.Zenmenia
 			mScoreAddAnimationSignal.AddListener (GenerateScoreImage);
 
             mMainCamera = Camera.main;
-            mMainCamera.transform.localPosition = new Vector3(0, (float) 0.9, (float) 2.8);
-            mMainCamera.transform.localEulerAngles = new Vector3((float) 5, (float) 180, (float) 0);
+            mMainCamera.transform.localPosition = new Vector3(0, 0.9f, 2.8f);
+            mMainCamera.transform.localEulerAngles = new Vector3(5f, 180f, 0f);
             mMainCamera.transform.localScale = Vector3.one;
 
 			gameRequestGiftSignal.AddListener (OpenGiftPanel);
@@ -257,7 +257,7 @@ namespace TabTale.Zenmenia
 			GameObject mGameObject = Instantiate (Resources.Load ("UIPrefabs/ScoreParent", typeof(GameObject))) as GameObject;
             mGameObject.transform.SetParent(scoreParentTrans);
 
-            mGameObject.transform.localPosition = new Vector3(0, (float) -200, 0);
+            mGameObject.transform.localPosition = new Vector3(0, -200f, 0);
             mGameObject.transform.localScale = Vector3.one;
         }
 
