@@ -101,32 +101,10 @@ namespace TabTale.Zenmenia
 
 		public void CleanAssets()
 		{
-			if (mCurrMakeupStepData  != null)
-			{
-
-				Resources.UnloadAsset (mCurrMakeupStepData.brushMask);
-				mCurrMakeupStepData.brushMask = null;
-				Resources.UnloadAsset (mCurrMakeupStepData.eraseMask);
-				mCurrMakeupStepData.eraseMask = null;
-				Resources.UnloadAsset (mCurrMakeupStepData.canvasMask);
-				mCurrMakeupStepData.canvasMask = null;
-				Resources.UnloadAsset (mCurrMakeupStepData.patternMask);
-				mCurrMakeupStepData.patternMask = null;
-			}
+			UnloadStepData (mCurrMakeupStepData);
 			mCurrMakeupStepData = null;
 
-			if (mCurrEyeShadowMakeupStepData != null)
-			{
-
-				Resources.UnloadAsset (mCurrEyeShadowMakeupStepData.brushMask);
-				mCurrEyeShadowMakeupStepData.brushMask = null;
-				Resources.UnloadAsset (mCurrEyeShadowMakeupStepData.eraseMask);
-				mCurrEyeShadowMakeupStepData.eraseMask = null;
-				Resources.UnloadAsset (mCurrEyeShadowMakeupStepData.canvasMask);
-				mCurrEyeShadowMakeupStepData.canvasMask = null;
-				Resources.UnloadAsset (mCurrEyeShadowMakeupStepData.patternMask);
-				mCurrEyeShadowMakeupStepData.patternMask = null;
-			}
+			UnloadStepData (mCurrEyeShadowMakeupStepData);
 			mCurrEyeShadowMakeupStepData = null;
 		}
 
@@ -215,29 +193,8 @@ namespace TabTale.Zenmenia
 
 		public void ClearMakupDataAssets ()
 		{
-			if (mCurrMakeupStepData != null)
-			{
-				Resources.UnloadAsset (mCurrMakeupStepData.brushMask);
-				mCurrMakeupStepData.brushMask = null;
-				Resources.UnloadAsset (mCurrMakeupStepData.eraseMask);
-				mCurrMakeupStepData.eraseMask = null;
-				Resources.UnloadAsset (mCurrMakeupStepData.canvasMask);
-				mCurrMakeupStepData.canvasMask = null;
-				Resources.UnloadAsset (mCurrMakeupStepData.patternMask);
-				mCurrMakeupStepData.patternMask = null;
-			}
-
-			if (mCurrEyeShadowMakeupStepData != null)
-			{
-				Resources.UnloadAsset (mCurrEyeShadowMakeupStepData.brushMask);
-				mCurrEyeShadowMakeupStepData.brushMask = null;
-				Resources.UnloadAsset (mCurrEyeShadowMakeupStepData.eraseMask);
-				mCurrEyeShadowMakeupStepData.eraseMask = null;
-				Resources.UnloadAsset (mCurrEyeShadowMakeupStepData.canvasMask);
-				mCurrEyeShadowMakeupStepData.canvasMask = null;
-				Resources.UnloadAsset (mCurrEyeShadowMakeupStepData.patternMask);
-				mCurrEyeShadowMakeupStepData.patternMask = null;
-			}
+			UnloadStepData (mCurrMakeupStepData);
+			UnloadStepData (mCurrEyeShadowMakeupStepData);
 		}
 
 		/// <param name="pData">P data.</param>
