@@ -65,6 +65,8 @@ namespace Player
                 output.WriteLine("The start is not in the build: " + StartType);
             SceneManager.LoadScene(firstScene);
             Host.Step(Host.FrameStep);
+            // As on the device, the application gains focus once it has started.
+            Host.SendApplicationFocus(true);
         }
 
         void OnSceneLoaded(Scene scene, LoadSceneMode mode)

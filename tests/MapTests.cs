@@ -115,6 +115,16 @@ namespace Tests
         }
 
         [Fact]
+        public void FansFallOnceAtTheStartForTheHoursTheGameWasClosed()
+        {
+            // Three hours closed at rank 19 (its level 400 fans) with 2000: one fall takes 198 to 270, a second at
+            // least 165 more.
+            string closed = DateTime.Now.AddHours(-3).AddMinutes(-10).ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+            Play p = WithRecord(SecondDay + ",\"rankValue\":19,\"lastRank\":19,\"fansValue\":2000,\"CloseAppTime\":\"" + closed + "\"");
+            Assert.InRange(p.Get<GameRecordStateModel>().fansValue, 1730, 1802);
+        }
+
+        [Fact]
         public void InTheFirstFlowTheVideoMessageLeadsToTheVideoAndClosingItToTheHomeMessage()
         {
             Play p = WithRecord("\"currentStar\":1,\"firstEnterScenes\":\";Dress\",\"appVersion\":\"0.2.1\"").Do("wait 5");

@@ -91,6 +91,7 @@ namespace TabTale.Zenmenia
 			int sweetCount = (hourNum * sweetsCostByOneHour) > 0 ? (hourNum * sweetsCostByOneHour) : 0; 
 
 			recordStateModel.fansValue = (recordStateModel.fansValue - sweetCount) > 0 ? (recordStateModel.fansValue - sweetCount) : 0;
+			recordStateModel.CloseAppTime = nowTime;
 			rankAttenuationSignal.Dispatch ();
 		}
 
